@@ -14,6 +14,17 @@ namespace Ralvanex.NextScreen
             Express,
             Free,
             Demo,
+            Professional,
+            Enterprise,
+            Unlimited,
+            Personal,
+            Full,
+            Premium,
+            NURSERY_SCHOOL_PRIVILEGED,
+            JUNIOR_HIGH_SCHOOL_PRIVILEGED,
+            HIGH_SCHOOL_PRIVILEGED,
+            blackboard,
+            whiteboard,
         };
     }
 }

@@ -1,0 +1,232 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Text;
+using Ralvanex.NextScreen;
+using Ralvanex.NextScreen.NextScreenAuthor;
+using Xunit;
+
+namespace NextScreen.Tests
+{
+	/// <summary>
+	/// 共通部（001）のモデル：ステージ、スケジュール、方向、データフォルダ一覧、Web の切替、画像エフェクト
+	/// </summary>
+	public class ModelTests
+	{
+		private static string TempFile(string name, string text)
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "nstest-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			string path = Path.Combine(dir, name);
+			File.WriteAllText(path, text, Encoding.UTF8);
+			return path;
+		}
+
+		private const string StageXml =
+			"<?xml version=\"1.0\" encoding=\"utf-8\"?><NextScreen><stage width=\"1920\" height=\"1080\" bgcolor=\"#102030\" x-position=\"5\" zoom-to-desktop=\"true\">" +
+			"<layout>" +
+			"<screen id=\"s1\" type=\"multimedia\" name=\"メイン\" x-position=\"10\" y-position=\"20\" z-index=\"1\" width=\"640\" height=\"360\" bkcolor=\"#000000\" lockScreen=\"TRUE\"/>" +
+			"<screen id=\"s2\" type=\"telop\" name=\"テロップ\" x-position=\"0\" y-position=\"1000\" z-index=\"2\" width=\"1920\" height=\"80\"/>" +
+			"</layout><contents>" +
+			"<screen id=\"s1\"><object uri=\"image/a.png\" type=\"image\" showTime=\"7.5\" transInType=\"fade\" transInTime=\"1\"/><object uri=\"movie/b.mp4\" type=\"movie\" detectPlaying=\"false\"/></screen>" +
+			"<screen id=\"s2\"><object uri=\"telop/t.xml\" type=\"telop\" playingDirection=\"leftToRight\" wait=\"20\"/></screen>" +
+			"</contents></stage></NextScreen>";
+
+		[Fact]
+		public void StageFileIsReadBack()
+		{
+			string file = TempFile("stage.xml", StageXml);
+
+			StageInfo stage = new StageInfo();
+			stage.GetFromXml(file);
+			Assert.Equal(1920, stage.Width);
+			Assert.Equal(1080, stage.Height);
+			Assert.Equal("#102030", stage.BgColor);
+			Assert.Equal(5, stage.X);
+			Assert.True(stage.ZoomToDesktop);
+
+			ScreenObject screen = new ScreenObject();
+			screen.GetFromXml(file);
+			Assert.True(screen.MoveToNext());
+			Assert.Equal("s1", screen.screenID);
+			Assert.Equal("メイン", screen.name);
+			Assert.Equal(640, screen.Width);
+			Assert.True(screen.lockScreen);
+			Assert.True(screen.MoveToNext());
+			Assert.Equal("telop", screen.screenType);
+			Assert.False(screen.lockScreen);
+			Assert.False(screen.MoveToNext());
+
+			ContentObject content = new ContentObject();
+			Assert.True(content.GetFromXml(file, "s1"));
+			Assert.True(content.MoveToNext());
+			Assert.Equal("image/a.png", content.uri);
+			Assert.Equal(7.5, content.showTime);
+			Assert.Equal(1.0, content.transInTime);
+			Assert.True(content.detectPlaying);
+			Assert.True(content.MoveToNext());
+			Assert.Equal(5.0, content.showTime);
+			Assert.False(content.detectPlaying);
+			Assert.False(content.MoveToNext());
+
+			Assert.True(content.GetFromXml(file, "s2"));
+			Assert.True(content.MoveToNext());
+			Assert.Equal(Direction.Directions.LeftToRight, content.playingDirection);
+			Assert.False(content.GetFromXml(file, "none"));
+		}
+
+		[Fact]
+		public void TelopFileIsReadAndTextFileGivesDefaults()
+		{
+			string xml = TempFile("t.xml", "<NextScreen><telopinfo wait=\"30\" step=\"4\"><text fontsize=\"40\" fgcolor=\"#FF0000\" bgcolor=\"#000000\" bold=\"true\" playingDirection=\"TopToBottom\">お知らせ</text></telopinfo></NextScreen>");
+			TelopObject telop = new TelopObject();
+			Assert.True(telop.GetFromFile(xml));
+			Assert.Equal(30, telop.wait);
+			Assert.True(telop.MoveToNext());
+			Assert.Equal("お知らせ", telop.text);
+			Assert.Equal(40f, telop.fontsize);
+			Assert.True(telop.bold);
+			Assert.Equal(Direction.Directions.TopToBottom, telop.playingDirections);
+
+			string txt = TempFile("t.txt", "本文");
+			telop = new TelopObject();
+			Assert.True(telop.GetFromFile(txt));
+			Assert.Equal("本文", telop.text);
+			Assert.Equal(3, telop.step);
+
+			string broken = TempFile("b.xml", "<NextScreen><telopinfo wait=\"x\"/></NextScreen>");
+			Assert.False(new TelopObject().GetFromFile(broken));
+		}
+
+		[Fact]
+		public void ChannelFileIsReadAndOldDatesAreSkipped()
+		{
+			string today = DateTime.Now.ToString("yyyy/MM/dd");
+			string old = DateTime.Now.AddDays(-120).ToString("yyyy/MM/dd");
+			string file = TempFile("channel.xml",
+				"<NextScreen><channel id=\"c1\" name=\"基本\" index=\"2\">" +
+				"<schedule type=\"default\" defaultstage=\"stageA\"><time stage=\"stageB\" start=\"9:30\" end=\"17:05\"/></schedule>" +
+				"<schedule type=\"" + today + "\" defaultstage=\"\"><time stage=\"stageC\" start=\"0:00\" end=\"1:00\"/></schedule>" +
+				"<schedule type=\"" + old + "\" defaultstage=\"\"/>" +
+				"</channel></NextScreen>");
+
+			ChannelInfo channel = new ChannelInfo();
+			Assert.True(channel.GetFromXml(file));
+			Assert.Equal("c1", channel.channelId);
+			Assert.Equal(2, channel.Index);
+			Assert.Equal(2, channel.channel.Count);
+			ChannelInfo def = (ChannelInfo)channel.channel[0];
+			Assert.Equal("stageA", ((ChannelInfo.Info)def.info).defaultStage);
+			ScheduleInfo slot = (ScheduleInfo)def.schedule[0];
+			Assert.Equal("stageB", slot.StageName);
+			Assert.Equal(9 * 60 + 30, slot.StartLongMin);
+			Assert.Equal(17 * 60 + 5, slot.EndLongMin);
+			Assert.Equal(today, ((ChannelInfo.Info)((ChannelInfo)channel.channel[1]).info).dateType);
+
+			ScheduleInfo schedule = new ScheduleInfo();
+			Assert.True(schedule.GetFromXml(file));
+			Assert.Equal("stageA", schedule.DefaultStage);
+			Assert.True(schedule.MoveToNext());
+			Assert.Equal(17, schedule.EndHour);
+		}
+
+		[Fact]
+		public void ScheduleTimeFromCursorIsClampedToTheDay()
+		{
+			ScheduleTime time = new ScheduleTime();
+			time.SetFromCursorPos(new Point(0, 145), new Point(0, 10));
+			Assert.Equal(2, time.Hour);
+			Assert.Equal(15, time.Min);
+			Assert.Equal(135, time.LongMin);
+			time.SetFromCursorPos(new Point(0, 2000), new Point(0, 0));
+			Assert.Equal(23 * 60 + 59, time.LongMin);
+			time.SetFromCursorPos(new Point(0, -30), new Point(0, 0));
+			Assert.Equal(0, time.LongMin);
+		}
+
+		[Fact]
+		public void DirectionNamesRoundTrip()
+		{
+			foreach(Direction.Directions d in new Direction.Directions[] { Direction.Directions.None, Direction.Directions.RightToLeft, Direction.Directions.BottomToTop, Direction.Directions.LeftToRight, Direction.Directions.TopToBottom })
+			{
+				Assert.Equal(d, Direction.GetDirection(Direction.GetString(d)));
+			}
+			Assert.Equal(Direction.Directions.RightToLeft, Direction.GetDirection("righttoleft"));
+			Assert.Equal(Direction.Directions.Undefined, Direction.GetDirection("sideways"));
+			Assert.Equal("", Direction.GetString(Direction.Directions.Undefined));
+			Assert.Equal("右から左", Direction.GetStringJP(Direction.Directions.RightToLeft));
+		}
+
+		[Fact]
+		public void DataFolderListKeepsOnlyExistingFolders()
+		{
+			string file = TempFile(DataFolderList.DefaultFileName, "");
+			string folder = Path.GetDirectoryName(file);
+			File.WriteAllText(file, "本社\t" + folder + "\n消えた\t" + Path.Combine(folder, "missing") + "\n", Encoding.UTF8);
+
+			DataFolderList list = new DataFolderList(file);
+			list.Read();
+			Assert.Single(list.Items);
+			Assert.Equal(0, list.GetIndexMatchName("本社"));
+			Assert.Equal(0, list.GetIndexMatchPath(folder));
+			list.Write();
+
+			DataFolderList again = new DataFolderList(file);
+			again.Read();
+			Assert.Single(again.Items);
+			Assert.Equal("本社", again.Items[0].Name);
+		}
+
+		[Fact]
+		public void WebTransitionWritesTheTransitionPage()
+		{
+			string html = TempFile("page.html", "<html><head><!--  web transition area --></head><body><iframe src=\"http://localhost/\" height=\"100%\"></iframe></body></html>");
+			WebTransition wt = new WebTransition(html, WebTransition.TransInTypes.fade.ToString(), 2, "unknown", 1, new Size(640, 480));
+			Assert.True(wt.IsInitialized);
+			Assert.True(wt.CreateFile());
+			string trans = File.ReadAllText(wt.TransFilePath, Encoding.UTF8);
+			Assert.Contains("Page-Enter", trans);
+			Assert.Contains("Transition=" + (int)WebTransition.TransInTypes.fade + ")", trans);
+			Assert.DoesNotContain("Page-Exit", trans);
+			Assert.Contains("height=\"580\"", trans);
+			Assert.True(wt.DeleteFile());
+			Assert.False(File.Exists(wt.TransFilePath));
+			Assert.False(new WebTransition(html + ".none", "", 0, "", 0, new Size(1, 1)).IsInitialized);
+		}
+
+		[Fact]
+		public void EffectImageStepsFromStartToEnd()
+		{
+			Bitmap black = new Bitmap(8, 8);
+			Bitmap white = new Bitmap(8, 8);
+			using(Graphics g = Graphics.FromImage(white)) g.Clear(Color.White);
+			using(Graphics g = Graphics.FromImage(black)) g.Clear(Color.Black);
+
+			EffectImage effect = new EffectImage();
+			effect.ImageStart = black;
+			effect.ImageEnd = white;
+			effect.DestRect = new Rectangle(0, 0, 40, 40);
+			effect.Duration = 0.3;
+			effect.EffectMode = EffectImage.EffectModes.Cover;
+			effect.Direction = EffectImage.Directions.Right;
+
+			Assert.True(effect.DoEffect());
+			Bitmap first = (Bitmap)effect.CurrntImage;
+			Assert.Equal(40, first.Width);
+			Assert.Equal(Color.Black.ToArgb(), first.GetPixel(20, 20).ToArgb());
+			System.Threading.Thread.Sleep(200);
+			Assert.True(effect.DoEffect());
+			Assert.Equal(Color.White.ToArgb(), ((Bitmap)effect.CurrntImage).GetPixel(0, 20).ToArgb());
+			System.Threading.Thread.Sleep(150);
+			Assert.False(effect.DoEffect());
+			effect.Dispose();
+			Assert.Null(effect.CurrntImage);
+
+			effect = new EffectImage();
+			effect.ImageStart = black;
+			effect.ImageEnd = white;
+			effect.Duration = 1;
+			Assert.False(effect.DoEffect());
+		}
+	}
+}
