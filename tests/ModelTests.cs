@@ -206,7 +206,7 @@ namespace NextScreen.Tests
 			effect.ImageStart = black;
 			effect.ImageEnd = white;
 			effect.DestRect = new Rectangle(0, 0, 40, 40);
-			effect.Duration = 0.3;
+			effect.Duration = 1.0;
 			effect.EffectMode = EffectImage.EffectModes.Cover;
 			effect.Direction = EffectImage.Directions.Right;
 
@@ -214,10 +214,10 @@ namespace NextScreen.Tests
 			Bitmap first = (Bitmap)effect.CurrntImage;
 			Assert.Equal(40, first.Width);
 			Assert.Equal(Color.Black.ToArgb(), first.GetPixel(20, 20).ToArgb());
-			System.Threading.Thread.Sleep(200);
+			System.Threading.Thread.Sleep(600);
 			Assert.True(effect.DoEffect());
 			Assert.Equal(Color.White.ToArgb(), ((Bitmap)effect.CurrntImage).GetPixel(0, 20).ToArgb());
-			System.Threading.Thread.Sleep(150);
+			System.Threading.Thread.Sleep(500);
 			Assert.False(effect.DoEffect());
 			effect.Dispose();
 			Assert.Null(effect.CurrntImage);

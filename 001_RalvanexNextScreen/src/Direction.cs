@@ -15,6 +15,9 @@ namespace Ralvanex.NextScreen
 		public const string bottomToTop = "BottomToTop";
 		public const string leftToRight = "LeftToRight";
 		public const string topToBottom = "TopToBottom";
+		public const string staticScreen = "Static";
+		public const string theSame = "TheSame";
+		public const string scalingStatic = "ScalingStatic";
 
 		/// <summary>
 		/// Kept in step with _name only through the DirectionType setter; the parameterless
@@ -88,6 +91,12 @@ namespace Ralvanex.NextScreen
 				return Direction.Directions.LeftToRight;
 			if (string.Compare(value, topToBottom, true) == 0)
 				return Direction.Directions.TopToBottom;
+			if (string.Compare(value, staticScreen, true) == 0)
+				return Direction.Directions.StaticScreen;
+			if (string.Compare(value, theSame, true) == 0)
+				return Direction.Directions.TheSame;
+			if (string.Compare(value, scalingStatic, true) == 0)
+				return Direction.Directions.ScalingStatic;
 			return Direction.Directions.Undefined;
 		}
 
@@ -112,6 +121,12 @@ namespace Ralvanex.NextScreen
 					return leftToRight;
 				case Direction.Directions.TopToBottom:
 					return topToBottom;
+				case Direction.Directions.StaticScreen:
+					return staticScreen;
+				case Direction.Directions.TheSame:
+					return theSame;
+				case Direction.Directions.ScalingStatic:
+					return scalingStatic;
 				default:
 					return "";
 			}
@@ -136,6 +151,12 @@ namespace Ralvanex.NextScreen
 					return "左から右";
 				case Direction.Directions.TopToBottom:
 					return "上から下";
+				case Direction.Directions.StaticScreen:
+					return "静止";
+				case Direction.Directions.TheSame:
+					return "ファイルと同じ";
+				case Direction.Directions.ScalingStatic:
+					return "拡大静止";
 				default:
 					return "未定義";
 			}
@@ -156,6 +177,22 @@ namespace Ralvanex.NextScreen
 			BottomToTop = 3,
 			LeftToRight = 4,
 			TopToBottom = 5,
+			/// <summary>
+			/// 静止表示（表示時間はユーザー指定）。UserDefine と Horizontal は同じ値の別名です。
+			/// </summary>
+			StaticScreen = 6,
+			UserDefine = StaticScreen,
+			Horizontal = StaticScreen,
+			/// <summary>
+			/// テロップファイルの設定と同じ
+			/// </summary>
+			TheSame = 7,
+			ScalingStatic = 8,
+			// 流れるテロップは既存の値の別名です（保存文字列は従来どおり）。
+			StreamingRightToLeft = RightToLeft,
+			StreamingLeftToRight = LeftToRight,
+			StreamingBottomToTop = BottomToTop,
+			StreamingTopToBottom = TopToBottom,
 		}
 	}
 }

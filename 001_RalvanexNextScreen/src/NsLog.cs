@@ -43,7 +43,19 @@ namespace Ralvanex.NextScreen
             /// <summary>
             /// 警告
             /// </summary>
-            Warring
+            Warring,
+            /// <summary>
+            /// イベント
+            /// </summary>
+            Event,
+            /// <summary>
+            /// 通常
+            /// </summary>
+            Normal,
+            /// <summary>
+            /// 警報
+            /// </summary>
+            Alert
         }
 
         #endregion
@@ -384,6 +396,9 @@ namespace Ralvanex.NextScreen
                 case Types.Warring: ret = "警告"; break;
                 case Types.Information: ret = "情報"; break;
                 case Types.Notice: ret = "注意"; break;
+                case Types.Event: ret = "イベント"; break;
+                case Types.Normal: ret = "通常"; break;
+                case Types.Alert: ret = "警報"; break;
             }
             return ret;
         }

@@ -115,5 +115,52 @@ namespace Ralvanex.NextScreen
 		
 			return result;
 		}
+
+		/// <summary>
+		/// テロップの文字列を1行で描画したとき、縦横ともに32,768ピクセル以内に収まるかを調べる
+		/// </summary>
+		/// <param name="text">テロップの文字列</param>
+		/// <param name="font">描画に使うフォント</param>
+		/// <param name="maxLength">収まる先頭からの文字数</param>
+		/// <returns>すべての文字が収まればtrue</returns>
+		public static bool CheckTextMaxLength(string text, System.Drawing.Font font, out long maxLength)
+		{
+			const float limit = 32768f;
+			string line = text.Replace("\r", "").Replace("\n", "");
+			using(System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(1, 1))
+			using(System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(bmp))
+			{
+				System.Drawing.StringFormat format = System.Drawing.StringFormat.GenericTypographic;
+				format.FormatFlags |= System.Drawing.StringFormatFlags.NoWrap;
+				// 先頭n文字が収まるかどうか
+				System.Func<int, bool> fits = delegate(int n)
+				{
+					System.Drawing.SizeF size = g.MeasureString(line.Substring(0, n), font, System.Drawing.PointF.Empty, format);
+					return size.Width <= limit && size.Height <= limit;
+				};
+				if(fits(line.Length))
+				{
+					maxLength = text.Length;
+					return true;
+				}
+				// 収まる最大の文字数を二分探索で求める
+				int ok = 0;
+				int ng = line.Length;
+				while(ng - ok > 1)
+				{
+					int mid = (ok + ng) / 2;
+					if(fits(mid))
+					{
+						ok = mid;
+					}
+					else
+					{
+						ng = mid;
+					}
+				}
+				maxLength = ok;
+				return false;
+			}
+		}
 	}
 }

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using System.IO;
 
-using NsLib;
 
 namespace Ralvanex.NextScreen.NextScreenAuthor
 {

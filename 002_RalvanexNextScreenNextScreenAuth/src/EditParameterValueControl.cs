@@ -178,16 +178,13 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
 
 			if(string.Compare(menu.Name, "menuItemValue_blank", true)==0){ // 空白
 				textBox_Value.Focus();
-				SendKeys.Send("{BS}");
+				textBox_Value.SelectedText = string.Empty;
 			}else if(string.Compare(menu.Name, "menuItemValue_color", true)==0){ // 色ダイアログ
 				ShowColorPicker();
 			}else{
-				// Keystrokes go to the focused control, so the text box must have focus before
-				// sending.
+				// The menu text replaces the selection, as if it were typed.
 				textBox_Value.Focus();
-				// SendKeys gives + ^ % ~ { } ( ) special meaning, so menu texts must avoid them to
-				// be typed as they read.
-				SendKeys.Send(menu.Text);
+				textBox_Value.SelectedText = menu.Text;
 			}
 		}
 
@@ -209,7 +206,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
 					+ c.G.ToString("X2")
 					+ c.B.ToString("X2");
 				textBox_Value.Focus();
-				SendKeys.Send(s);
+				textBox_Value.SelectedText = s;
 			}
 		}
 

@@ -636,7 +636,9 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 				string fileName   = finfo.Name;
 
 				//選択した画像がdataフォルダになければコピーする
-				if(finfo.DirectoryName != dir){
+				if(finfo.DirectoryName != Path.GetFullPath(dir)){
+					// 設定の保存より前でも、コピー先のフォルダを用意する
+					Directory.CreateDirectory(dir);
 					//ファイルを別のフォルダに移動する場合は同じ名前のファイルが存在したら確認アラートを出す
 					if(File.Exists(dir + "\\" + fileName)){
 						string title   = "確認";

@@ -1016,16 +1016,16 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
             switch (this.tmpTLO.transInType)
             {
                 case "fade":
-                    transInType = Ralvanex.NextScreen.NsDrawImage.TransInTypes.Fade;
+                    transInType = Ralvanex.NextScreen.NsDrawImage.TransInTypes.fade;
                     break;
                 case "blindUp":
-                    transInType = Ralvanex.NextScreen.NsDrawImage.TransInTypes.BlindUp;
+                    transInType = Ralvanex.NextScreen.NsDrawImage.TransInTypes.blindUp;
                     break;
                 case "blindDown":
-                    transInType = Ralvanex.NextScreen.NsDrawImage.TransInTypes.BlindDown;
+                    transInType = Ralvanex.NextScreen.NsDrawImage.TransInTypes.blindDown;
                     break;
                 case "coverLeftToRight":
-                    transInType = Ralvanex.NextScreen.NsDrawImage.TransInTypes.CoverLeftToRight;
+                    transInType = Ralvanex.NextScreen.NsDrawImage.TransInTypes.coverLeftToRight;
                     break;
                 // "coverUpToDown" (combo index 5) also lands here, so it previews as no
                 // transition.
@@ -1037,16 +1037,16 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
             switch (this.tmpTLO.transOutType)
             {
                 case "fade":
-                    transOutType = Ralvanex.NextScreen.NsDrawImage.TransOutTypes.Fade;
+                    transOutType = Ralvanex.NextScreen.NsDrawImage.TransOutTypes.fade;
                     break;
                 case "blindUp":
-                    transOutType = Ralvanex.NextScreen.NsDrawImage.TransOutTypes.BlindUp;
+                    transOutType = Ralvanex.NextScreen.NsDrawImage.TransOutTypes.blindUp;
                     break;
                 case "blindDown":
-                    transOutType = Ralvanex.NextScreen.NsDrawImage.TransOutTypes.BlindDown;
+                    transOutType = Ralvanex.NextScreen.NsDrawImage.TransOutTypes.blindDown;
                     break;
                 case "coverLeftToRight":
-                    transOutType = Ralvanex.NextScreen.NsDrawImage.TransOutTypes.CoverLeftToRight;
+                    transOutType = Ralvanex.NextScreen.NsDrawImage.TransOutTypes.coverLeftToRight;
                     break;
                 default:
                     transOutType = (Ralvanex.NextScreen.NsDrawImage.TransOutTypes)9999;

@@ -11,7 +11,11 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
         {
             Upload, 
             Assign, 
-            AssignOlny
+            AssignOlny,
+            // チャネルの設定（-scdmode）：アップロード先の割り当て
+            MelnotixUploader = Assign,
+            // オールインワン構成（Viewerと同じPC）：割り当てのみ
+            MelnotixAllInOneUploader = AssignOlny
         }
 
         private UploaderTypes _uploaderType = UploaderTypes.Upload;
@@ -53,7 +57,11 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
             string path = GetFdUploadManagerPath();
 
             if (string.IsNullOrEmpty(path))
+            {
+                // 見えないダイアログが残らないよう閉じる
+                Close();
                 return;
+            }
 
             string hexHandle = GetWindowHandleHexString(Handle);
 
@@ -94,7 +102,11 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
             string path = GetFdUploadManagerPath();
 
             if (string.IsNullOrEmpty(path))
+            {
+                // 見えないダイアログが残らないよう閉じる
+                Close();
                 return;
+            }
 
             string hexHandle = GetWindowHandleHexString(Handle);
 

@@ -14,7 +14,7 @@ using System.Xml.Schema;
 using System.IO;
 using Ralvanex.NextScreen.NextScreenAuthor.Properties;
 using Ralvanex.NextScreen;
-using Ralvanex.NextScreen.NextScreenDefine;
+using static Ralvanex.NextScreen.NextScreenDefine;
 using System.Threading;
 
 namespace Ralvanex.NextScreen.NextScreenAuthor
@@ -1324,6 +1324,8 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 		{
 			if( !SetWindowTitle() )
 			{
+				// Mono は Load の後でメニューを設定するので、閉じたウィンドウに設定しないよう外しておく
+				this.Menu = null;
 				QuitApp();
 				return;
 			}
@@ -1516,7 +1518,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			string v2 = string.Format( " {0}.{1}", ver.Major, ver.Minor );
 			this.Text += v2;
 
-			CheckLicenseKey cl = new CheckLicenseKey( LicenseKey.NextScreenApp.NextScreenEditor, false );
+			CheckLicenseKey cl = new CheckLicenseKey( LicenseKey.NextScreenApp.Editor, false );
 			if( !cl.Auth )
 			{
 				return false;
@@ -2812,7 +2814,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 
 		private void menuItem_scCalendar_Popup(object sender, System.EventArgs e)
 		{
-			IDataObject data = Clipboard.GetDataObject();
+			IDataObject data = Clipboard.GetDataObject() ?? new DataObject();
 			menuItem_scPasteSchedule.Enabled = data.GetDataPresent( typeof( ChannelInfoSerializable ).FullName );
 			menuItem_scDeleteSchedule.Enabled = !scdWinHandle.IsDefaultScheduleSelected();
 		}
@@ -3273,7 +3275,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 		/// </summary>
 		private void ShowInputLisenceKey(object sender, System.EventArgs e)
 		{
-			CheckLicenseKey cl = new CheckLicenseKey( LicenseKey.NextScreenApp.NextScreenEditor);
+			CheckLicenseKey cl = new CheckLicenseKey( LicenseKey.NextScreenApp.Editor);
 
             if (!this.SetWindowTitle())
             {

@@ -488,7 +488,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			}
 
 			// Imageフォルダ＋ファイル名で出力先フォルダ
-			textBox_OutputFolder.Text = Path.Combine("image", Path.Combine("PowerPoint", folderName));
+			textBox_OutputFolder.Text = @"image\PowerPoint\" + folderName;
 
 		}
 
@@ -955,7 +955,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 					else
 					{
 						// image以外から始まっていたらimageにつける
-						text = Path.Combine("image", text);
+						text = @"image\" + text;
 					}
 				}
 

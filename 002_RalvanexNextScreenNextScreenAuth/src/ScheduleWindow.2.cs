@@ -383,7 +383,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
 
 
 		internal void PasteScheduleOnCalendar() {
-			var dataObject = Clipboard.GetDataObject();
+			var dataObject = Clipboard.GetDataObject() ?? new DataObject();
 			if (!dataObject.GetDataPresent(typeof(ChannelInfoSerializable).FullName)) {
 				return;
 			}
@@ -576,7 +576,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
 				foreach (ScheduleInfo info in scheduleInfoList) {
 					// The first schedule with the ACTIVE flag set is the one moved.
 					if ((ushort)(info.Status & Status.ACTIVE) == (ushort)Status.ACTIVE) {
-						point = new Point(info.X, info.Y);
+						point = new Point((int)info.X, (int)info.Y);
 						isFinded = true;
 						break;
 					}
@@ -675,28 +675,28 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
 				return;
 			}
 			var tab = tabControl1;
-			var moveToTabPage = tab.TabPages[destIndex];
-			tab.TabPages[destIndex] = tab.TabPages[fromIndex];
+			// TabPages への代入は Mono では同じページが2か所に置けないので、取り外して差し込む
+			var moveTabPage = tab.TabPages[fromIndex];
+			tab.TabPages.Remove(moveTabPage);
+			tab.TabPages.Insert(destIndex, moveTabPage);
 			object moveToChannel = channel[destIndex];
 			channel[destIndex] = channel[fromIndex];
 			object moveToScd = scdBackGround[destIndex];
 			scdBackGround[destIndex] = scdBackGround[fromIndex];
 			object moveToAllCh = AllChannels[destIndex];
 			allChannels[destIndex] = allChannels[fromIndex];
-			// Shifts the tabs between source and destination one place across in all four parallel
-			// lists, then places the displaced destination item next to it, keeping the lists
+			// Shifts the tabs between source and destination one place across in the three parallel
+			// lists, then places the displaced destination item next to it, keeping them
 			// aligned with the tabs.
 			if (destIndex < fromIndex) {
 				for (int i = fromIndex - 1; i > destIndex; i--) {
 					var iPlus = i + 1;
 					var iTemp = i;
-					tab.TabPages[iPlus] = tab.TabPages[iTemp];
 					channel[iPlus] = channel[iTemp];
 					scdBackGround[iPlus] = scdBackGround[iTemp];
 					allChannels[iPlus] = allChannels[iTemp];
 				}
 				var dIPlus = destIndex + 1;
-				tab.TabPages[dIPlus] = moveToTabPage;
 				channel[dIPlus] = moveToChannel;
 				scdBackGround[dIPlus] = moveToScd;
 				allChannels[dIPlus] = moveToAllCh;
@@ -704,13 +704,11 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
 				for (int i = fromIndex + 1; i < destIndex; i++) {
 					var iMinus = i - 1;
 					var iTemp = i;
-					tab.TabPages[iMinus] = tab.TabPages[iTemp];
 					channel[iMinus] = channel[iTemp];
 					scdBackGround[iMinus] = scdBackGround[iTemp];
 					allChannels[iMinus] = allChannels[iTemp];
 				}
 				var dIMinus = destIndex - 1;
-				tab.TabPages[dIMinus] = moveToTabPage;
 				channel[dIMinus] = moveToChannel;
 				scdBackGround[dIMinus] = moveToScd;
 				allChannels[dIMinus] = moveToAllCh;

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.IO.Compression;
 using System.Xml.Serialization;
-using NsLib.PlatformInvoke;
 using Ralvanex.NextScreen;
 
 namespace Ralvanex.NextScreen.NextScreenAuthor
@@ -142,7 +141,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 				ToolStripMenuItem_wCopy.Enabled = true;
 			}
 
-			IDataObject data = Clipboard.GetDataObject();
+			IDataObject data = Clipboard.GetDataObject() ?? new DataObject();
 			if (data.GetDataPresent(typeof(ChannelInfoSerializable).FullName))
 				ToolStripMenuItem_wPaste.Enabled = true;
 		}
@@ -169,7 +168,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 		/// </summary>
 		private void PasteScheduleToDayOfWeek()
 		{
-			IDataObject doj = Clipboard.GetDataObject();
+			IDataObject doj = Clipboard.GetDataObject() ?? new DataObject();
 			if (!doj.GetDataPresent(typeof(ChannelInfoSerializable).FullName))
 				return;
 
@@ -230,7 +229,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 		/// </summary>
 		private void PasteScheduleToDefault()
 		{
-			IDataObject doj = Clipboard.GetDataObject();
+			IDataObject doj = Clipboard.GetDataObject() ?? new DataObject();
 			if (!doj.GetDataPresent(typeof(ChannelInfoSerializable).FullName))
 				return;
 
@@ -280,7 +279,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 
 			ToolStripMenuItem_dCopy.Enabled = true;
 
-			IDataObject data = Clipboard.GetDataObject();
+			IDataObject data = Clipboard.GetDataObject() ?? new DataObject();
 			if (data.GetDataPresent(typeof(ChannelInfoSerializable).FullName))
 				ToolStripMenuItem_dPaste.Enabled = true;
 		}

@@ -11,7 +11,7 @@ using System.Windows.Forms;
 using System.Xml;
 using System.Security.Cryptography;
 using Ralvanex.NextScreen;
-using Ralvanex.NextScreen.NextScreenDefine;
+using static Ralvanex.NextScreen.NextScreenDefine;
 
 
 namespace Ralvanex.NextScreen.NextScreenAuthor
@@ -52,7 +52,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			// joined to the channel folder.
 			if (currentChannel.channelFilePath == "")
 			{
-				channelFile= channelDir + "\\" + currentChannel.channelFile;
+				channelFile= Path.Combine(channelDir, currentChannel.channelFile);
 			}
 			else
 			{
@@ -273,7 +273,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			#endregion
 			else
 			{
-				string file = this._channelDirectory + "\\channel.xml";
+				string file = Path.Combine(this._channelDirectory, "channel.xml");
 				// スケジュールファイルがなければ作成する
 				if (!File.Exists(file))
 				{
@@ -663,7 +663,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			}
 
 			//Pasteの設定
-			IDataObject data = Clipboard.GetDataObject();
+			IDataObject data = Clipboard.GetDataObject() ?? new DataObject();
 			// Paste is offered only when schedule data is on the clipboard and the last mouse-up
 			// point is not over an existing slot.
 			if(data.GetDataPresent(typeof(ScheduleInfo).FullName))
@@ -779,7 +779,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			{
 				s.Status = s.Status & (~ScheduleInfo.OperateStatus.Selected);
 			}
-			IDataObject data = Clipboard.GetDataObject();
+			IDataObject data = Clipboard.GetDataObject() ?? new DataObject();
 			if(!data.GetDataPresent(typeof(ScheduleInfo).FullName))
 			{
 				return;
@@ -898,7 +898,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			}
 
 			//クリップボードにデータがあればPASTE
-			IDataObject data = Clipboard.GetDataObject();
+			IDataObject data = Clipboard.GetDataObject() ?? new DataObject();
 			if(data.GetDataPresent(typeof(ScheduleInfo).FullName))
 			{
 				menuItem_Paste.Enabled = true;
@@ -966,6 +966,10 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 
 			//UNDO
 			((ChannelInfo)channel[this.tabControl1.SelectedIndex]).schedule = (ArrayList)undoInfo.PreservedObject;
+			// 保存されるチャネルデータの方も戻す
+			foreach(ChannelInfo ci in ((ChannelInfo)allChannels[this.tabControl1.SelectedIndex]).channel)
+				if(ci.info == ((ChannelInfo)channel[this.tabControl1.SelectedIndex]).info)
+					ci.schedule = ((ChannelInfo)channel[this.tabControl1.SelectedIndex]).schedule;
 
 			//UNDO情報の更新
 			undoInfo = new UndoInfo();
@@ -979,7 +983,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 		private void contextMenu_MonthCalendar_Popup(object sender, System.EventArgs e)
 		{
 			//クリップボードにデータがあればPASTE
-			IDataObject data = Clipboard.GetDataObject();
+			IDataObject data = Clipboard.GetDataObject() ?? new DataObject();
 			if(data.GetDataPresent(typeof(ChannelInfoSerializable).FullName))
 			{
 				menuItem_mcPaste.Enabled = true;

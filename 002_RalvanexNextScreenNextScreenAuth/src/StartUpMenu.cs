@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 using System.ComponentModel;
 using System.Windows.Forms;
 
-using Ralvanex.NextScreen.NextScreenDefine;
+using static Ralvanex.NextScreen.NextScreenDefine;
 
 namespace Ralvanex.NextScreen.NextScreenAuthor
 {
@@ -15,6 +15,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 		private System.Windows.Forms.LinkLabel linkLabelStage;
 		private System.Windows.Forms.LinkLabel linkLabelSchedule;
 		private System.Windows.Forms.LinkLabel linkLabelConfig;
+		private System.Windows.Forms.LinkLabel linkLabelEmgTelop;
 		private System.Windows.Forms.Label label_Edition;
 		private System.Windows.Forms.LinkLabel linkLabel_SelectDataFolder;
 		private LinkLabel linkLabelQuit;
@@ -48,6 +49,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			this.linkLabelSchedule = new System.Windows.Forms.LinkLabel();
 			this.linkLabelQuit = new System.Windows.Forms.LinkLabel();
 			this.linkLabelConfig = new System.Windows.Forms.LinkLabel();
+			this.linkLabelEmgTelop = new System.Windows.Forms.LinkLabel();
 			this.label_Edition = new System.Windows.Forms.Label();
 			this.linkLabel_SelectDataFolder = new System.Windows.Forms.LinkLabel();
 			this.SuspendLayout();
@@ -119,6 +121,22 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			this.linkLabelConfig.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
 			this.linkLabelConfig.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.linkLabelConfig_LinkClicked);
 			// 
+			// linkLabelEmgTelop
+			//
+			this.linkLabelEmgTelop.BackColor = System.Drawing.Color.Transparent;
+			this.linkLabelEmgTelop.Font = new System.Drawing.Font("MS UI Gothic", 10F,System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(128)));
+			this.linkLabelEmgTelop.ForeColor = System.Drawing.Color.White;
+			this.linkLabelEmgTelop.LinkBehavior = System.Windows.Forms.LinkBehavior.HoverUnderline;
+			this.linkLabelEmgTelop.LinkColor = System.Drawing.Color.White;
+			this.linkLabelEmgTelop.Location = new System.Drawing.Point(24, 217);
+			this.linkLabelEmgTelop.Name = "linkLabelEmgTelop";
+			this.linkLabelEmgTelop.Size = new System.Drawing.Size(200, 16);
+			this.linkLabelEmgTelop.TabIndex = 4;
+			this.linkLabelEmgTelop.TabStop = true;
+			this.linkLabelEmgTelop.Text = "緊急告知テロップの設定";
+			this.linkLabelEmgTelop.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+			this.linkLabelEmgTelop.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.linkLabelEmgTelop_LinkClicked);
+			// 
 			// label_Edition
 			//
 			this.label_Edition.Anchor = ((System.Windows.Forms.AnchorStyles)( System.Windows.Forms.AnchorStyles.Top|System.Windows.Forms.AnchorStyles.Right));
@@ -157,6 +175,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			this.Controls.Add(this.linkLabel_SelectDataFolder);
 			this.Controls.Add(this.label_Edition);
 			this.Controls.Add(this.linkLabelConfig);
+			this.Controls.Add(this.linkLabelEmgTelop);
 			this.Controls.Add(this.linkLabelQuit);
 			this.Controls.Add(this.linkLabelSchedule);
 			this.Controls.Add(this.linkLabelStage);

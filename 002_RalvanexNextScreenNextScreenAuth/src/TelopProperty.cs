@@ -995,7 +995,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
             Direction.Directions[] drs = (Direction.Directions[])Enum.GetValues(typeof(Direction.Directions));
             Direction selectedItem = null;
             foreach (Direction.Directions dr in drs) {
-                if (dr == Direction.Directions.ScalingStatic) { continue; }
+                if (dr == Direction.Directions.ScalingStatic || dlst.Exists(x => x.DirectionType == dr)) { continue; }
 
                 Direction d = new Direction(dr);
                 dlst.Add(d);

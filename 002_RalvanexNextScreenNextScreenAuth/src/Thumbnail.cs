@@ -21,6 +21,8 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
 		private Config _config;
 		private bool _force;
 		private bool _recursive;
+		// 起動した作成プロセス（Mono では名前で探せないため、起動したものを覚えておく）
+		private static List<Process> _startedProcesses = new List<Process>();
 
 		////////////////////////////
 		//Property
@@ -101,7 +103,8 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
 					// survive; "-r" and "-f" are added only when set.
 					arg = string.Format(@"-t ""{0}""{1}{2}", verCmdPath, recursive, force);
 					startInfo = new ProcessStartInfo(cmd, arg);
-					Process.Start(startInfo);
+					Process started = Process.Start(startInfo);
+					lock (_startedProcesses) { _startedProcesses.Add(started); }
 				}
 			}
 			catch { }
@@ -127,6 +130,10 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
 		///<summary>サムネイル作成プロセスが実行中かを判定する</summary>
 		public static bool IsProcessAlive() {
 			try {
+				lock (_startedProcesses) {
+					_startedProcesses.RemoveAll(p => p == null || p.HasExited);
+					if (_startedProcesses.Count > 0) { return true; }
+				}
 				Process[] pss = Process.GetProcessesByName(Path.GetFileNameWithoutExtension(CREATE_THUMBS_NAME));
 				if (pss.Length < 1) { return false; }
 				string rightPath = Path.Combine(Application.StartupPath, CREATE_THUMBS_NAME);

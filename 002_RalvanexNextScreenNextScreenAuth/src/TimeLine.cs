@@ -10,10 +10,8 @@ using System.Text;
 using System.Windows.Forms;
 
 using Ralvanex.Component.MultiSelectTreeView;
-using Ralvanex.Frame.Base;
-using Ralvanex.NextScreen.NextScreenDefine;
-using Fnppt;
-using Ralvanex.NextScreen.Direction;
+using static Ralvanex.NextScreen.NextScreenDefine;
+using static Ralvanex.NextScreen.Direction;
 using Ralvanex.NextScreen.NextScreenAuthor.Properties;
 
 #endregion
@@ -2922,7 +2920,8 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
                 clipboardList.Add(tlObj.GetContentObject().CopyBaseObject());
             }
 
-            Clipboard.SetDataObject(clipboardList);
+            // DataObject に包むと型名が形式として登録される（Mono は包まないと独自の型を置かない）
+            Clipboard.SetDataObject(new DataObject(clipboardList));
         }
 
         private List<TimeLineObject> GetSelectedTimeLineObjectList() {

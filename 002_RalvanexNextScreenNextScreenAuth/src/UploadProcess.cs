@@ -6,7 +6,7 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using Ralvanex.NextScreen;
-using Ralvanex.NextScreen.NextScreenDefine;
+using static Ralvanex.NextScreen.NextScreenDefine;
 
 namespace Ralvanex.NextScreen.NextScreenAuthor
 {

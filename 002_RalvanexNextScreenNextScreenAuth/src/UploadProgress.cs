@@ -114,6 +114,8 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
       // Windows フォーム デザイナ サポートに必要です。
       //
       InitializeComponent();
+      // ウィンドウマネージャのない X では Activated が来ないので、表示されたときにも開始する（開始は一度だけ）
+      this.Shown += new System.EventHandler(this.UploadProgress_Activated);
 
       prog = 0.0;
     }
@@ -294,8 +296,10 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
       {
         ((ScheduleWindow)((UploadProcess)this.Owner).Owner).Enabled = true;
         ((ScheduleWindow)((UploadProcess)this.Owner).Owner).Activate();
-        ((UploadProcess)this.Owner).Close();
+        // 上に開いている進捗画面を先に閉じる（Mono では無効の親画面は閉じられない）
+        UploadProcess parent = (UploadProcess)this.Owner;
         Close();
+        parent.Close();
       }
       else
       {
@@ -518,8 +522,8 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
             }
             else
             {
-              DoCloseParentForm();
               DoCloseForm();
+              DoCloseParentForm();
               return;
             }
           }
@@ -2014,7 +2018,8 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
       {
         string currentFile = Path.GetFileName(fileName.sourceFile);
         string sourceFile = Path.Combine(sourceDir, fileName.sourceFile);
-        string desttFile = Path.Combine(destDir, fileName.destinationFile);
+        // 共有フォルダのパスを正規化しておく（Mono では \\server\share と / が混ざると GetDirectoryName の結果が使えない）
+        string desttFile = Path.GetFullPath(Path.Combine(destDir, fileName.destinationFile));
 
         SetTextOfLabelInfo2(currentFile);
         DoRefreshOfLabelInfo2();
@@ -2320,8 +2325,8 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
 
       ((ScheduleWindow)((UploadProcess)this.Owner).Owner).SetEnabled(true);
       ((ScheduleWindow)((UploadProcess)this.Owner).Owner).DoActivate();
-      ((UploadProcess)this.Owner).DoClose();
       DoCloseForm(); // 進捗フォームを閉じる
+      ((UploadProcess)this.Owner).DoClose();
     }
 
     // アップロードがキャンセルされた時の後処理

@@ -45,7 +45,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
         /// <summary>
         /// Holds an Info instance. The casts throughout this class assume that type.
         /// </summary>
-        public object info;						//<schedule>要素から得られた第1数
+        public Info info;						//<schedule>要素から得られた第1数
         public PictureBox pictBox;				//表示用数
         public Label label;						//表示用数
         public Panel headerPanel;				//　　〃　　
@@ -56,6 +56,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
         public float scdX;						//<schedule>の表示領域を設定するための数値
         public float scdWidth;					// 　　〃　
         public float scdOffsetY;				//　　〃　
+        public int removingDuration;			//この日数より前の日付のスケジュールは読み込まない(0以下は100日)
         //日付タイプにてチャンネルを比較する
         public int CompareTo(object obj)
         {
@@ -189,7 +190,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
                     {
                         centTime = DateTime.Parse(datestr);
                         dt = System.DateTime.Now;
-                        ts = new TimeSpan(100, 0, 0, 0,0);
+                        ts = new TimeSpan(removingDuration > 0 ? removingDuration : 100, 0, 0, 0,0);
 
                         if(dt-ts > centTime)
                         {

@@ -6,124 +6,12 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 	/// <summary>
 	/// XmlDocumentから登録されているコンテンツ情報を読みこみます。
 	/// </summary>
-	public class ContentObject
+	public class ContentObject : ContentObjectBase
 	{
-        /// <summary>
-        /// オブジェクトURI
-        /// </summary>
-		public string uri;
-
-        /// <summary>
-        /// ScreenID
-        /// </summary>
-		public string screenID;
-
-        /// <summary>
-        /// メディアタイプ
-        /// </summary>
-		public string mediaType;
-
         /// <summary>
         /// ファイル名
         /// </summary>
 		public string fileName;
-
-        /// <summary>
-        /// 開始トリガー
-        /// </summary>
-		public string transInType;
-
-        /// <summary>
-        /// 終了トリガー 
-        /// </summary>
-		public string transOutType;
-
-        /// <summary>
-        /// 開始トリガー経過時間
-        /// </summary>
-		public double transInTime;
-
-        /// <summary>
-        /// 終了トリガー経過時間
-        /// </summary>
-		public double transOutTime;
-
-        /// <summary>
-        /// オブジェクトの表示時間
-        /// </summary>
-		public double showTime;
-
-        /// <summary>
-        /// オブジェクトのX方向オフセット
-        /// </summary>
-		public int offsetX;
-
-        /// <summary>
-        /// オブジェクトのY方向オフセット
-        /// </summary>
-		public int offsetY;
-
-        /// <summary>
-        /// 動画オブジェクト再生判定フラグ
-        /// </summary>
-		public bool detectPlaying;
-
-        /// <summary>
-        /// テロップ電掲再生方向
-        /// </summary>
-		public Direction.Directions playingDirection;
-
-
-        /// <summary>
-        /// フォントサイズ
-        /// </summary>
-		public float fontsize;
-
-        /// <summary>
-        /// テロップ文字（前景）色
-        /// </summary>
-		public string fgcolor;
-
-        /// <summary>
-        /// テロップ文字（背景）色
-        /// </summary>
-		public string bgcolor;
-
-        /// <summary>
-        /// 文字の背景透過フラグ
-        /// </summary>
-		public bool transparent;
-		public string image;
-
-        /// <summary>
-        /// 1文字描画する間隔[ミリ秒]
-        /// </summary>
-		public int wait;
-
-        /// <summary>
-        /// 一度に描画する幅[ピクセル]。
-        /// </summary>
-		public int step;
-
-        /// <summary>
-        /// 文字スタイル
-        /// </summary>
-		public string fontname;
-
-        /// <summary>
-        /// 文字スタイル用フラグ
-        /// </summary>
-		public bool bold;
-
-        /// <summary>
-        /// 文字スタイル用フラグ
-        /// </summary>
-		public bool italic;
-
-        /// <summary>
-        /// テロップ描画アンチエイリアスフラグ
-        /// </summary>
-		public bool antialias;
 
 		// 以下はstage.xml読みこみ用
 		private XPathNavigator nav;
@@ -138,24 +26,14 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 		/// </summary>
 		public ContentObject()
 		{
-			this.transInType = "";
-			this.transOutType = "";
-			this.transInTime = 0.0;
-			this.transOutTime = 0.0;
-			this.showTime = 10.0;
-			this.fontsize = 32;
-			this.fgcolor = "#FFFFFF";
-			this.bgcolor = "#000000";
-			this.transparent = false;
-			this.image = string.Empty;
-			// Constructor defaults (wait 16, showTime 10) differ from the values MoveToNext uses
-			// for missing attributes (wait 17, showTime 5).
-			this.wait = 16;
-			this.step = 2;
-			this.fontname = "MS UI Gothic";
-			this.bold = false;
-			this.italic = false;
-			this.antialias = true;
+		}
+
+		/// <summary>
+		/// 保存される値（クリップボードから取り出したものなど）から作ります。
+		/// </summary>
+		public ContentObject(ContentObjectBase src)
+		{
+			src.CopyBaseTo(this);
 		}
 
 		/// <summary>
@@ -328,6 +206,32 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 						// Unlike TelopObject, a missing direction resets to Undefined, so no value
 						// carries over between objects.
 						this.playingDirection = Direction.Directions.Undefined;
+					}
+
+					// SaveStage が書く残りの属性。無いときは既定値に戻す（このオブジェクトは使い回される）。
+					preload = 0 == string.Compare(nav.GetAttribute("Preload", ""), "true", true);
+					string _zoomFactor = nav.GetAttribute("ZoomFactor", "");
+					zoomFactor = _zoomFactor == "" ? 1.0 : double.Parse(_zoomFactor);
+					waitAuto = 0 == string.Compare(nav.GetAttribute("WaitAuto", ""), "true", true);
+					string _playingDuration = nav.GetAttribute("playingDuration", "");
+					playingDuration = _playingDuration == "" ? 0.0 : double.Parse(_playingDuration);
+					string _left = nav.GetAttribute("left", "");
+					left = _left == "" ? 0 : int.Parse(_left);
+					string _top = nav.GetAttribute("top", "");
+					top = _top == "" ? 0 : int.Parse(_top);
+					parameters = null;
+					XPathNavigator p = nav.Clone();
+					if (p.MoveToFirstChild())
+					{
+						do
+						{
+							if (p.Name == "Param")
+							{
+								if (parameters == null)
+									parameters = new MediaParameters();
+								parameters.Add(new Parameter(p.GetAttribute("Name", ""), p.GetAttribute("Value", "")));
+							}
+						} while (p.MoveToNext());
 					}
 
 

@@ -8,6 +8,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
         Normal=0,
         Week=1,
         Month=2,
-        Year=3
+        Year=3,
+        Day=4
     }
 }

@@ -18,6 +18,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
         public enum OperateStatus : ushort
         {
             None = 0,
+            Normal = None,
             Selected = 1,
             SizeU = 2,
             SizeL = 4,

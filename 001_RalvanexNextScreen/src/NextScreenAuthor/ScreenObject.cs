@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Xml;
 using System.Xml.XPath;
 
@@ -6,25 +7,8 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 	/// <summary>
 	/// ScreenObject の概要の説明です。
 	/// </summary>
-	public class ScreenObject
+	public class ScreenObject : ScreenObjectBase
 	{
-		/// <summary>
-		/// 位置
-		/// </summary>
-		private int x;
-		private int y;
-
-		/// <summary>
-		/// サイズ
-		/// </summary>
-		private int width;
-		private int height;
-
-		/// <summary>
-		/// 重なり
-		/// </summary>
-		private int z;
-
 		/// <summary>
 		/// 拡大率が考慮された値(ユーザーの可視範囲がx=0, y=0, width=1.0, height-1.0のとき(i.e. 等倍))
 		/// </summary>
@@ -51,36 +35,6 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 		/// </summary>
 		public bool selected = false;
 
-		/// <summary>
-		/// 文字色
-		/// </summary>
-		private string foreColor;
-
-		/// <summary>
-		/// 背景色
-		/// </summary>
-		private string backColor;
-
-		/// <summary>
-		/// スクリーンの種類
-		/// </summary>
-		public string screenType;
-
-		/// <summary>
-		/// スクリーンの識別子
-		/// </summary>
-		public string screenID;
-
-		/// <summary>
-		/// スクリーンの名前
-		/// </summary>
-		public string name;
-
-		/// <summary>
-		///  スクリーンの更新不可フラグ(更新できない場合はtrue)
-		/// </summary>
-		public bool lockScreen;
-
 		// 以下はstage.xml読みこみ用
 		private XPathNavigator nav;
 		/// <summary>
@@ -96,6 +50,15 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			this.doDrag = false;
 			this.backColor = "#000000";
 			this.foreColor = "#FFFFFF";
+		}
+
+		/// <summary>
+		/// 保存される値（クリップボードから取り出したものなど）からスクリーンを作ります。拡大率は 1.0 です。
+		/// </summary>
+		public ScreenObject(ScreenObjectBase src) : this()
+		{
+			src.CopyBaseTo(this);
+			this.Rait = this.rait;
 		}
 
 		/// <summary>
@@ -198,6 +161,16 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
                     // Only a case-insensitive "true" locks the screen; anything else, including a
                     // missing attribute, leaves it unlocked.
                     this.lockScreen = 0 == string.Compare(nav.GetAttribute("lockScreen", ""), "true", true) ? true : false;
+                    // 拡張スクリーン（type="Extended"）は subType で判別し、TVスクリーンは "tv" として扱う
+                    this.screenSubType = nav.GetAttribute("subType", "");
+                    if (string.Compare(this.screenType, "Extended", true) == 0 && this.screenSubType == "FdTvScreen")
+                        this.screenType = "tv";
+                    this.graphicsType = GetGraphicsType(nav.GetAttribute("GraphicsType", ""));
+                    this.moviePlayer = GetPlayerType(nav.GetAttribute("MoviePlayer", ""));
+                    this.flashPlayer = GetPlayerType(nav.GetAttribute("FlashPlayer", ""));
+                    this.webBrowser = GetPlayerType(nav.GetAttribute("WebBrowser", ""));
+                    this.parameters = nav.GetAttribute("Params", "");
+                    this.ReadEvents();
 
                     found = true;
                     this.nextFlag = nav.MoveToNext();
@@ -231,15 +204,11 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 		public ScreenObject ShallowCopy()
 		{
 			// Copies the navigator reference and nextFlag too, so the copy and the original share
-			// one read position in the XML.
+			// one read position in the XML. Event lists are cloned, so the copy can be compared
+			// with the original later.
 			ScreenObject sobj = new ScreenObject();
-			sobj.screenID = this.screenID;
-			sobj.screenType = this.screenType;
-			sobj.backColor = this.backColor;
+			this.CopyBaseTo(sobj);
 			sobj.doDrag = this.doDrag;
-			sobj.foreColor = this.foreColor;
-			sobj.height = this.height;
-			sobj.name = this.name;
 			sobj.nav = this.nav;
 			sobj.nextFlag = this.nextFlag;
 			sobj.rait = this.rait;
@@ -248,13 +217,103 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			sobj.vWidth = this.vWidth;
 			sobj.vX = this.vX;
 			sobj.vY = this.vY;
-			sobj.width = this.width;
-			sobj.x = this.x;
-			sobj.y = this.y;
-			sobj.z = this.z;
-			sobj.lockScreen = this.lockScreen;
 			return sobj;
 		}
+
+		#region イベント
+
+		/// <summary>
+		/// 読み込み中のステージファイルの &lt;event&gt; から、このスクリーンの終了時動作と送受信イベントを読み込みます。
+		/// </summary>
+		private void ReadEvents()
+		{
+			this.contentFinishedBehavior = ContentBehaviors.Stop;
+			this.raiseEventList = new List<ScreenEvent>();
+			this.waitEventList = new List<ScreenEvent>();
+			XPathNavigator root = this.nav.Clone();
+			root.MoveToRoot();
+			XPathNodeIterator it = root.Select("/NextScreen/stage/event/screen");
+			while (it.MoveNext())
+			{
+				XPathNavigator n = it.Current.Clone();
+				if (n.GetAttribute("id", "") != this.screenID)
+					continue;
+				this.contentFinishedBehavior = GetContentBehavior(n.GetAttribute("onFinished", ""));
+				if (!n.MoveToFirstChild())
+					continue;
+				do
+				{
+					ScreenEvent ev = ScreenEvent.ReadFromXML(n);
+					if (ev == null)
+						continue;
+					if (string.IsNullOrEmpty(ev.ScreenID))
+						this.raiseEventList.Add(ev);
+					else
+						this.waitEventList.Add(ev);
+				} while (n.MoveToNext());
+			}
+		}
+
+		/// <summary>
+		/// 指定された種類の送信イベント
+		/// </summary>
+		public List<ScreenEvent> getRaiseEvent(ScreenEvent.EventTypes eventType)
+		{
+			return this.raiseEventList.FindAll(ev => ev.EventType == eventType);
+		}
+
+		/// <summary>
+		/// 指定された送信元からの受信イベント
+		/// </summary>
+		public List<ScreenEvent> getWaitEvent(string senderId)
+		{
+			return this.waitEventList.FindAll(ev => ev.ScreenID == senderId);
+		}
+
+		/// <summary>
+		/// 送信元IDを付けた複製を受信イベントに加えます。同じ種類・送信元のものがあれば加えません。
+		/// </summary>
+		public void InsertWaitEvent(ScreenEvent ev, string senderId)
+		{
+			ScreenEvent w = ev.Clone();
+			w.ScreenID = senderId;
+			if (this.waitEventList.Exists(x => x.IsMatch(w)))
+				return;
+			this.waitEventList.Add(w);
+		}
+
+		public void RemoveWaitEvent(ScreenEvent ev, string senderId)
+		{
+			this.waitEventList.RemoveAll(x => x.ScreenID == senderId && x.EventType == ev.EventType && x.Direction == ev.Direction);
+		}
+
+		public void RemoveWaitEvent(List<ScreenEvent> evs, string senderId)
+		{
+			foreach (ScreenEvent ev in evs)
+				this.RemoveWaitEvent(ev, senderId);
+		}
+
+		/// <summary>
+		/// 送受信イベントが順に同じなら true
+		/// </summary>
+		public bool IsMatchScreenEvent(ScreenObject other)
+		{
+			return IsMatchList(this.raiseEventList, other.raiseEventList) && IsMatchList(this.waitEventList, other.waitEventList);
+		}
+
+		private static bool IsMatchList(List<ScreenEvent> a, List<ScreenEvent> b)
+		{
+			if (a.Count != b.Count)
+				return false;
+			for (int i = 0; i < a.Count; i++)
+			{
+				if (!a[i].IsMatch(b[i]))
+					return false;
+			}
+			return true;
+		}
+
+		#endregion
 
 		#region 拡大率を考慮した値の設定
 

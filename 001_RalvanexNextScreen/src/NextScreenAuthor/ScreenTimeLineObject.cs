@@ -24,6 +24,11 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 
 		public bool IsMouseEnter = false;
 
+		/// <summary>
+		/// このプレートのスクリーン
+		/// </summary>
+		public ScreenObject parentScreenObject;
+
 		public ScreenTimeLineObject()
 		{
 			this.tlo = new List<TimeLineObject>();
@@ -44,6 +49,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			stlo.screenType = this.screenType;
 			stlo.z = this.z;
 			stlo.selected = this.selected;
+			stlo.parentScreenObject = this.parentScreenObject;
 
 			// Each timeline object is copied, so adding or removing items in the copy leaves the
 			// original list untouched.

@@ -342,6 +342,8 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			}
 
 			// get stage info 
+			StageTypes stageTypeTemp;
+			this.StageType		= Enum.TryParse(nav.GetAttribute("type", ""), out stageTypeTemp) ? stageTypeTemp : StageTypes.Normal;
 			this.BgColor		= nav.GetAttribute("bgcolor", "");
 			this.BgImage		= nav.GetAttribute("bgimage", "");
 			// int.Parse throws when width or height is missing or not a number, and that exception

@@ -81,6 +81,22 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 		/// テロップの動作方向
 		/// </summary>
 		public Direction.Directions playingDirections;
+
+        /// <summary>
+        /// 描画間隔の自動調整(1/60秒)
+        /// </summary>
+		public bool waitAuto;
+
+        /// <summary>
+        /// 静止テロップの表示時間[秒] (-1は無制限)
+        /// </summary>
+		public double playingDuration;
+
+        /// <summary>
+        /// 文字の位置
+        /// </summary>
+		public int left;
+		public int top;
         
         /// <summary>
         /// インスタンスを作成します。

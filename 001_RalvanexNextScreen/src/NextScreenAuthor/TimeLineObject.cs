@@ -70,9 +70,76 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
         // アンチエイリアス設定フラグ
 		public bool antialias;
 
+        // テロップの描画間隔の自動調整(1/60秒)
+		public bool waitAuto;
+        // 動画・Webのプリロード
+		public bool preload;
+        // Webの拡大率
+		public double zoomFactor = 1.0;
+        // 静止テロップの表示時間[秒] (-1は無制限、流れるテロップは0)
+		public double playingDuration;
+        // テロップ文字の位置
+		public int left;
+		public int top;
+        // プレーヤー用パラメーター（無ければnull）
+		public MediaParameters parameters;
+
+		/// <summary>
+		/// 計算した再生時間[秒]。未計算は -1
+		/// </summary>
+		public double CalculatedDuration = -1;
+
 		public TimeLineObject()
 		{
 			this.selected = false;
+		}
+
+		/// <summary>
+		/// 保存される値を ContentObject にして返します（fileName は uri になります）。
+		/// </summary>
+		public ContentObject GetContentObject()
+		{
+			ContentObject c = new ContentObject();
+			c.uri = this.fileName;
+			c.screenID = this.screenID;
+			c.mediaType = this.mediaType;
+			c.transInType = this.transInType;
+			c.transOutType = this.transOutType;
+			c.transInTime = this.transInTime;
+			c.transOutTime = this.transOutTime;
+			c.showTime = this.showTime;
+			c.offsetX = this.offsetX;
+			c.offsetY = this.offsetY;
+			c.detectPlaying = this.detectPlaying;
+			c.playingDirection = this.playingDirection;
+			c.fontsize = this.fontsize;
+			c.fgcolor = this.fgcolor;
+			c.bgcolor = this.bgcolor;
+			c.transparent = this.transparent;
+			c.image = this.image;
+			c.wait = this.wait;
+			c.step = this.step;
+			c.fontname = this.fontname;
+			c.bold = this.bold;
+			c.italic = this.italic;
+			c.antialias = this.antialias;
+			c.waitAuto = this.waitAuto;
+			c.preload = this.preload;
+			c.zoomFactor = this.zoomFactor;
+			c.playingDuration = this.playingDuration;
+			c.left = this.left;
+			c.top = this.top;
+			c.parameters = CopyParameters(this.parameters);
+			return c;
+		}
+
+		private static MediaParameters CopyParameters(MediaParameters src)
+		{
+			if (src == null)
+				return null;
+			MediaParameters p = new MediaParameters();
+			src.CopyTo(p);
+			return p;
 		}
 
 		/// <summary>
@@ -125,6 +192,14 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			tlo.offsetX = this.offsetX;
 			tlo.offsetY = this.offsetY;
 			tlo.playingDirection = this.playingDirection;
+			tlo.waitAuto = this.waitAuto;
+			tlo.preload = this.preload;
+			tlo.zoomFactor = this.zoomFactor;
+			tlo.playingDuration = this.playingDuration;
+			tlo.left = this.left;
+			tlo.top = this.top;
+			tlo.parameters = CopyParameters(this.parameters);
+			tlo.CalculatedDuration = this.CalculatedDuration;
 
 			return tlo;
 		}

@@ -13,6 +13,8 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
             ScheduleInfo = 0,
             ChannelInfo = 1,
             None = 2,
+            ArrayListObject = ScheduleInfo,	//スケジュール(ScheduleInfo)のArrayList
+            Undefined = None,
         }
         private ObjectTypes type;		//退避するデータのタイプ
         private object preservedObject;	//退避オブジェクト

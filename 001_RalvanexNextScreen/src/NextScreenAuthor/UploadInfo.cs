@@ -29,6 +29,9 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
         // ポート
         private string port;
 
+        // 旧方式（.NET Remoting）でViewerへ通知するか
+        private bool useOldUpload;
+
 
         // 以下はApplication.xml読みこみ用
         private bool nextFlag;
@@ -45,6 +48,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
         public string Password { get { return password; } set { password = value; } }
         public string Dir { get { return dir; } set { dir = value; } }
         public string Port { get { return port; } set { port = value; } }
+        public bool UseOldUpload { get { return useOldUpload; } set { useOldUpload = value; } }
 
         public UploadInfo()
         {
@@ -171,6 +175,10 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
                         else if (nav.Name == "port")
                         {
                             port = nav.Value;
+                        }
+                        else if (nav.Name == "useoldupload")
+                        {
+                            useOldUpload = (nav.Value == "true");
                         }
                     } while (nav.MoveToNext());
 

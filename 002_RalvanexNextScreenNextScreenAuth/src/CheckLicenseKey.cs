@@ -1,0 +1,106 @@
+using System;
+using System.Windows.Forms;
+
+namespace Ralvanex.NextScreen
+{
+	/// <summary>
+	/// 保存されているライセンスキーを確認し、必要ならライセンスキーの入力ダイアログを表示するクラス
+	/// </summary>
+	public class CheckLicenseKey
+	{
+		private bool auth;
+		private NextScreenDefine.Grades grade;
+		private int exKeyAmount;
+
+		/// <summary>
+		/// ライセンスキーの入力ダイアログを必ず表示する（メニュー「ライセンスキーの入力」）
+		/// </summary>
+		public CheckLicenseKey( LicenseKey.NextScreenApp app ) : this( app, true )
+		{
+		}
+
+		/// <summary>
+		/// 保存されているキーを確認する。有効なキーがないとき、または showDialog が true のときは入力ダイアログを表示する。
+		/// </summary>
+		public CheckLicenseKey( LicenseKey.NextScreenApp app, bool showDialog )
+		{
+			LicenseKey lk;
+			auth = ReadStoredKey( app, out lk );
+			if( !auth || showDialog )
+			{
+				// 入力されたキーはダイアログが保存するので、保存されたキーを読み直す
+				InputLicenseKeyForm form = new InputLicenseKeyForm( lk, auth );
+				form.ShowDialog();
+				form.Dispose();
+				auth = ReadStoredKey( app, out lk );
+			}
+			if( auth )
+			{
+				grade = lk.Grade;
+				exKeyAmount = Math.Max( 0, lk.KeyAmount - 1 );
+			}
+		}
+
+		/// <summary>
+		/// 保存されているキーを読み込んで確認する。
+		/// </summary>
+		/// <returns>保存されているキーが有効か（試用版は期間内か）</returns>
+		internal static bool ReadStoredKey( LicenseKey.NextScreenApp app, out LicenseKey lk )
+		{
+			lk = new LicenseKey( app );
+			if( !lk.GetUserKey() )
+			{
+				return false;
+			}
+			if( lk.CheckKey( lk.Key, true ) )
+			{
+				if( lk.Trial )
+				{
+					StartTrial( lk );
+				}
+				else
+				{
+					// 製品版は登録済以外の追加キーを取り除く
+					lk.AuthKey( lk.Key );
+				}
+				return true;
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// 試用版の開始日を、まだ記録されていなければレジストリに記録する（試用期間は初めて使った日から数える）
+		/// </summary>
+		internal static void StartTrial( LicenseKey lk )
+		{
+			if( string.IsNullOrEmpty( lk.ReadFromRegistry() ) )
+			{
+				lk.WriteToRegistry();
+			}
+		}
+
+		/// <summary>
+		/// 認証に成功したか
+		/// </summary>
+		public bool Auth
+		{
+			get { return auth; }
+		}
+
+		/// <summary>
+		/// ライセンスのグレード
+		/// </summary>
+		public NextScreenDefine.Grades Grade
+		{
+			get { return grade; }
+		}
+
+		/// <summary>
+		/// 追加されたViewerのライセンス数
+		/// </summary>
+		public int ExKeyAmount
+		{
+			get { return exKeyAmount; }
+		}
+	}
+}

@@ -1,0 +1,89 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+using Ralvanex.NextScreen;
+using Ralvanex.NextScreen.NextScreenAuthor;
+
+namespace NextScreen.Tests.Editor
+{
+	/// <summary>
+	/// エディタのテストの共通準備。プログラムと同じ方法でライセンスキーを保存し、
+	/// データフォルダを新しい一時フォルダに向け、NsAuthor を起動する。
+	/// </summary>
+	public static class TestEnv
+	{
+		/// <summary>
+		/// 製品に含まれる試用キー（Standard）
+		/// </summary>
+		public const string TrialKey = "NSETR-37U7F-37U7F-37U7F-37U7F";
+
+		/// <summary>
+		/// 試用キーを LicenseKey のキーファイルに保存し、試用開始日がなければ記録する（CheckLicenseKey と同じ）
+		/// </summary>
+		public static void StoreTrialKey()
+		{
+			LicenseKey lk = new LicenseKey( LicenseKey.NextScreenApp.Editor );
+			if( !lk.CreateUserKeyFile( TrialKey ) )
+			{
+				throw new InvalidOperationException( lk.ErrorMessage );
+			}
+			if( string.IsNullOrEmpty( lk.ReadFromRegistry() ) )
+			{
+				lk.WriteToRegistry();
+			}
+		}
+
+		/// <summary>
+		/// 新しい一時フォルダをデータフォルダとして Application.xml に保存し、各フォルダを作る
+		/// </summary>
+		/// <returns>データフォルダのパス</returns>
+		public static string NewDataDir()
+		{
+			string dir = Path.Combine( Path.GetTempPath(), "nstest-" + Guid.NewGuid().ToString( "N" ) );
+			Directory.CreateDirectory( dir );
+			Config c = new Config();
+			if( !c.Create( false ) || !c.GetConfigAll() )
+			{
+				throw new InvalidOperationException( "Application.xml を読めません: " + Config.ConfigFilePath );
+			}
+			c.DataDir = dir;
+			if( !c.SaveConfigFile() || !c.CheckDataDir( true ) )
+			{
+				throw new InvalidOperationException( "データフォルダを設定できません: " + dir );
+			}
+			return dir;
+		}
+
+		/// <summary>
+		/// Main と同じ確認をしてから NsAuthor を表示し、Load が済んだフォームを返す。
+		/// ライセンスキーは先に StoreTrialKey で保存しておくこと。
+		/// </summary>
+		public static NsAuthor StartEditor()
+		{
+			Config c = new Config();
+			if( !new StartUpCheck().DoCheck( false ) || !c.Create( false ) || !c.GetConfigAll() || !( (DataDirectory)c ).CheckDataDir( true ) )
+			{
+				throw new InvalidOperationException( "初期化に失敗しました。" );
+			}
+			NsAuthor form = new NsAuthor();
+			form.Show();
+			Application.DoEvents();
+			return form;
+		}
+
+		/// <summary>
+		/// 表示中のフォームのうち、型 T の最初のものを返す（なければ null）
+		/// </summary>
+		public static T FindForm<T>() where T : Form
+		{
+			foreach( Form f in Application.OpenForms )
+			{
+				if( f is T )
+				{
+					return (T)f;
+				}
+			}
+			return null;
+		}
+	}
+}
