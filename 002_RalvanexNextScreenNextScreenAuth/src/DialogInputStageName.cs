@@ -39,6 +39,8 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 		public DialogInputStageName()
 		{
 			InitializeComponent();
+			// Mono は数値欄を上下ボタンの下まで広げ、右寄せの数字が隠れるため、数値欄をボタンの横に並べ直す
+			foreach (Control updown in new Control[] { numericUpDown_width, numericUpDown_height }) updown.Controls[1].BringToFront();
 		}
 
 		/// <summary>

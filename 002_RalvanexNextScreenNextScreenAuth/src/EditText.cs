@@ -45,6 +45,8 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 		public EditText()
 		{
 			InitializeComponent();
+			// Mono は数値欄を上下ボタンの下まで広げ、右寄せの数字が隠れるため、数値欄をボタンの横に並べ直す
+			foreach (Control updown in new Control[] { numericUpDown_wait, numericUpDown_step }) updown.Controls[1].BringToFront();
 		}
 
 		#region Windows フォーム デザイナで生成されたコード

@@ -424,6 +424,8 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			_dataFolder = dataFolder;
 
 			InitializeComponent();
+			// Mono は数値欄を上下ボタンの下まで広げ、右寄せの数字が隠れるため、数値欄をボタンの横に並べ直す
+			foreach (Control updown in new Control[] { numericUpDown_Image_Sec, numericUpDown_TransOut_Sec, numericUpDown_TransIn_Sec }) updown.Controls[1].BringToFront();
 		}
 
 		/// <summary>

@@ -110,6 +110,8 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			// Windows フォーム デザイナ サポートに必要です。
 			//
 			InitializeComponent();
+			// Mono は数値欄を上下ボタンの下まで広げ、右寄せの数字が隠れるため、数値欄をボタンの横に並べ直す
+			foreach (Control updown in new Control[] { numericUpDown_TransOut_Sec, numericUpDown_TransIn_Sec, numericUpDown_Image_Sec }) updown.Controls[1].BringToFront();
 		}
 
 		/// <summary> 

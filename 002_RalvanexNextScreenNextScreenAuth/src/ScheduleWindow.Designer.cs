@@ -174,6 +174,10 @@ private Rectangle emptyMouseRect = new Rectangle(0, 0, 0, 0);
 			// Windows フォーム デザイナ サポートに必要です。
 			//
 			InitializeComponent();
+			// Mono は日付セルを文字の行より 1px 低く取り、行制限で曜日と日付を描かないため、その制限を外す
+			var dayFormat = typeof(MonthCalendar).GetField("centered_format", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.GetValue(monthCalendar1) as StringFormat;
+			if (dayFormat != null)
+				dayFormat.FormatFlags &= ~StringFormatFlags.LineLimit;
 		}
 
 		protected override void Dispose( bool disposing ) {

@@ -75,6 +75,8 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			// Windows フォーム デザイナ サポートに必要です。
 			//
 			InitializeComponent();
+			// Mono は数値欄を上下ボタンの下まで広げ、右寄せの数字が隠れるため、数値欄をボタンの横に並べ直す
+			foreach (Control updown in new Control[] { numericUpDown_y, numericUpDown_x, numericUpDown_height, numericUpDown_width }) updown.Controls[1].BringToFront();
 
 			//保存しておく
 			defaultSize = this.Size;

@@ -144,6 +144,8 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
         /// </summary>
         public TelopProperty() {
             InitializeComponent();
+            // Mono は数値欄を上下ボタンの下まで広げ、右寄せの数字が隠れるため、数値欄をボタンの横に並べ直す
+            foreach (Control updown in new Control[] { numericUpDown_Left, numericUpDown_Top, numericUpDown_Duration, numericUpDown_Step, numericUpDown_Wait }) updown.Controls[1].BringToFront();
         }
 
 

@@ -25,6 +25,8 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
             this._screen = screen;
             // _screen is set before InitializeComponent, and TvPropertyForm_Load reads it.
             InitializeComponent();
+            // Mono は数値欄を上下ボタンの下まで広げ、右寄せの数字が隠れるため、数値欄をボタンの横に並べ直す
+            numericUpDown_ChannelNumber.Controls[1].BringToFront();
         }
 
         private void button_OK_Click(object sender, EventArgs e)
