@@ -163,6 +163,8 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			{
 				this.loading = true;
 				this.checkedListBox_Destination.Items[index] = up.DestinationName;
+				// Mono では項目を置き換えるとチェックが外れるので、付け直す
+				this.checkedListBox_Destination.SetItemChecked(index, up.Selected);
 				this.loading = false;
 			}
 		}

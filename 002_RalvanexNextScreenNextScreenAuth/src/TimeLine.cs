@@ -2124,6 +2124,8 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
 
         private void TimeLineObj_DoubleClick(object sender, EventArgs e) {
             TimeLineObject obj = (TimeLineObject)sender;
+            // 開くウィンドウはモーダルで、その間は項目の MouseLeave が来ないので、先に閉じる
+            ((NsAuthor)Owner).HideThumbnailWindow();
 
             string dataDirectory = ((NsAuthor)Owner).Config.DataDir;
             string fileName = obj.fileName;
