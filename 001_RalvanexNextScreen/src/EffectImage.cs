@@ -30,51 +30,16 @@ namespace Ralvanex.NextScreen
 		// ブラインドの羽根の数
 		private const int BlindCount = 10;
 
-		private Image imageStart;
-		private Image imageEnd;
-		private Rectangle destRect;
-		private double duration;
-		private EffectModes effectMode = EffectModes.Null;
-		private Directions direction = Directions.In;
 		private Bitmap currentImage;
 		private TimerWait timer;
 
-		public Image ImageStart
-		{
-			get { return this.imageStart; }
-			set { this.imageStart = value; }
-		}
-
-		public Image ImageEnd
-		{
-			get { return this.imageEnd; }
-			set { this.imageEnd = value; }
-		}
-
-		public Rectangle DestRect
-		{
-			get { return this.destRect; }
-			set { this.destRect = value; }
-		}
-
+		public Image ImageStart { get; set; }
+		public Image ImageEnd { get; set; }
+		public Rectangle DestRect { get; set; }
 		/// <summary>エフェクトの秒数</summary>
-		public double Duration
-		{
-			get { return this.duration; }
-			set { this.duration = value; }
-		}
-
-		public EffectModes EffectMode
-		{
-			get { return this.effectMode; }
-			set { this.effectMode = value; }
-		}
-
-		public Directions Direction
-		{
-			get { return this.direction; }
-			set { this.direction = value; }
-		}
+		public double Duration { get; set; }
+		public EffectModes EffectMode { get; set; }
+		public Directions Direction { get; set; }
 
 		/// <summary>直前の DoEffect で作った画像</summary>
 		public Image CurrntImage
@@ -88,12 +53,12 @@ namespace Ralvanex.NextScreen
 		/// <returns>true : 描画した。false : エフェクトは終了している。</returns>
 		public bool DoEffect()
 		{
-			if(this.effectMode == EffectModes.Null || this.duration <= 0 || this.imageStart == null || this.imageEnd == null)
+			if(this.EffectMode == EffectModes.Null || this.Duration <= 0 || this.ImageStart == null || this.ImageEnd == null)
 			{
 				return false;
 			}
 
-			int total = (int)(this.duration * 1000.0);
+			int total = (int)(this.Duration * 1000.0);
 			if(this.timer == null)
 			{
 				this.timer = new TimerWait();
@@ -112,8 +77,8 @@ namespace Ralvanex.NextScreen
 		// rate(0～1)の画像を作る
 		private void Draw(double rate)
 		{
-			int width = Math.Max(1, this.destRect.Width);
-			int height = Math.Max(1, this.destRect.Height);
+			int width = Math.Max(1, this.DestRect.Width);
+			int height = Math.Max(1, this.DestRect.Height);
 			if(this.currentImage == null)
 			{
 				this.currentImage = new Bitmap(width, height);
@@ -122,8 +87,8 @@ namespace Ralvanex.NextScreen
 
 			using(Graphics g = Graphics.FromImage(this.currentImage))
 			{
-				g.DrawImage(this.imageStart, all);
-				switch(this.effectMode)
+				g.DrawImage(this.ImageStart, all);
+				switch(this.EffectMode)
 				{
 					case EffectModes.Fade:
 						ColorMatrix matrix = new ColorMatrix();
@@ -131,7 +96,7 @@ namespace Ralvanex.NextScreen
 						using(ImageAttributes attr = new ImageAttributes())
 						{
 							attr.SetColorMatrix(matrix);
-							g.DrawImage(this.imageEnd, all, 0, 0, this.imageEnd.Width, this.imageEnd.Height, GraphicsUnit.Pixel, attr);
+							g.DrawImage(this.ImageEnd, all, 0, 0, this.ImageEnd.Width, this.ImageEnd.Height, GraphicsUnit.Pixel, attr);
 						}
 						break;
 					case EffectModes.Blinds:
@@ -139,15 +104,15 @@ namespace Ralvanex.NextScreen
 						float open = (float)(blind * rate);
 						for(int i = 0; i < BlindCount; i++)
 						{
-							float top = (this.direction == Directions.Up) ? (i + 1) * blind - open : i * blind;
+							float top = (this.Direction == Directions.Up) ? (i + 1) * blind - open : i * blind;
 							g.SetClip(new RectangleF(0, top, width, open));
-							g.DrawImage(this.imageEnd, all);
+							g.DrawImage(this.ImageEnd, all);
 						}
 						g.ResetClip();
 						break;
 					case EffectModes.Cover:
 						int x = (int)(width * rate) - width;
-						g.DrawImage(this.imageEnd, new Rectangle(x, 0, width, height));
+						g.DrawImage(this.ImageEnd, new Rectangle(x, 0, width, height));
 						break;
 				}
 			}

@@ -126,26 +126,25 @@ namespace Ralvanex.NextScreen
 		public static bool CheckTextMaxLength(string text, System.Drawing.Font font, out long maxLength)
 		{
 			const float limit = 32768f;
-			string line = text.Replace("\r", "").Replace("\n", "");
 			using(System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(1, 1))
 			using(System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(bmp))
 			{
 				System.Drawing.StringFormat format = System.Drawing.StringFormat.GenericTypographic;
-				format.FormatFlags |= System.Drawing.StringFormatFlags.NoWrap;
-				// 先頭n文字が収まるかどうか
+				// 先頭n文字を改行を除いて1行で描画したとき収まるかどうか
 				System.Func<int, bool> fits = delegate(int n)
 				{
-					System.Drawing.SizeF size = g.MeasureString(line.Substring(0, n), font, System.Drawing.PointF.Empty, format);
+					string line = text.Substring(0, n).Replace("\r", "").Replace("\n", "");
+					System.Drawing.SizeF size = g.MeasureString(line, font, System.Drawing.PointF.Empty, format);
 					return size.Width <= limit && size.Height <= limit;
 				};
-				if(fits(line.Length))
+				if(fits(text.Length))
 				{
 					maxLength = text.Length;
 					return true;
 				}
 				// 収まる最大の文字数を二分探索で求める
 				int ok = 0;
-				int ng = line.Length;
+				int ng = text.Length;
 				while(ng - ok > 1)
 				{
 					int mid = (ok + ng) / 2;

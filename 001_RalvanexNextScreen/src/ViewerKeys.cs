@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 
-using Ralvanex.NextScreen;
-
 namespace Ralvanex.NextScreen
 {
 	/// <summary>
@@ -12,17 +10,6 @@ namespace Ralvanex.NextScreen
 		internal static void GetKeys(out Dictionary<string, NextScreenDefine.Grades> keys)
 		{
 			keys = new Dictionary<string, NextScreenDefine.Grades>();
-			GetStdKeys(ref keys);
-		}
-
-		private static void GetStdKeys(ref Dictionary<string, NextScreenDefine.Grades> keys)
-		{
-			string[] sLicense = new string[]
-			{
-			};
-
-			foreach(string sItem in sLicense)
-			{	keys.Add(sItem, NextScreenDefine.Grades.Standard);	}
 		}
 	}
 }

@@ -20,7 +20,6 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 
 		private string channelDir;
 		private ArrayList channels;
-		private Config config;
 		private List<ChannelDestinaion> channelDestinaions;
 
 		/// <summary>
@@ -35,7 +34,6 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 		{
 			this.channelDir = channelDir;
 			this.channels = channels;
-			this.config = config;
 		}
 
 		private string FilePath
@@ -237,10 +235,6 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			{
 				get { return this.destination; }
 				set { this.destination = value; }
-			}
-
-			public ChannelDestinaion()
-			{
 			}
 
 			public Config.UploadInfo GetDestinationByName(string name)

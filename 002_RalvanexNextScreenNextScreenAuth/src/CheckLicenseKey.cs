@@ -45,38 +45,27 @@ namespace Ralvanex.NextScreen
 		/// 保存されているキーを読み込んで確認する。
 		/// </summary>
 		/// <returns>保存されているキーが有効か（試用版は期間内か）</returns>
-		internal static bool ReadStoredKey( LicenseKey.NextScreenApp app, out LicenseKey lk )
+		private static bool ReadStoredKey( LicenseKey.NextScreenApp app, out LicenseKey lk )
 		{
 			lk = new LicenseKey( app );
-			if( !lk.GetUserKey() )
+			if( !lk.GetUserKey() || !lk.CheckKey( lk.Key, true ) )
 			{
 				return false;
 			}
-			if( lk.CheckKey( lk.Key, true ) )
+			if( lk.Trial )
 			{
-				if( lk.Trial )
+				// 試用期間は初めて使った日から数えるので、開始日がまだなければ記録する
+				if( string.IsNullOrEmpty( lk.ReadFromRegistry() ) )
 				{
-					StartTrial( lk );
+					lk.WriteToRegistry();
 				}
-				else
-				{
-					// 製品版は登録済以外の追加キーを取り除く
-					lk.AuthKey( lk.Key );
-				}
-				return true;
 			}
-			return false;
-		}
-
-		/// <summary>
-		/// 試用版の開始日を、まだ記録されていなければレジストリに記録する（試用期間は初めて使った日から数える）
-		/// </summary>
-		internal static void StartTrial( LicenseKey lk )
-		{
-			if( string.IsNullOrEmpty( lk.ReadFromRegistry() ) )
+			else
 			{
-				lk.WriteToRegistry();
+				// 製品版は登録済以外の追加キーを取り除く
+				lk.AuthKey( lk.Key );
 			}
+			return true;
 		}
 
 		/// <summary>

@@ -65,7 +65,6 @@ namespace Ralvanex.NextScreen
 		public Config()
 		{
 			basicSpec = GetDefaultBasicSpec();
-			allInOne = false;
 		}
 
 		/// <summary>

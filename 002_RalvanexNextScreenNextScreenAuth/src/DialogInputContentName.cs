@@ -1,8 +1,6 @@
 using System;
-using System.Drawing;
 using System.Windows.Forms;
 using System.IO;
-using System.Text.RegularExpressions;
 
 namespace Ralvanex.NextScreen.NextScreenAuthor
 {
@@ -172,10 +170,9 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 				MessageBox.Show(kind + "名を入力してください。", "入力エラー", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 				return;
 			}
-			// 無効な文字チェック（DialogInputStageName と同じ規則）
-			if(Regex.IsMatch(name, "[^a-zA-Z0-9\\._-]"))
+			// 無効な文字チェック
+			if(DialogInputStageName.HasInvalidChar(name, kind))
 			{
-				MessageBox.Show(kind + "名に使用できる文字は英数字と _- のみです。", "入力エラー", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 				textBox_name.SelectAll();
 				return;
 			}

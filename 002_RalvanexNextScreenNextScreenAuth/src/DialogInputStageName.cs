@@ -294,12 +294,8 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			appConfig.GetConfig();
 
 			string stageName = textBox_name.Text;
-			// This fails only when a character outside letters, digits, dot, underscore and hyphen
-			// is present, so an empty name has nothing to match and gets through.
-			if(System.Text.RegularExpressions.Regex.IsMatch(stageName, "[^a-zA-Z0-9\\._-]"))
+			if(HasInvalidChar(stageName, "ステージ"))
 			{
-				// 無効な文字チェック
-				System.Windows.Forms.MessageBox.Show("ステージ名に使用できる文字は英数字と _- のみです。", "入力エラー", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 				textBox_name.SelectAll();
 				this.Refresh();
 				return;
@@ -338,6 +334,22 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			this.Dispose();
 			
 			return;
+		}
+
+		/// <summary>
+		/// 名前に使えない文字があれば、kind（「ステージ」など）の名前のメッセージを出して true を返します。
+		/// </summary>
+		internal static bool HasInvalidChar(string name, string kind)
+		{
+			// This fails only when a character outside letters, digits, dot, underscore and hyphen
+			// is present, so an empty name has nothing to match and gets through.
+			if(System.Text.RegularExpressions.Regex.IsMatch(name, "[^a-zA-Z0-9\\._-]"))
+			{
+				// 無効な文字チェック
+				System.Windows.Forms.MessageBox.Show(kind + "名に使用できる文字は英数字と _- のみです。", "入力エラー", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+				return true;
+			}
+			return false;
 		}
 
 		/// <summary>

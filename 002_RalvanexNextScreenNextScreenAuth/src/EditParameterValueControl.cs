@@ -178,6 +178,9 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
 
 			if(string.Compare(menu.Name, "menuItemValue_blank", true)==0){ // 空白
 				textBox_Value.Focus();
+				// BackSpace と同じく、選択がなければカーソルの前の1文字を消す
+				if(textBox_Value.SelectionLength == 0 && textBox_Value.SelectionStart > 0)
+					textBox_Value.Select(textBox_Value.SelectionStart - 1, 1);
 				textBox_Value.SelectedText = string.Empty;
 			}else if(string.Compare(menu.Name, "menuItemValue_color", true)==0){ // 色ダイアログ
 				ShowColorPicker();

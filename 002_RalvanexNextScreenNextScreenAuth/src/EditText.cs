@@ -274,31 +274,22 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 		private void EditText_Load(object sender, System.EventArgs e)
 		{
 			// ファイルがないときは TelopObject の既定値になる
+			string path = FullPath;
 			telop = new TelopObject();
-			if(!telop.GetFromFile(FullPath))
+			if(!telop.GetFromFile(path))
 			{
 				MessageBox.Show(this, "テロップファイルの形式が正しくありません。", "エラー", MessageBoxButtons.OK, MessageBoxIcon.Error);
 			}
-			// MoveToNext は text 要素ごとに設定を読み直すので、最初の要素の設定を残しておく
+			// 文字の設定は最初の text 要素のもの。MoveToNext は text 要素ごとに設定を読み直すので、行は別に読む
+			telop.MoveToNext();
 			List<string> lines = new List<string>();
-			TelopObject first = null;
-			while(telop.MoveToNext())
+			TelopObject reader = new TelopObject();
+			reader.GetFromFile(path);
+			while(reader.MoveToNext())
 			{
-				if(first == null)
-				{
-					first = CopyStyle(telop);
-				}
-				lines.Add(telop.text);
+				lines.Add(reader.text);
 			}
-			if(first != null)
-			{
-				telop = first;
-				richTextBox1.Text = string.Join("\n", lines.ToArray());
-			}
-			else
-			{
-				richTextBox1.Text = telop.text;
-			}
+			richTextBox1.Text = lines.Count > 0 ? string.Join("\n", lines.ToArray()) : telop.text;
 
 			// 範囲外の値は範囲内に収める
 			numericUpDown_wait.Value = Math.Max(numericUpDown_wait.Minimum, Math.Min(numericUpDown_wait.Maximum, telop.wait));
@@ -308,27 +299,6 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			richTextBox1.ForeColor = panel_fgColor.BackColor;
 			richTextBox1.BackColor = panel_bgColor.BackColor;
 			richTextBox1.Font = TelopFont();
-		}
-
-		/// <summary>
-		/// テロップの文字の設定を写します。
-		/// </summary>
-		private static TelopObject CopyStyle(TelopObject src)
-		{
-			TelopObject dst = new TelopObject();
-			dst.wait = src.wait;
-			dst.step = src.step;
-			dst.fontname = src.fontname;
-			dst.fontsize = src.fontsize;
-			dst.fgcolor = src.fgcolor;
-			dst.bgcolor = src.bgcolor;
-			dst.bold = src.bold;
-			dst.italic = src.italic;
-			dst.transparent = src.transparent;
-			dst.image = src.image;
-			dst.antialias = src.antialias;
-			dst.playingDirections = src.playingDirections;
-			return dst;
 		}
 
 		/// <summary>
@@ -384,48 +354,16 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 		}
 
 		/// <summary>
-		/// テロップを telopinfo 形式で保存します（EmgTelopWindow.SaveTelopConfig と同じ形式）。
+		/// テロップを telopinfo 形式で保存します（EmgTelopWindow と同じ形式）。空の行は書きません。
 		/// </summary>
 		private void SaveTelopFile(string path)
 		{
 			telop.wait = (int)numericUpDown_wait.Value;
 			telop.step = (int)numericUpDown_step.Value;
 			XmlTextWriter writer = new XmlTextWriter(path, System.Text.Encoding.UTF8);
-			writer.Formatting = Formatting.Indented;
 			try
 			{
-				writer.WriteStartDocument(true);
-				writer.WriteStartElement("NextScreen");
-				writer.WriteStartElement("telopinfo");
-				writer.WriteAttributeString("wait", telop.wait.ToString());
-				writer.WriteAttributeString("step", telop.step.ToString());
-				foreach(string line in richTextBox1.Lines)
-				{
-					if(line == string.Empty)
-					{
-						continue;
-					}
-					writer.WriteStartElement("text");
-					writer.WriteAttributeString("fontsize", telop.fontsize.ToString());
-					writer.WriteAttributeString("fgcolor", telop.fgcolor);
-					writer.WriteAttributeString("bgcolor", telop.bgcolor);
-					writer.WriteAttributeString("fontname", telop.fontname);
-					writer.WriteAttributeString("bold", telop.bold ? "true" : "false");
-					writer.WriteAttributeString("italic", telop.italic ? "true" : "false");
-					writer.WriteAttributeString("transparent", telop.transparent ? "true" : "false");
-					writer.WriteAttributeString("image", telop.image == null ? "" : telop.image);
-					writer.WriteAttributeString("antialias", telop.antialias ? "true" : "false");
-					string direction = Direction.GetString(telop.playingDirections);
-					if(direction != string.Empty)
-					{
-						writer.WriteAttributeString("playingDirection", direction);
-					}
-					writer.WriteString(line);
-					writer.WriteEndElement();
-				}
-				writer.WriteEndElement();
-				writer.WriteEndElement();
-				writer.WriteEndDocument();
+				EmgTelopWindow.WriteTelopInfo(writer, telop, telop.image == null ? "" : telop.image, Array.FindAll(richTextBox1.Lines, line => line != string.Empty));
 			}
 			finally
 			{

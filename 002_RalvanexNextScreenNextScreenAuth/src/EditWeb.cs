@@ -172,7 +172,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 		/// （Utilities.GetUriFromInnerFrame）、マーカーのコメントと height="100%" は
 		/// WebTransition が置き換えます。
 		/// </summary>
-		internal static string CreateHtml(string url)
+		private static string CreateHtml(string url)
 		{
 			StringBuilder sb = new StringBuilder();
 			sb.Append("<html>\r\n<head>\r\n");

@@ -454,23 +454,9 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			}
 			outputFile = dir + "\\" + fileName;
 
-			//フォント設定
-			string strBold = (telop.bold)   ? "true" : "false";
-			string strItalic  = (telop.italic) ? "true" : "false";
-
-			//以下の項目が含まれるが、ここではテロップの文字列は設定できない。
+			//フォント、文字色、背景色、ウエイト、移動距離、文字サイズ、背景を透明にしているかが含まれるが、
+			//ここではテロップの文字列は設定できない。
 			//Webインターフェースを使用する。
-			//文字色、背景色
-			string bgcolor = telop.bgcolor;
-			string fgcolor = telop.fgcolor;
-			//ウエイト
-			string wait = telop.wait.ToString();
-			//移動距離
-			string step = telop.step.ToString();
-			//文字サイズ
-			string size = telop.fontsize.ToString();
-			//背景を透明にしているか
-			string transparent = (telop.transparent) ? "true" : "false";
 			// The image name is written only while a background image is in use. Otherwise the
 			// attribute is empty.
 			string image       = (telop.transparent) ? telop.image : "";
@@ -493,32 +479,8 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			}
 
 			XmlTextWriter writer = new XmlTextWriter(outputFile, System.Text.Encoding.UTF8);
-			writer.Formatting = Formatting.Indented;
 			try{
-				// Passing true writes standalone="yes" in the XML declaration.
-				writer.WriteStartDocument(true);
-				writer.WriteStartElement("NextScreen");
-
-				writer.WriteStartElement("telopinfo");
-				writer.WriteAttributeString("wait", wait);
-				writer.WriteAttributeString("step", step);
-
-				writer.WriteStartElement("text");
-				writer.WriteAttributeString("fontsize", size);
-				writer.WriteAttributeString("fgcolor", fgcolor);
-				writer.WriteAttributeString("bgcolor", bgcolor); 
-				writer.WriteAttributeString("fontname",  telop.fontname);
-				writer.WriteAttributeString("bold",      strBold); 
-				writer.WriteAttributeString("italic",    strItalic); 
-				writer.WriteAttributeString("transparent", transparent); 
-				writer.WriteAttributeString("image",     image); 
-				writer.WriteString(Text);
-				writer.WriteEndElement();
-
-				writer.WriteEndElement();
-
-				writer.WriteEndElement();
-				writer.WriteEndDocument();
+				WriteTelopInfo(writer, telop, image, new string[] { Text });
 			}catch{
 				writer.Close();	//これがないとファイルが消える
 				MessageBox.Show("保存できませんでした。（002）","エラー",MessageBoxButtons.OK,MessageBoxIcon.Error);
@@ -529,6 +491,49 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			writer.Close();
 
 			return true;
+		}
+
+		/// <summary>
+		/// テロップを telopinfo 形式で書きます（EditText も使います）。lines の1行が1つの text 要素になり、
+		/// 文字の設定は telop のものをすべての行に使います。image は背景画像の名前です。
+		/// </summary>
+		internal static void WriteTelopInfo(XmlTextWriter writer, TelopObject telop, string image, string[] lines)
+		{
+			writer.Formatting = Formatting.Indented;
+			// Passing true writes standalone="yes" in the XML declaration.
+			writer.WriteStartDocument(true);
+			writer.WriteStartElement("NextScreen");
+
+			writer.WriteStartElement("telopinfo");
+			writer.WriteAttributeString("wait", telop.wait.ToString());
+			writer.WriteAttributeString("step", telop.step.ToString());
+
+			foreach(string line in lines){
+				writer.WriteStartElement("text");
+				writer.WriteAttributeString("fontsize", telop.fontsize.ToString());
+				writer.WriteAttributeString("fgcolor", telop.fgcolor);
+				writer.WriteAttributeString("bgcolor", telop.bgcolor); 
+				writer.WriteAttributeString("fontname",  telop.fontname);
+				writer.WriteAttributeString("bold",      (telop.bold)   ? "true" : "false"); 
+				writer.WriteAttributeString("italic",    (telop.italic) ? "true" : "false"); 
+				writer.WriteAttributeString("transparent", (telop.transparent) ? "true" : "false"); 
+				writer.WriteAttributeString("image",     image); 
+				// TelopObject は antialias がなければ true、playingDirection がなければ前の text 要素の値として読む
+				if(!telop.antialias){
+					writer.WriteAttributeString("antialias", "false");
+				}
+				string direction = Direction.GetString(telop.playingDirections);
+				if(direction != string.Empty){
+					writer.WriteAttributeString("playingDirection", direction);
+				}
+				writer.WriteString(line);
+				writer.WriteEndElement();
+			}
+
+			writer.WriteEndElement();
+
+			writer.WriteEndElement();
+			writer.WriteEndDocument();
 		}
 		private void button_config_Click(object sender, System.EventArgs e)
 		{

@@ -11,7 +11,6 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 	/// </summary>
 	public class FlashPreview : System.Windows.Forms.Form
 	{
-		private System.ComponentModel.IContainer components = null;
 		private System.Windows.Forms.Label label_FileName;
 		private System.Windows.Forms.TextBox textBox_FileName;
 		private System.Windows.Forms.Panel panel_Player;
@@ -57,15 +56,6 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 		public FlashPreview()
 		{
 			InitializeComponent();
-		}
-
-		protected override void Dispose(bool disposing)
-		{
-			if (disposing && components != null)
-			{
-				components.Dispose();
-			}
-			base.Dispose(disposing);
 		}
 
 		private void InitializeComponent()

@@ -246,13 +246,13 @@ namespace Ralvanex.NextScreen
 					return;
 				}
 			}
-			// 主キーを入れ替えて保存する（先頭が主キー）
+			// 主キーを入れ替えて保存する
 			if( licenseKey.Keys.Count > 0 && licenseKey.Keys[0] == licenseKey.Key )
 			{
 				licenseKey.Keys.RemoveAt( 0 );
 			}
 			licenseKey.RemoveMainKey();
-			licenseKey.Keys.Insert( 0, key );
+			// CreateUserKeyFile は key を先頭に書き、残りのキーを追加キーとして続ける
 			if( !licenseKey.CreateUserKeyFile( key ) )
 			{
 				label_Message.Text = licenseKey.ErrorMessage;

@@ -37,8 +37,6 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 		private MultiSelectTreeView treeView1;
 		private ImageList imageList1;
 		private ContextMenu contextMenu1;
-		private MenuItem menuItem_CreateThumbnail;
-		private MenuItem menuItem_ConvertPpt;
 		private MenuItem menuItem_Refresh;
 		private Size defaultSize;
 
@@ -55,8 +53,6 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			this.treeView1 = new MultiSelectTreeView();
 			this.imageList1 = new ImageList();
 			this.contextMenu1 = new ContextMenu();
-			this.menuItem_CreateThumbnail = new MenuItem();
-			this.menuItem_ConvertPpt = new MenuItem();
 			this.menuItem_Refresh = new MenuItem();
 			this.SuspendLayout();
 			//
@@ -75,14 +71,9 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			//
 			// contextMenu1
 			//
-			this.menuItem_CreateThumbnail.Text = "サムネールの作成(&T)...";
-			this.menuItem_CreateThumbnail.Click += new EventHandler(this.menuItem_CreateThumbnail_Click);
-			this.menuItem_ConvertPpt.Text = "PowerPointファイルを変換(&P)...";
-			this.menuItem_ConvertPpt.Click += new EventHandler(this.menuItem_ConvertPpt_Click);
 			this.menuItem_Refresh.Text = "最新の情報に更新(&R)";
 			this.menuItem_Refresh.Click += new EventHandler(this.menuItem_Refresh_Click);
-			this.contextMenu1.MenuItems.AddRange(new MenuItem[] { this.menuItem_CreateThumbnail, this.menuItem_ConvertPpt, this.menuItem_Refresh });
-			this.contextMenu1.Popup += new EventHandler(this.contextMenu1_Popup);
+			this.contextMenu1.MenuItems.AddRange(new MenuItem[] { this.menuItem_Refresh });
 			//
 			// treeView1
 			//
@@ -403,9 +394,9 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 		}
 
 		/// <summary>
-		/// ファイルをライブラリにコピーし、ツリーで選択する。コピーしたファイルの相対パスを返す
+		/// ファイルをライブラリにコピーし、ツリーで選択する
 		/// </summary>
-		internal List<string> CopyFilesToLibrary(string root, string[] files)
+		private void CopyFilesToLibrary(string root, string[] files)
 		{
 			string relDir = root;
 			if (treeView1.SelectedNodes.Count > 0)
@@ -477,7 +468,6 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 				new Thumbnail(copied, Author.Config, true, false).CreateASync();
 				Author.ClearThumbnailFilePath();
 			}
-			return copied;
 		}
 
 		#endregion
@@ -599,28 +589,6 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 				e.Node.ImageIndex = ICON_FOLDER;
 				e.Node.SelectedImageIndex = ICON_FOLDER;
 			}
-		}
-
-		private void contextMenu1_Popup(object sender, EventArgs e)
-		{
-			MultiTreeNodeCollection nodes = treeView1.SelectedNodes;
-			menuItem_CreateThumbnail.Enabled = nodes.Count > 0;
-			menuItem_ConvertPpt.Visible = nodes.Count > 0 && IsFileNode(nodes[0]) && IsPowerPointFile(nodes[0].Text);
-		}
-
-		private void menuItem_CreateThumbnail_Click(object sender, EventArgs e)
-		{
-			List<string> paths = new List<string>();
-			foreach (TreeNode tn in treeView1.SelectedNodes)
-			{
-				paths.Add(tn.FullPath);
-			}
-			Author.RebuildThumbnail(paths, true);
-		}
-
-		private void menuItem_ConvertPpt_Click(object sender, EventArgs e)
-		{
-			Author.ShowPptToImageForm(GetFullPath(treeView1.SelectedNodes[0]));
 		}
 
 		private void menuItem_Refresh_Click(object sender, EventArgs e)

@@ -14,12 +14,9 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 		private Button button_OK;
 		private Button button_Cancel;
 
-		private int fromIndex;
-
 		public MoveChannelDialog(object[] channels, int fromIndex)
 		{
 			InitializeComponent();
-			this.fromIndex = fromIndex;
 			for(int i = 0; i < channels.Length; i++)
 			{
 				listBox_Channels.Items.Add(string.Format("{0}. {1}", i + 1, channels[i]));

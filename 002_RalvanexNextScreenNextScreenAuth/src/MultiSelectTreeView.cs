@@ -22,8 +22,6 @@ namespace Ralvanex.Component.MultiSelectTreeView
 		private TreeNode _anchorNode;
 		private TreeNode _pendingNode;
 
-		public event EventHandler SelectionChanged;
-
 		public MultiTreeNodeCollection SelectedNodes
 		{
 			get { return _selectedNodes; }
@@ -62,7 +60,6 @@ namespace Ralvanex.Component.MultiSelectTreeView
 				_selectedNodes.Add(tn);
 				PaintNode(tn, true);
 			}
-			OnSelectionChanged();
 		}
 
 		/// <summary>
@@ -73,7 +70,6 @@ namespace Ralvanex.Component.MultiSelectTreeView
 			_selectedNodes.Clear();
 			_anchorNode = null;
 			_pendingNode = null;
-			OnSelectionChanged();
 		}
 
 		private void ToggleNode(TreeNode node)
@@ -89,7 +85,6 @@ namespace Ralvanex.Component.MultiSelectTreeView
 				PaintNode(node, true);
 			}
 			_anchorNode = node;
-			OnSelectionChanged();
 		}
 
 		private void SelectRange(TreeNode from, TreeNode to)
@@ -118,7 +113,6 @@ namespace Ralvanex.Component.MultiSelectTreeView
 				}
 			}
 			SelectNodes(range);
-			_anchorNode = from;
 		}
 
 		// 選択の色にする。SelectedNode はツリービュー自身が選択の色で描くので、そのままにする
@@ -127,14 +121,6 @@ namespace Ralvanex.Component.MultiSelectTreeView
 			selected = selected && node != base.SelectedNode;
 			node.BackColor = selected ? SystemColors.Highlight : Color.Empty;
 			node.ForeColor = selected ? SystemColors.HighlightText : Color.Empty;
-		}
-
-		private void OnSelectionChanged()
-		{
-			if (SelectionChanged != null)
-			{
-				SelectionChanged(this, EventArgs.Empty);
-			}
 		}
 
 		protected override void OnMouseDown(MouseEventArgs e)

@@ -5,12 +5,11 @@ namespace Ralvanex.NextScreen
 {
 	/// <summary>
 	/// タブの上に重ねて名前を変更するテキストボックス。
-	/// Enter またはフォーカス移動で確定（Committed）、Esc で取り消し（Cancelled）。
+	/// Enter またはフォーカス移動で確定（Committed）、Esc で取り消し。
 	/// </summary>
 	public class RenameBox : TextBox
 	{
 		public event EventHandler Committed;
-		public event EventHandler Cancelled;
 
 		private int targetIndex = -1;
 		private bool editing;
@@ -47,10 +46,9 @@ namespace Ralvanex.NextScreen
 			}
 			editing = false;
 			Visible = false;
-			EventHandler handler = commit ? Committed : Cancelled;
-			if(handler != null)
+			if(commit && Committed != null)
 			{
-				handler(this, EventArgs.Empty);
+				Committed(this, EventArgs.Empty);
 			}
 		}
 

@@ -114,7 +114,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 		/// <summary>
 		/// 入力された名前を新しいステージ名に整えます。使えない名前なら null を返します。
 		/// </summary>
-		internal static string MakeStageName(string name)
+		private static string MakeStageName(string name)
 		{
 			if (string.IsNullOrEmpty(name) || Regex.IsMatch(name, "[^a-zA-Z0-9\\._-]"))
 				return null;

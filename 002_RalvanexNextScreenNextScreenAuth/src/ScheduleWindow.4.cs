@@ -44,7 +44,6 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			this.basicSpec = new NextScreenBasicSpec();
 			this.basicSpec.GetFromXml();
 
-			this.dataDirectory = this.config.DataDir;
 			this._channelDirectory = Path.Combine(this.config.DataDir, "channel");
 			if (!Directory.Exists(this._channelDirectory))
 			{
@@ -168,7 +167,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 		#region チャネル
 
 		/// <summary>
-		/// すべてのチャネルを保存する（タブの順番と名前も）
+		/// すべてのチャネルを保存する（タブの順番も）
 		/// </summary>
 		internal void SaveChannel()
 		{
@@ -176,7 +175,6 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			{
 				ChannelInfo c = (ChannelInfo)this.allChannels[i];
 				c.Index = i;
-				c.channelName = this.tabControl1.TabPages[i].Text;
 				SaveChannel(c);
 			}
 			this.orgAllChannels = CopyChannels(this.allChannels);
@@ -198,18 +196,9 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			for (int i = 0; i < this.allChannels.Count; i++)
 			{
 				ChannelInfo c = (ChannelInfo)this.allChannels[i];
-				ChannelInfo o = (ChannelInfo)this.orgAllChannels[i];
-				if (c.channelFilePath != o.channelFilePath)
-				{
-					return true;
-				}
-				if (this.tabControl1.TabPages[i].Text != o.channelName)
-				{
-					return true;
-				}
 				// 保存時と同じ順に並べて比べる
 				c.channel.Sort();
-				if (!c.IsMatch(o))
+				if (!c.IsMatch((ChannelInfo)this.orgAllChannels[i]))
 				{
 					return true;
 				}
@@ -235,7 +224,6 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			n.channelName = c.channelName;
 			n.channelFile = c.channelFile;
 			n.channelFilePath = c.channelFilePath;
-			n.removingDuration = c.removingDuration;
 			n.info = c.info == null ? null : c.info.Clone();
 			n.schedule = null;
 			if (c.schedule != null)
@@ -320,10 +308,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 
 			// 表示用
 			ChannelInfo view = new ChannelInfo();
-			view.channelId = data.channelId;
-			view.channelName = channelName;
 			view.channelFile = data.channelFile;
-			view.channelFilePath = channelFilePath;
 			view.Index = index;
 
 			Label label = new Label();
@@ -405,7 +390,6 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			RefreshBoldedDateOnCalendar(index);
 			DisableSelectedTimeControl();
 			this.undoInfo = new UndoInfo();
-			this.panel_defaultStage.Refresh();
 		}
 
 		private void TabPage_MouseDoubleClick(object sender, MouseEventArgs e)
@@ -476,7 +460,6 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 				}
 				this.tabControl1.TabPages[index].Text = name;
 				((ChannelInfo)this.allChannels[index]).channelName = name;
-				((ChannelInfo)this.channel[index]).channelName = name;
 			}
 		}
 
@@ -517,23 +500,16 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 		/// <summary>
 		/// 1つだけ選ばれていれば時刻とステージ名を表示する
 		/// </summary>
-		private void ShowSelectedTime(ArrayList scd)
+		private void ShowSelectedTime()
 		{
-			ScheduleInfo selected = null;
-			int count = 0;
-			foreach (ScheduleInfo s in scd)
-			{
-				if (IsSelected(s))
-				{
-					selected = s;
-					count++;
-				}
-			}
-			if (count != 1)
+			int minIndex, maxIndex;
+			List<ScheduleInfo> list = GetSelectedScheduleInfo(out minIndex, out maxIndex);
+			if (list.Count != 1)
 			{
 				DisableSelectedTimeControl();
 				return;
 			}
+			ScheduleInfo selected = list[0];
 			this.scheduleClickFlag = true;
 			this.numericUpDown_StartHour.Value = selected.StartHour;
 			this.numericUpDown_StartMin.Value = selected.StartMin;
@@ -746,8 +722,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 					this.rubberBandFlag = true;
 					this.emptyMouseRect = new Rectangle(p, Size.Empty);
 				}
-				this.scheduleSelectedFlag = false;
-				ShowSelectedTime(scd);
+				ShowSelectedTime();
 				pc.Refresh();
 				return;
 			}
@@ -756,7 +731,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			{
 				// Ctrl＋クリックは選択の切り替えだけ
 				target.Status = target.Status ^ ScheduleInfo.OperateStatus.Selected;
-				ShowSelectedTime(scd);
+				ShowSelectedTime();
 				pc.Refresh();
 				return;
 			}
@@ -769,8 +744,6 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 				}
 				target.Status = ScheduleInfo.OperateStatus.Selected;
 			}
-			this.scheduleSelectedFlag = true;
-
 			if (e.Button == MouseButtons.Left)
 			{
 				this.pendingUndoInfo = new UndoInfo();
@@ -779,7 +752,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 				target.CursorOffsetPoint = new Point(p.X - (int)target.X, p.Y - (int)target.Y);
 				target.PrevScheduleOffsetLongMin = target.StartLongMin;
 			}
-			ShowSelectedTime(scd);
+			ShowSelectedTime();
 			pc.Refresh();
 		}
 
@@ -833,7 +806,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 						s.Status = s.Status & ~ScheduleInfo.OperateStatus.Selected;
 					}
 				}
-				ShowSelectedTime(scd);
+				ShowSelectedTime();
 				c.pictBox.Refresh();
 				return;
 			}
@@ -934,8 +907,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			}
 			if (changed)
 			{
-				this.scheduleChangeSizeFlag = true;
-				ShowSelectedTime(scd);
+				ShowSelectedTime();
 				c.pictBox.Refresh();
 			}
 		}
@@ -969,9 +941,8 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			this.rubberBandFlag = false;
 			this.emptyMouseRect = new Rectangle(0, 0, 0, 0);
 			this.pendingUndoInfo = null;
-			this.scheduleChangeSizeFlag = false;
 			SortByTime(c.schedule);
-			ShowSelectedTime(c.schedule);
+			ShowSelectedTime();
 			c.pictBox.Refresh();
 		}
 
@@ -1107,7 +1078,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			}
 
 			ActiveEditMenu();
-			ShowSelectedTime(scd);
+			ShowSelectedTime();
 			c.pictBox.Refresh();
 		}
 

@@ -17,9 +17,6 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 		private System.Windows.Forms.Button button_new;
 		private System.Windows.Forms.Button button_cancel;
 
-		// ステージを開いたあとは、閉じてもスタートメニューに戻らない
-		private bool opened = false;
-
 		public SelectStage()
 		{
 			InitializeComponent();
@@ -128,7 +125,6 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			if (name == null)
 				return;
 			NsAuthor ns = this.Ns;
-			this.opened = true;
 			ns.currentStageFile = name;
 			ns.ShowStage();
 			this.Dispose();
@@ -149,7 +145,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 
 		private void SelectStage_FormClosed(object sender, FormClosedEventArgs e)
 		{
-			if (!this.opened && e.CloseReason == CloseReason.UserClosing)
+			if (e.CloseReason == CloseReason.UserClosing)
 			{
 				this.Ns.ShowStartUpMenu();
 			}

@@ -222,7 +222,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 				this.numericUpDown_height.Value = Clamp(this.numericUpDown_height, stage.Height);
 				this.numericUpDown_x.Value = Clamp(this.numericUpDown_x, stage.X);
 				this.numericUpDown_y.Value = Clamp(this.numericUpDown_y, stage.Y);
-				this.panel_bgcolor.BackColor = ToColor(stage.BgColor);
+				this.panel_bgcolor.BackColor = StageWindow.ToColor(stage.BgColor, Color.Black);
 				this.textBox_bgimage.Text = stage.BgImage;
 				this.checkBox_zoom.Checked = stage.ZoomToDesktop;
 				this.checkBox_correction.Checked = stage.ScreenCoreection;
@@ -234,18 +234,6 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 		private static decimal Clamp(NumericUpDown n, int v)
 		{
 			return Math.Max(n.Minimum, Math.Min(n.Maximum, v));
-		}
-
-		private static Color ToColor(string html)
-		{
-			try
-			{
-				return string.IsNullOrEmpty(html) ? Color.Black : ColorTranslator.FromHtml(html);
-			}
-			catch
-			{
-				return Color.Black;
-			}
 		}
 
 		/// <summary>
@@ -341,7 +329,6 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			this.textBox_bgimage.Text = rel;
 			this.ChangeStage(s =>
 			{
-				s.DataDir = this.Ns.Config.DataDir;
 				if (rel == string.Empty)
 					s.Image = null;
 				s.BgImage = rel;

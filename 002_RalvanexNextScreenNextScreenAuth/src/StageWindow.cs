@@ -45,7 +45,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 		/// <summary>
 		/// 元に戻す／やり直し
 		/// </summary>
-		public StageUndoStack undoStack;
+		public StageUndoStack undoStack = new StageUndoStack();
 
 		// 変更されたかどうかを調べるための、読込時・保存時の値
 		public StageInfo orgStageObj;
@@ -78,7 +78,6 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 		{
 			InitializeComponent();
 			this.defaultSize = this.Size;
-			this.undoStack = new StageUndoStack();
 		}
 
 		/// <summary>
@@ -151,7 +150,6 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			stage.DataDir = dataDir;
 			stage.Rait = this.rait;
 			stage.GetFromXml(path);
-			ReadStageType(path);
 
 			try
 			{
@@ -170,8 +168,6 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			}
 			screenObjects.Sort(delegate(ScreenObject a, ScreenObject b) { return a.Z.CompareTo(b.Z); });
 
-			lastID = 0;
-			lastZindex = 0;
 			foreach (ScreenObject so in screenObjects)
 			{
 				int id;
@@ -184,37 +180,13 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 					lastZindex = so.Z;
 				}
 			}
-			screenTimeLineObjs = new List<ScreenTimeLineObject>();
 			for (int i = 0; i < screenObjects.Count; i++)
 			{
 				screenTimeLineObjs.Add(CreateScreenTimeLineObject(screenObjects[i], i));
 			}
 
-			selectedRect = new SelectedRect();
-			undoStack = new StageUndoStack();
 			this.Text = "ステージ - " + ns.currentStageFile;
 			ResizeCanvas();
-		}
-
-		/// <summary>
-		/// StageInfo.GetFromXml が読まない type 属性を読みます。
-		/// </summary>
-		private void ReadStageType(string path)
-		{
-			try
-			{
-				System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
-				doc.Load(path);
-				System.Xml.XmlElement el = doc.SelectSingleNode("/NextScreen/stage") as System.Xml.XmlElement;
-				StageInfo.StageTypes t;
-				if (el != null && Enum.TryParse(el.GetAttribute("type"), out t))
-				{
-					stage.StageType = t;
-				}
-			}
-			catch
-			{
-			}
 		}
 
 		private void StageWindow_Activated(object sender, EventArgs e)
@@ -371,7 +343,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			return screenType;
 		}
 
-		private static Color ToColor(string html, Color defaultColor)
+		internal static Color ToColor(string html, Color defaultColor)
 		{
 			if (string.IsNullOrEmpty(html))
 				return defaultColor;
@@ -554,7 +526,6 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 					}
 				}
 			}
-			selectedRect.Cursor = c;
 			this.panel_canvas.Cursor = c;
 		}
 
@@ -909,25 +880,41 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 		/// </summary>
 		public void PushUndoStack(bool stage, bool screen, bool timeline)
 		{
-			undoStack.Push(TakeSnapshot(stage, screen, timeline));
+			AddSnapshot(undoStack.undoList, TakeSnapshot(stage, screen, timeline));
+			// 新しい変更はやり直しの履歴を消す
+			undoStack.redoList.Clear();
 		}
 
 		public void Undo()
 		{
-			if (!undoStack.IsUndoPossible())
-				return;
-			StageSnapshot s = undoStack.PopUndo();
-			undoStack.PushRedo(TakeSnapshot(s.stage != null, s.screens != null, s.contents != null));
-			Restore(s);
+			Step(undoStack.undoList, undoStack.redoList);
 		}
 
 		public void Redo()
 		{
-			if (!undoStack.IsRedoPossible())
+			Step(undoStack.redoList, undoStack.undoList);
+		}
+
+		/// <summary>
+		/// from の最後の状態に戻し、戻す前の同じ部分を to に積みます。
+		/// </summary>
+		private void Step(List<StageSnapshot> from, List<StageSnapshot> to)
+		{
+			if (from.Count == 0)
 				return;
-			StageSnapshot s = undoStack.PopRedo();
-			undoStack.PushUndoKeepRedo(TakeSnapshot(s.stage != null, s.screens != null, s.contents != null));
+			StageSnapshot s = from[from.Count - 1];
+			from.RemoveAt(from.Count - 1);
+			AddSnapshot(to, TakeSnapshot(s.stage != null, s.screens != null, s.contents != null));
 			Restore(s);
+		}
+
+		private static void AddSnapshot(List<StageSnapshot> list, StageSnapshot s)
+		{
+			list.Add(s);
+			if (list.Count > StageUndoStack.MaxDepth)
+			{
+				list.RemoveAt(0);
+			}
 		}
 
 		private StageSnapshot TakeSnapshot(bool withStage, bool withScreens, bool withTimeline)
@@ -1123,9 +1110,9 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 	/// </summary>
 	public class StageUndoStack
 	{
-		private const int MaxDepth = 50;
-		private List<StageSnapshot> undoList = new List<StageSnapshot>();
-		private List<StageSnapshot> redoList = new List<StageSnapshot>();
+		internal const int MaxDepth = 50;
+		internal List<StageSnapshot> undoList = new List<StageSnapshot>();
+		internal List<StageSnapshot> redoList = new List<StageSnapshot>();
 
 		public bool IsUndoPossible()
 		{
@@ -1135,43 +1122,6 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 		public bool IsRedoPossible()
 		{
 			return redoList.Count > 0;
-		}
-
-		/// <summary>
-		/// 新しい変更を積みます。やり直しの履歴は消えます。
-		/// </summary>
-		internal void Push(StageSnapshot s)
-		{
-			PushUndoKeepRedo(s);
-			redoList.Clear();
-		}
-
-		internal void PushUndoKeepRedo(StageSnapshot s)
-		{
-			undoList.Add(s);
-			if (undoList.Count > MaxDepth)
-			{
-				undoList.RemoveAt(0);
-			}
-		}
-
-		internal void PushRedo(StageSnapshot s)
-		{
-			redoList.Add(s);
-		}
-
-		internal StageSnapshot PopUndo()
-		{
-			StageSnapshot s = undoList[undoList.Count - 1];
-			undoList.RemoveAt(undoList.Count - 1);
-			return s;
-		}
-
-		internal StageSnapshot PopRedo()
-		{
-			StageSnapshot s = redoList[redoList.Count - 1];
-			redoList.RemoveAt(redoList.Count - 1);
-			return s;
 		}
 	}
 

@@ -9,18 +9,13 @@ namespace Ralvanex.NextScreen
 	/// </summary>
 	public class StartUpCheck
 	{
-		public StartUpCheck()
-		{
-		}
-
 		/// <summary>
 		/// 実行ファイルのフォルダに設定ファイルを置ける（または既にある）か確認する。
 		/// </summary>
 		/// <param name="showDialog">失敗したときにメッセージを表示する</param>
 		public bool DoCheck( bool showDialog )
 		{
-			string dir = Application.StartupPath;
-			if( Directory.Exists( dir ) && ( File.Exists( Config.ConfigFilePath ) || IsWritable( dir ) ) )
+			if( File.Exists( Config.ConfigFilePath ) || IsWritable( Application.StartupPath ) )
 			{
 				return true;
 			}

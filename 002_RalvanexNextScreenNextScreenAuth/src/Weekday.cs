@@ -30,18 +30,13 @@ namespace Ralvanex.NextScreen
 		/// </summary>
 		public static Days GetDay(string dateType)
 		{
-			if(string.IsNullOrEmpty(dateType))
-			{
-				return Days.UNDEFINED;
-			}
 			if(string.Compare(dateType, "default", true) == 0)
 			{
 				return Days.Everyday;
 			}
 			for(int i = 0; i < shortNames.Length; i++)
 			{
-				if(string.Compare(dateType, shortNames[i], true) == 0 ||
-					string.Compare(dateType, ((Days)i).ToString(), true) == 0)
+				if(string.Compare(dateType, shortNames[i], true) == 0)
 				{
 					return (Days)i;
 				}

@@ -16,7 +16,8 @@ namespace Players
 		private const string THUMB_DIR = "._fdthumb";
 		private const int MAX_WIDTH = 256;
 		private const int MAX_HEIGHT = 192;
-		// コンテンツの拡張子（エディタの NsExtension と同じ。テロップは拡張子なしも）
+		// コンテンツの拡張子（エディタの NsExtension と同じ。テロップは拡張子なしも）。
+		// エディタは Melnotix\x86\FdCreateThumbs.exe の形で起動し、Mono ではそのとき横の共通部の dll を探せないので、ここに持つ
 		private static readonly string[] IMAGE_EXT = { ".jpg", ".jpeg", ".bmp", ".png", ".gif" };
 		private static readonly string[] MOVIE_EXT = { ".wmv", ".avi", ".mpg", ".mpeg", ".asf", ".m2p", ".m4v", ".mov", ".mp4", ".mp3", ".wma" };
 		private static readonly string[] OTHER_EXT = { ".swf", ".txt", ".xml", ".html", ".htm", "" };

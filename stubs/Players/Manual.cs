@@ -11,8 +11,8 @@ namespace Players
 	{
 		public static int Run(string[] args)
 		{
-			string name = Path.GetFileNameWithoutExtension(Application.ExecutablePath);
-			string manual = (args.Length > 0) ? string.Join(" ", args) : name + " の既定のマニュアル";
+			// エディタは引数なしで起動するので、起動された名前のマニュアルを開く
+			string manual = Path.GetFileNameWithoutExtension(Application.ExecutablePath) + " の既定のマニュアル";
 			Form form = new Form();
 			form.Text = "マニュアル（代替）";
 			form.ClientSize = new Size(360, 80);

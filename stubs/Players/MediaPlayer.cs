@@ -1,13 +1,11 @@
 // 外部プログラムの代替（stand-in）: FdMediaPlayerStd.exe（動画・静止画・Flash・Web を再生するメディアプレーヤー）。
 // 本物はここでは手に入らないため、再生するファイルの名前を窓に表示するだけ（静止画は絵も表示する）。
 //   -f "<ファイル>" [-x -y -w -h] [-tm true] : そのファイルを表示する窓を開き、閉じられるまで動く。
-//   -cd "<制御フォルダ>" : 常駐する（窓は play まで出さない）。制御フォルダの command.fdc を読み、答えを response.fdc（UTF-8）に書く。
-//     コマンド "play <ファイル>" / "stop" / "exit"、答え "OK" または "NG"。
+//   -cd "<制御フォルダ>" : エディタが起動時に常駐させる。窓は出さず、エディタが終わるときに閉じられるまで動く。
 using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
-using System.Text;
 using System.Windows.Forms;
 using Ralvanex.NextScreen.NextScreenAuthor;
 
@@ -22,6 +20,12 @@ namespace Players
 			{
 				opt[args[i]] = args[i + 1];
 			}
+			if(opt.ContainsKey("-cd"))
+			{
+				// 常駐: エディタはコマンドを送らないので、閉じられるまで待つだけ
+				Application.Run();
+				return 0;
+			}
 			PlayerForm form = new PlayerForm();
 			int x, y, w, h;
 			if(Get(opt, "-x", out x) && Get(opt, "-y", out y) && Get(opt, "-w", out w) && Get(opt, "-h", out h))
@@ -35,16 +39,7 @@ namespace Players
 			{
 				form.Play(v);
 			}
-			if(opt.TryGetValue("-cd", out v))
-			{
-				// 常駐: 窓は play を受けるまで出さない
-				form.WatchControlFolder(v);
-				Application.Run();
-			}
-			else
-			{
-				Application.Run(form);
-			}
+			Application.Run(form);
 			return 0;
 		}
 
@@ -59,8 +54,6 @@ namespace Players
 		{
 			private readonly Label label = new Label();
 			private readonly PictureBox picture = new PictureBox();
-			private readonly Timer timer = new Timer();
-			private string controlFolder;
 
 			public PlayerForm()
 			{
@@ -75,17 +68,15 @@ namespace Players
 				this.picture.SizeMode = PictureBoxSizeMode.Zoom;
 				this.Controls.Add(this.picture);
 				this.Controls.Add(this.label);
-				this.timer.Interval = 200;
-				this.timer.Tick += new EventHandler(this.timer_Tick);
 			}
 
 			/// <summary>ファイルを表示する。.url（インターネットショートカット）は中の URL を表示する。</summary>
-			public bool Play(string path)
+			public void Play(string path)
 			{
 				string file = path.Replace('\\', Path.DirectorySeparatorChar);
 				if(!File.Exists(file))
 				{
-					return false;
+					return;
 				}
 				string shown = path;
 				if(string.Compare(Path.GetExtension(file), ".url", true) == 0)
@@ -97,12 +88,6 @@ namespace Players
 							shown = line.Substring(4);
 						}
 					}
-				}
-				Image old = this.picture.Image;
-				this.picture.Image = null;
-				if(old != null)
-				{
-					old.Dispose();
 				}
 				if(NsExtension.GetMediaType(file) == "image")
 				{
@@ -119,96 +104,6 @@ namespace Players
 				}
 				this.label.Text = "再生中: " + shown;
 				this.Text = "FdMediaPlayer - " + Path.GetFileName(file);
-				return true;
-			}
-
-			public void Stop()
-			{
-				this.picture.Image = null;
-				this.label.Text = "停止";
-				this.Text = "FdMediaPlayer";
-			}
-
-			public void WatchControlFolder(string folder)
-			{
-				this.controlFolder = folder;
-				this.timer.Start();
-			}
-
-			protected override void OnFormClosing(FormClosingEventArgs e)
-			{
-				// 常駐中は閉じずに隠す
-				if(this.controlFolder != null && e.CloseReason == CloseReason.UserClosing)
-				{
-					e.Cancel = true;
-					this.Hide();
-				}
-				base.OnFormClosing(e);
-			}
-
-			private void timer_Tick(object sender, EventArgs e)
-			{
-				string cmdPath = Path.Combine(this.controlFolder, "command.fdc");
-				string command;
-				try
-				{
-					if(!File.Exists(cmdPath))
-					{
-						return;
-					}
-					command = File.ReadAllText(cmdPath).Trim();
-					if(command.Length == 0)
-					{
-						// 書き込み中。次の周期で読む
-						return;
-					}
-					File.Delete(cmdPath);
-				}
-				catch
-				{
-					// 書き込み中。次の周期で読む
-					return;
-				}
-				string word = command;
-				string rest = string.Empty;
-				int sp = command.IndexOf(' ');
-				if(sp > 0)
-				{
-					word = command.Substring(0, sp);
-					rest = command.Substring(sp + 1).Trim().Trim('"');
-				}
-				bool ok = true;
-				bool exit = false;
-				switch(word.ToLower())
-				{
-					case "play":
-						ok = this.Play(rest);
-						if(ok)
-						{
-							this.Show();
-						}
-						break;
-					case "stop":
-						this.Stop();
-						break;
-					case "exit":
-						exit = true;
-						break;
-					default:
-						ok = false;
-						break;
-				}
-				try
-				{
-					File.WriteAllText(Path.Combine(this.controlFolder, "response.fdc"), ok ? "OK" : "NG", new UTF8Encoding(false));
-				}
-				catch
-				{
-				}
-				if(exit)
-				{
-					Application.ExitThread();
-				}
 			}
 		}
 	}

@@ -104,7 +104,6 @@ namespace NextScreen.Tests.Editor
 			PlaceThumbnailTool();
 			// 古いサムネール（1×1）は作り直される
 			Directory.CreateDirectory( Path.Combine( dataDir, "image", "._fdthumb" ) );
-			LibraryKit.MakePicture( Thumb( dataDir, "image", "a.png" ), Color.Black );
 			using( Bitmap tiny = new Bitmap( 1, 1 ) )
 			{
 				tiny.Save( Thumb( dataDir, "image", "a.png" ) );

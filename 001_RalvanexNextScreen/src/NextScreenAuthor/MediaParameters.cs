@@ -46,10 +46,6 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 		public string Name { get; set; }
 		public string Value { get; set; }
 
-		public Parameter()
-		{
-		}
-
 		public Parameter(string name, string value)
 		{
 			this.Name = name;
