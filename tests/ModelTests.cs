@@ -9,7 +9,7 @@ using Xunit;
 namespace NextScreen.Tests
 {
 	/// <summary>
-	/// 共通部（001）のモデル：ステージ、スケジュール、方向、データフォルダ一覧、Web の切替、画像エフェクト
+	/// 共通部（001）のモデル：テロップ、スケジュール、方向、データフォルダ一覧、Web の切替
 	/// </summary>
 	public class ModelTests
 	{
@@ -20,59 +20,6 @@ namespace NextScreen.Tests
 			string path = Path.Combine(dir, name);
 			File.WriteAllText(path, text, Encoding.UTF8);
 			return path;
-		}
-
-		private const string StageXml =
-			"<?xml version=\"1.0\" encoding=\"utf-8\"?><NextScreen><stage width=\"1920\" height=\"1080\" bgcolor=\"#102030\" x-position=\"5\" zoom-to-desktop=\"true\">" +
-			"<layout>" +
-			"<screen id=\"s1\" type=\"multimedia\" name=\"メイン\" x-position=\"10\" y-position=\"20\" z-index=\"1\" width=\"640\" height=\"360\" bkcolor=\"#000000\" lockScreen=\"TRUE\"/>" +
-			"<screen id=\"s2\" type=\"telop\" name=\"テロップ\" x-position=\"0\" y-position=\"1000\" z-index=\"2\" width=\"1920\" height=\"80\"/>" +
-			"</layout><contents>" +
-			"<screen id=\"s1\"><object uri=\"image/a.png\" type=\"image\" showTime=\"7.5\" transInType=\"fade\" transInTime=\"1\"/><object uri=\"movie/b.mp4\" type=\"movie\" detectPlaying=\"false\"/></screen>" +
-			"<screen id=\"s2\"><object uri=\"telop/t.xml\" type=\"telop\" playingDirection=\"leftToRight\" wait=\"20\"/></screen>" +
-			"</contents></stage></NextScreen>";
-
-		[Fact]
-		public void StageFileIsReadBack()
-		{
-			string file = TempFile("stage.xml", StageXml);
-
-			StageInfo stage = new StageInfo();
-			stage.GetFromXml(file);
-			Assert.Equal(1920, stage.Width);
-			Assert.Equal(1080, stage.Height);
-			Assert.Equal("#102030", stage.BgColor);
-			Assert.Equal(5, stage.X);
-			Assert.True(stage.ZoomToDesktop);
-
-			ScreenObject screen = new ScreenObject();
-			screen.GetFromXml(file);
-			Assert.True(screen.MoveToNext());
-			Assert.Equal("s1", screen.screenID);
-			Assert.Equal("メイン", screen.name);
-			Assert.Equal(640, screen.Width);
-			Assert.True(screen.lockScreen);
-			Assert.True(screen.MoveToNext());
-			Assert.Equal("telop", screen.screenType);
-			Assert.False(screen.lockScreen);
-			Assert.False(screen.MoveToNext());
-
-			ContentObject content = new ContentObject();
-			Assert.True(content.GetFromXml(file, "s1"));
-			Assert.True(content.MoveToNext());
-			Assert.Equal("image/a.png", content.uri);
-			Assert.Equal(7.5, content.showTime);
-			Assert.Equal(1.0, content.transInTime);
-			Assert.True(content.detectPlaying);
-			Assert.True(content.MoveToNext());
-			Assert.Equal(5.0, content.showTime);
-			Assert.False(content.detectPlaying);
-			Assert.False(content.MoveToNext());
-
-			Assert.True(content.GetFromXml(file, "s2"));
-			Assert.True(content.MoveToNext());
-			Assert.Equal(Direction.Directions.LeftToRight, content.playingDirection);
-			Assert.False(content.GetFromXml(file, "none"));
 		}
 
 		[Fact]
@@ -192,41 +139,6 @@ namespace NextScreen.Tests
 			Assert.True(wt.DeleteFile());
 			Assert.False(File.Exists(wt.TransFilePath));
 			Assert.False(new WebTransition(html + ".none", "", 0, "", 0, new Size(1, 1)).IsInitialized);
-		}
-
-		[Fact]
-		public void EffectImageStepsFromStartToEnd()
-		{
-			Bitmap black = new Bitmap(8, 8);
-			Bitmap white = new Bitmap(8, 8);
-			using(Graphics g = Graphics.FromImage(white)) g.Clear(Color.White);
-			using(Graphics g = Graphics.FromImage(black)) g.Clear(Color.Black);
-
-			EffectImage effect = new EffectImage();
-			effect.ImageStart = black;
-			effect.ImageEnd = white;
-			effect.DestRect = new Rectangle(0, 0, 40, 40);
-			effect.Duration = 1.0;
-			effect.EffectMode = EffectImage.EffectModes.Cover;
-			effect.Direction = EffectImage.Directions.Right;
-
-			Assert.True(effect.DoEffect());
-			Bitmap first = (Bitmap)effect.CurrntImage;
-			Assert.Equal(40, first.Width);
-			Assert.Equal(Color.Black.ToArgb(), first.GetPixel(20, 20).ToArgb());
-			System.Threading.Thread.Sleep(600);
-			Assert.True(effect.DoEffect());
-			Assert.Equal(Color.White.ToArgb(), ((Bitmap)effect.CurrntImage).GetPixel(0, 20).ToArgb());
-			System.Threading.Thread.Sleep(500);
-			Assert.False(effect.DoEffect());
-			effect.Dispose();
-			Assert.Null(effect.CurrntImage);
-
-			effect = new EffectImage();
-			effect.ImageStart = black;
-			effect.ImageEnd = white;
-			effect.Duration = 1;
-			Assert.False(effect.DoEffect());
 		}
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Windows.Forms;
 
 namespace Ralvanex.NextScreen
@@ -37,8 +38,26 @@ namespace Ralvanex.NextScreen
 			if( auth )
 			{
 				grade = lk.Grade;
-				exKeyAmount = Math.Max( 0, lk.KeyAmount - 1 );
+				exKeyAmount = lk.Trial ? CountViewerKeys( lk ) : Math.Max( 0, lk.KeyAmount - 1 );
 			}
+		}
+
+		/// <summary>
+		/// 試用版の追加キーのうち、Viewer のキーとして受け付けられるもの（CheckAddKey と同じ確認）を、重複を除いて数える。
+		/// </summary>
+		private static int CountViewerKeys( LicenseKey lk )
+		{
+			LicenseKey viewer = new LicenseKey( LicenseKey.NextScreenApp.Viewer );
+			List<string> accepted = new List<string>();
+			for( int i = 1; i < lk.Keys.Count; i++ )
+			{
+				string k = lk.Keys[i];
+				if( !accepted.Contains( k ) && ( viewer.AuthTrialKey( k, false ) || viewer.AuthKey( k, false, false ) ) )
+				{
+					accepted.Add( k );
+				}
+			}
+			return accepted.Count;
 		}
 
 		/// <summary>

@@ -165,12 +165,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 		private void button_OK_Click(object sender, System.EventArgs e)
 		{
 			string name = textBox_name.Text;
-			if(name == string.Empty)
-			{
-				MessageBox.Show(kind + "名を入力してください。", "入力エラー", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
-				return;
-			}
-			// 無効な文字チェック
+			// 空の名前と無効な文字のチェック
 			if(DialogInputStageName.HasInvalidChar(name, kind))
 			{
 				textBox_name.SelectAll();

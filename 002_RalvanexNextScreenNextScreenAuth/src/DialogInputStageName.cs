@@ -337,12 +337,16 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 		}
 
 		/// <summary>
-		/// 名前に使えない文字があれば、kind（「ステージ」など）の名前のメッセージを出して true を返します。
+		/// 名前が空か使えない文字があれば、kind（「ステージ」など）の名前のメッセージを出して true を返します。
 		/// </summary>
 		internal static bool HasInvalidChar(string name, string kind)
 		{
-			// This fails only when a character outside letters, digits, dot, underscore and hyphen
-			// is present, so an empty name has nothing to match and gets through.
+			// 空の名前と、英数字・ピリオド・下線・ハイフン以外の文字を含む名前は使えない
+			if(name == string.Empty)
+			{
+				System.Windows.Forms.MessageBox.Show(kind + "名を入力してください。", "入力エラー", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+				return true;
+			}
 			if(System.Text.RegularExpressions.Regex.IsMatch(name, "[^a-zA-Z0-9\\._-]"))
 			{
 				// 無効な文字チェック

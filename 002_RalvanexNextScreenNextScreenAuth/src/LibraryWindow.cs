@@ -36,8 +36,6 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 
 		private MultiSelectTreeView treeView1;
 		private ImageList imageList1;
-		private ContextMenu contextMenu1;
-		private MenuItem menuItem_Refresh;
 		private Size defaultSize;
 
 		#endregion
@@ -52,8 +50,6 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 		{
 			this.treeView1 = new MultiSelectTreeView();
 			this.imageList1 = new ImageList();
-			this.contextMenu1 = new ContextMenu();
-			this.menuItem_Refresh = new MenuItem();
 			this.SuspendLayout();
 			//
 			// imageList1
@@ -69,19 +65,12 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			this.imageList1.Images.Add(CreateIcon(Color.DarkCyan, false));
 			this.imageList1.Images.Add(CreateIcon(Color.Silver, false));
 			//
-			// contextMenu1
-			//
-			this.menuItem_Refresh.Text = "最新の情報に更新(&R)";
-			this.menuItem_Refresh.Click += new EventHandler(this.menuItem_Refresh_Click);
-			this.contextMenu1.MenuItems.AddRange(new MenuItem[] { this.menuItem_Refresh });
-			//
 			// treeView1
 			//
 			this.treeView1.Dock = DockStyle.Fill;
 			this.treeView1.HideSelection = false;
 			this.treeView1.ImageList = this.imageList1;
 			this.treeView1.PathSeparator = "\\";
-			this.treeView1.ContextMenu = this.contextMenu1;
 			this.treeView1.Name = "treeView1";
 			this.treeView1.ItemDrag += new ItemDragEventHandler(this.treeView1_ItemDrag);
 			this.treeView1.DoubleClick += new EventHandler(this.treeView1_DoubleClick);
@@ -191,7 +180,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 		/// <summary>
 		/// データフォルダを読み直してツリーを作る。開いていたフォルダと選択は残す
 		/// </summary>
-		public void RefreshTree()
+		private void RefreshTree()
 		{
 			List<string> expanded = new List<string>();
 			CollectExpanded(treeView1.Nodes, expanded);
@@ -383,7 +372,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			using (OpenFileDialog dlg = new OpenFileDialog())
 			{
 				dlg.Title = title;
-				dlg.Filter = string.Format("{0}({1})|{1}|すべてのファイル(*.*)|*.*", filterName, pattern);
+				dlg.Filter = string.Format("{0}({1})|{1}", filterName, pattern);
 				dlg.Multiselect = true;
 				if (dlg.ShowDialog(this) != DialogResult.OK)
 				{
@@ -420,6 +409,12 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 				foreach (string file in files)
 				{
 					string name = Path.GetFileName(file);
+					// フォルダの種類（NsExtension の拡張子）でないファイルは入れない
+					if (NsExtension.GetMediaType(Path.GetExtension(file)) != root)
+					{
+						MessageBox.Show(this, string.Format("このフォルダには追加できない種類のファイルです。{0}{0}{1}", Environment.NewLine, name), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+						continue;
+					}
 					string dest = Path.Combine(destDir, name);
 					if (string.Compare(Path.GetFullPath(file), Path.GetFullPath(dest), true) != 0)
 					{
@@ -589,11 +584,6 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 				e.Node.ImageIndex = ICON_FOLDER;
 				e.Node.SelectedImageIndex = ICON_FOLDER;
 			}
-		}
-
-		private void menuItem_Refresh_Click(object sender, EventArgs e)
-		{
-			RefreshTree();
 		}
 
 		#endregion

@@ -1314,6 +1314,12 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 		//終了
 		private void menuItem_Quit_Click(object sender, System.EventArgs e)
 		{
+			// ステージは先に閉じる（閉じるとツールウィンドウを破棄するため）。保存の確認で取り消されたら終了しない
+			if( stageWinFlag )
+			{
+				swh.Close();
+				if( stageWinFlag ) return;
+			}
 			Application.Exit();
 		}
 		#endregion
@@ -3369,7 +3375,8 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			string path = config.DataDir + @"\Log\Editor";
 			if( Directory.Exists( path ) )
 			{
-				ProcessStartInfo psi = new ProcessStartInfo( "explorer.exe", path );
+				// 空白や \ を含むパスも一つの引数のまま渡るよう、引用符で囲む
+				ProcessStartInfo psi = new ProcessStartInfo( "explorer.exe", "\"" + path + "\"" );
 				System.Diagnostics.Process.Start( psi );
 			}
 			else

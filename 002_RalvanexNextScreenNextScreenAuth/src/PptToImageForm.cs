@@ -65,6 +65,8 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 		public PptToImageForm()
 		{
 			InitializeComponent();
+			// Mono は数値欄を上下ボタンの下まで広げ、右寄せの数字が隠れるため、数値欄をボタンの横に並べ直す
+			foreach (Control updown in new Control[] { numericUpDown_ResWidth, numericUpDown_ResHeight }) updown.Controls[1].BringToFront();
 			SetValueToControls();
 		}
 

@@ -719,6 +719,8 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
 			for (int i = 0; i < channel.Count; i++) {
 				((ChannelInfo)channel[i]).Index = i;
 			}
+			// Mono は取り外しのときに隣のタブを選び、同じ番号の選択では変更を通知しないので、移したタブの表を出し直す
+			tabControl1_SelectedIndexChanged(tab, EventArgs.Empty);
 		}
 
 		private void tabControl1_MouseDown(object sender, MouseEventArgs e) {

@@ -126,6 +126,11 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			channels.Sort(ChannelInfo.CompareById);
 			foreach (ChannelInfo chInfo in channels)
 			{
+				// チャネル追加と同じく、最大チャネル数までにする
+				if (this.allChannels.Count >= ((NsAuthor)this.MdiParent).maxChannel)
+				{
+					break;
+				}
 				AddChannel(chInfo.channelName, chInfo.channelFilePath, "default");
 			}
 		}

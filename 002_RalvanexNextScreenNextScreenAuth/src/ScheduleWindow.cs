@@ -613,6 +613,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 
 			dialog.Owner = this;
 			dialog.ShowDialog();
+			dialog.Dispose();
 		}
 
 		private void ScheduleWindow_Activated(object sender, System.EventArgs e)

@@ -121,6 +121,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			this.ClientSize = new System.Drawing.Size(640, 400);
 			this.Controls.Add(this.panel_canvas);
 			this.Name = "StageWindow";
+			this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
 			this.Text = "ステージ";
 			this.Load += new System.EventHandler(this.StageWindow_Load);
 			this.Activated += new System.EventHandler(this.StageWindow_Activated);

@@ -486,6 +486,8 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
           }
 
           SetEnabledOfCancelButton(false);
+          // 前のアップロード先の完了で「閉じる」にしたボタンを、次のアップロード中はキャンセルに戻す
+          SetTextOfButtonCancel("キャンセル");
 
           InitializePreUpload();
 

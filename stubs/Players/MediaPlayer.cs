@@ -57,7 +57,7 @@ namespace Players
 
 			public PlayerForm()
 			{
-				this.Text = "FdMediaPlayer";
+				this.Text = "メディアプレーヤー（代替）";
 				this.ClientSize = new Size(480, 320);
 				this.BackColor = Color.Black;
 				this.label.Dock = DockStyle.Top;
@@ -103,7 +103,7 @@ namespace Players
 					}
 				}
 				this.label.Text = "再生中: " + shown;
-				this.Text = "FdMediaPlayer - " + Path.GetFileName(file);
+				this.Text = "メディアプレーヤー（代替） - " + Path.GetFileName(file);
 			}
 		}
 	}

@@ -38,6 +38,8 @@ namespace Players
 					return UploadManager.Run(args);
 				case "Viewer":
 					return Viewer.Run(args);
+				case "explorer":
+					return Explorer.Run(args);
 			}
 			Console.Error.WriteLine("unknown stand-in: " + name);
 			return 1;

@@ -44,7 +44,7 @@ namespace Players
 			}
 
 			Form form = new Form();
-			form.Text = "FdTelopScreen (stand-in) - " + obj.GetAttribute("uri");
+			form.Text = "テロッププレビュー（代替） - " + obj.GetAttribute("uri");
 			form.StartPosition = FormStartPosition.Manual;
 			form.Location = new Point(int.Parse(screen.GetAttribute("x-position")), int.Parse(screen.GetAttribute("y-position")));
 			form.ClientSize = new Size(int.Parse(screen.GetAttribute("width")), int.Parse(screen.GetAttribute("height")));

@@ -24,7 +24,7 @@ namespace NextScreen.Tests.Editor
 
 		public ItemPropertyTests()
 		{
-			TestEnv.StoreTrialKey();
+			TestEnv.StoreKey( TestEnv.TrialKey );
 			this.dataDir = TestEnv.NewDataDir();
 			LibraryKit.MakePicture( Path.Combine( this.dataDir, "image", "a.png" ), Color.Red );
 			LibraryKit.MakePicture( Path.Combine( this.dataDir, "image", "b.png" ), Color.Blue );

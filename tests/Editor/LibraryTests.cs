@@ -6,7 +6,6 @@ using System.IO;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
-using System.Xml;
 using Ralvanex.Component.MultiSelectTreeView;
 using Ralvanex.NextScreen;
 using Ralvanex.NextScreen.NextScreenAuthor;
@@ -26,7 +25,7 @@ namespace NextScreen.Tests.Editor
 		/// </summary>
 		public static string NewDataWithMedia( bool checkThumbnail )
 		{
-			TestEnv.StoreTrialKey();
+			TestEnv.StoreKey( TestEnv.TrialKey );
 			string dir = TestEnv.NewDataDir();
 			Config c = new Config();
 			c.GetConfigAll();
@@ -317,6 +316,15 @@ namespace NextScreen.Tests.Editor
 				Assert.True( File.Exists( Path.Combine( dataDir, "image", "sub", "p1.png" ) ) );
 				Assert.NotNull( LibraryKit.Node( lib, "image\\sub\\p1.png" ) );
 
+				// フォルダの種類でないファイルは、メッセージを出して入れない
+				File.WriteAllText( Path.Combine( outside, "note.txt" ), "x" );
+				using( DialogAnswerer answerer = new DialogAnswerer( ( f, a ) => a.AnswerMessageBox( f, DialogResult.OK ) ) )
+				{
+					LibraryKit.Call( lib, "CopyFilesToLibrary", "image", new string[] { Path.Combine( outside, "note.txt" ) } );
+					Assert.Contains( "note.txt", Assert.Single( answerer.Messages ) );
+				}
+				Assert.Empty( Directory.GetFiles( Path.Combine( dataDir, "image" ), "note.txt", SearchOption.AllDirectories ) );
+
 				// ライブラリの外で作られたファイルは、再読み込みで現れる。サムネールの置き場は出ない
 				File.WriteAllText( Path.Combine( dataDir, "web", "w.html" ), "<html></html>" );
 				Directory.CreateDirectory( Path.Combine( dataDir, "web", "._fdthumb" ) );
@@ -424,55 +432,13 @@ namespace NextScreen.Tests.Editor
 				items = LibraryKit.Items( author, "1" );
 				Assert.Equal( "clip.mp4,sub,a.png,clip.mp4", order() );
 				Assert.InRange( items[3].CalculatedDuration, 1.9, 2.1 );
-			}
-			finally
-			{
-				LibraryKit.Close( author );
-			}
-		}
 
-		[Fact]
-		public void SavedStageHoldsTheItemsAndTheyComeBackWhenOpened()
-		{
-			string dataDir = LibraryKit.NewDataWithMedia( false );
-			NsAuthor author = LibraryKit.OpenStage( dataDir, "save.xml" );
-			try
-			{
-				LibraryWindow lib = author.lwh;
-				LibraryKit.Drop( author, "1", LibraryKit.Node( lib, "movie\\clip.mp4" ), LibraryKit.Node( lib, "image\\sub" ) );
-				LibraryKit.Drop( author, "2", LibraryKit.Node( lib, "telop\\hello.txt" ) );
-				// 先読みの切り替え（項目のメニューから）
-				TimeLineObject first = LibraryKit.Items( author, "1" )[0];
-				ContextMenu menu = (ContextMenu)LibraryKit.Get( author.tlh, "contextMenu_tlo" );
-				// メニューを開いたときと同じく、開いた項目をメニューの SourceControl にする（Show は Mono ではメニューが閉じるまで戻らない）
+				// 先読みの切り替え（項目のメニューから。開いた項目をメニューの SourceControl にする）
+				ContextMenu menu = (ContextMenu)LibraryKit.Get( tl, "contextMenu_tlo" );
 				FieldInfo source = typeof( ContextMenu ).GetField( "src_control", BindingFlags.NonPublic | BindingFlags.Instance ) ?? typeof( ContextMenu ).GetField( "sourceControl", BindingFlags.NonPublic | BindingFlags.Instance );
-				source.SetValue( menu, first );
-				LibraryKit.Call( author.tlh, "menuItem_Preload_Click", LibraryKit.Get( author.tlh, "menuItem_Preload" ), EventArgs.Empty );
-				Assert.True( first.preload );
-				Assert.True( (bool)LibraryKit.Call( author, "SaveStage" ) );
-			}
-			finally
-			{
-				LibraryKit.Close( author );
-			}
-
-			XmlDocument doc = new XmlDocument();
-			doc.Load( Path.Combine( dataDir, "stage", "save.xml" ) );
-			XmlNodeList objects = doc.SelectNodes( "/NextScreen/stage/contents/screen[@id='1']/object" );
-			Assert.Equal( 2, objects.Count );
-			Assert.Equal( "movie\\clip.mp4", ( (XmlElement)objects[0] ).GetAttribute( "uri" ) );
-			Assert.Equal( "true", ( (XmlElement)objects[0] ).GetAttribute( "Preload" ) );
-			Assert.Equal( "folder", ( (XmlElement)objects[1] ).GetAttribute( "type" ) );
-			Assert.Equal( "telop\\hello.txt", ( (XmlElement)doc.SelectSingleNode( "/NextScreen/stage/contents/screen[@id='2']/object" ) ).GetAttribute( "uri" ) );
-
-			author = LibraryKit.OpenStage( dataDir, "save.xml" );
-			try
-			{
-				List<TimeLineObject> items = LibraryKit.Items( author, "1" );
-				Assert.Equal( new string[] { "movie\\clip.mp4", "image\\sub" }, items.ConvertAll( o => o.fileName ).ToArray() );
+				source.SetValue( menu, items[0] );
+				LibraryKit.Call( tl, "menuItem_Preload_Click", LibraryKit.Get( tl, "menuItem_Preload" ), EventArgs.Empty );
 				Assert.True( items[0].preload );
-				Assert.InRange( items[0].CalculatedDuration, 1.9, 2.1 );
-				Assert.Single( LibraryKit.Items( author, "2" ) );
 			}
 			finally
 			{

@@ -58,17 +58,7 @@ namespace NextScreen.Tests.Editor
 		/// </summary>
 		private ScheduleWindow Open(string key, bool calendar, params string[] viewerKeys)
 		{
-			LicenseKey lk = new LicenseKey(LicenseKey.NextScreenApp.Editor);
-			Assert.True(lk.CheckKey(key, true), lk.ErrorMessage);
-			foreach (string v in viewerKeys)
-			{
-				Assert.True(lk.CheckAddKey(v, LicenseKey.NextScreenApp.Viewer, true), lk.ErrorMessage);
-			}
-			Assert.True(lk.CreateUserKeyFile(key), lk.ErrorMessage);
-			if (string.IsNullOrEmpty(lk.ReadFromRegistry()))
-			{
-				lk.WriteToRegistry();
-			}
+			TestEnv.StoreKey(key, viewerKeys);
 			dataDir = TestEnv.NewDataDir();
 			SetCalendar(calendar);
 			foreach (string stage in new string[] { "a.xml", "b.xml" })
@@ -455,6 +445,23 @@ namespace NextScreen.Tests.Editor
 				names.Add(p.Text);
 			}
 			return names.ToArray();
+		}
+
+		[Fact]
+		public void SavedChannelsPastTheMaximumAreNotLoaded()
+		{
+			ScheduleWindow sw = Open(MultiChannelKey, false);
+			ClickMenu("スケジュールを閉じる");
+			// 最大チャネル数（基本を含めて10）を超えるチャネルファイル
+			for (int i = 0; i < 12; i++)
+			{
+				File.WriteAllText(Path.Combine(dataDir, "channel", "channel" + i + ".xml"),
+					"<NextScreen><channel id=\"" + i + "\" name=\"Ch." + i + "\"><schedule type=\"default\" defaultstage=\"\" /></channel></NextScreen>");
+			}
+			sw = Reopen();
+			TabControl tab = Get<TabControl>(sw, "tabControl1");
+			Assert.Equal(Get<int>(main, "maxChannel"), tab.TabCount);
+			Assert.Equal("Ch.8", TabNames(tab)[9]);
 		}
 
 		[Fact]

@@ -22,7 +22,7 @@ namespace NextScreen.Tests.Editor
 
 		public StageTests()
 		{
-			TestEnv.StoreTrialKey();
+			TestEnv.StoreKey( TestEnv.TrialKey );
 			this.dataDir = TestEnv.NewDataDir();
 			this.ns = TestEnv.StartEditor();
 			// ライブラリの実ファイル（無いと開き直したときに警告が出る）
@@ -66,41 +66,12 @@ namespace NextScreen.Tests.Editor
 		/// </summary>
 		private static string AnswerMessageBox( DialogResult answer, Action action )
 		{
-			string text = null;
-			Timer timer = new Timer();
-			timer.Interval = 50;
-			timer.Tick += delegate
-			{
-				foreach( Form f in Application.OpenForms )
-				{
-					if( f.GetType().Name.Contains( "MessageBox" ) )
-					{
-						// Mono は本文をコントロールでなく文字列の欄に持つ
-						foreach( FieldInfo fi in f.GetType().GetFields( BindingFlags.Instance | BindingFlags.NonPublic ) )
-						{
-							if( fi.FieldType == typeof( string ) )
-							{
-								text += fi.GetValue( f );
-							}
-						}
-						text += f.Text;
-						f.DialogResult = answer;
-						return;
-					}
-				}
-			};
-			timer.Start();
-			try
+			using( DialogAnswerer d = new DialogAnswerer( ( f, a ) => a.AnswerMessageBox( f, answer ) ) )
 			{
 				action();
 				Application.DoEvents();
+				return d.Messages.Count > 0 ? string.Join( "\n", d.Messages ) : null;
 			}
-			finally
-			{
-				timer.Stop();
-				timer.Dispose();
-			}
-			return text;
 		}
 
 		/// <summary>
@@ -175,6 +146,16 @@ namespace NextScreen.Tests.Editor
 			Assert.Equal( 600, this.ns.swh.stage.Height );
 			Assert.Null( TestEnv.FindForm<SelectStage>() );
 			Assert.False( this.IsChanged() );
+		}
+
+		[Fact]
+		public void NewStageWithEmptyNameIsRefused()
+		{
+			string text = AnswerMessageBox( DialogResult.OK, () => this.NewStage( "" ) );
+
+			Assert.Contains( "ステージ名を入力してください。", text );
+			Assert.False( File.Exists( this.StagePath( ".xml" ) ) );
+			Assert.False( this.ns.stageWinFlag );
 		}
 
 		[Fact]

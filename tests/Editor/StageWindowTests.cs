@@ -20,7 +20,7 @@ namespace NextScreen.Tests.Editor
 
 		public StageWindowTests()
 		{
-			TestEnv.StoreTrialKey();
+			TestEnv.StoreKey( TestEnv.TrialKey );
 			this.dataDir = TestEnv.NewDataDir();
 			this.ns = TestEnv.StartEditor();
 			using( Bitmap bmp = new Bitmap( 8, 8 ) )

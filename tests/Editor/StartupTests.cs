@@ -16,7 +16,6 @@ namespace NextScreen.Tests.Editor
 	public class StartupTests
 	{
 		private const string InitKey = "SOFTWARE\\Ralvanex\\NextScreen\\Editor\\Init";
-		private static readonly string KeyFile = Environment.GetFolderPath( Environment.SpecialFolder.CommonApplicationData ) + "\\Ralvanex\\NextScreen\\Editor\\UserKey.x";
 
 		private static T Find<T>( Control parent, string name ) where T : Control
 		{
@@ -47,7 +46,7 @@ namespace NextScreen.Tests.Editor
 		/// </summary>
 		private static CheckLicenseKey CheckWithoutStoredKey( string startDate, bool storeTrialKey, Action<InputLicenseKeyForm> onDialog, out bool dialogShown, out string dateAfter )
 		{
-			byte[] savedKey = File.Exists( KeyFile ) ? File.ReadAllBytes( KeyFile ) : null;
+			byte[] savedKey = File.Exists( TestEnv.KeyFile ) ? File.ReadAllBytes( TestEnv.KeyFile ) : null;
 			RegistryKey reg = Registry.CurrentUser.CreateSubKey( InitKey );
 			object savedDate = reg.GetValue( "iKey" );
 			bool shown = false;
@@ -77,9 +76,9 @@ namespace NextScreen.Tests.Editor
 				{
 					new LicenseKey( LicenseKey.NextScreenApp.Editor ).CreateUserKeyFile( TestEnv.TrialKey );
 				}
-				else if( File.Exists( KeyFile ) )
+				else if( File.Exists( TestEnv.KeyFile ) )
 				{
-					File.Delete( KeyFile );
+					File.Delete( TestEnv.KeyFile );
 				}
 				timer.Start();
 				CheckLicenseKey cl = new CheckLicenseKey( LicenseKey.NextScreenApp.Editor, false );
@@ -92,7 +91,7 @@ namespace NextScreen.Tests.Editor
 				timer.Stop();
 				if( savedKey != null )
 				{
-					File.WriteAllBytes( KeyFile, savedKey );
+					File.WriteAllBytes( TestEnv.KeyFile, savedKey );
 				}
 				if( savedDate != null )
 				{
@@ -108,7 +107,7 @@ namespace NextScreen.Tests.Editor
 		[Fact]
 		public void StartsFromBehindTheLicenceCheckToTheStartUpMenu()
 		{
-			TestEnv.StoreTrialKey();
+			TestEnv.StoreKey( TestEnv.TrialKey );
 			string dir = TestEnv.NewDataDir();
 			NsAuthor editor = TestEnv.StartEditor();
 			try
@@ -193,9 +192,24 @@ namespace NextScreen.Tests.Editor
 		}
 
 		[Fact]
+		public void UnderATrialKeyOnlyAcceptedViewerKeysCountOnce()
+		{
+			const string viewerKey = "NSVTR-39U40-39U40-39U40-39U40";
+			TestEnv.StoreKey( "NSETR-47U7F-47U7F-47U7F-47U7F", viewerKey );
+			// キーファイルに手で書き足された、受け付けられないキーと重複したキー
+			string xml = File.ReadAllText( TestEnv.KeyFile );
+			File.WriteAllText( TestEnv.KeyFile, xml.Replace( "</NextScreen>", "<key>JUNK</key><key>NSETR-00000-00000-00000-00000</key><key>" + viewerKey + "</key></NextScreen>" ) );
+
+			CheckLicenseKey cl = new CheckLicenseKey( LicenseKey.NextScreenApp.Editor, false );
+			Assert.True( cl.Auth );
+			Assert.Equal( NextScreenDefine.Grades.MultiChannel, cl.Grade );
+			Assert.Equal( 1, cl.ExKeyAmount );
+		}
+
+		[Fact]
 		public void SettingsAreSavedAndReadBackOnTheNextStart()
 		{
-			TestEnv.StoreTrialKey();
+			TestEnv.StoreKey( TestEnv.TrialKey );
 			string newDir = TestEnv.NewDataDir();
 			string firstDir = TestEnv.NewDataDir();
 			NsAuthor editor = TestEnv.StartEditor();

@@ -325,19 +325,28 @@ namespace NextScreen.Tests.Editor
 		}
 
 		[Fact]
-		public void TextLongerThanTheDrawingLimitIsReportedWithTheCountThatFits()
+		public void TelopPropertyWarnsWhenTheTextIsLongerThanTheDrawingLimit()
 		{
-			using( Font font = new Font( FontFamily.GenericSansSerif, 200f ) )
-			{
-				long max;
-				Assert.True( Utilities.CheckTextMaxLength( "短いテロップ", font, out max ) );
-				Assert.Equal( 6, max );
+			File.WriteAllText( Path.Combine( this.dataDir, "telop", "long.txt" ), new string( 'W', 5000 ) );
+			LibraryKit.Call( this.author.lwh, "RefreshTree" );
+			LibraryKit.Drop( this.author, "2", Node( "telop\\long.txt" ) );
+			TimeLineObject obj = LibraryKit.Items( this.author, "2" )[0];
 
-				string text = new string( 'W', 1000 );
-				Assert.False( Utilities.CheckTextMaxLength( text, font, out max ) );
-				Assert.InRange( max, 1, 999 );
-				Assert.True( Utilities.CheckTextMaxLength( text.Substring( 0, (int)max ), font, out max ) );
-			}
+			bool warned = false;
+			string length = null;
+			Run( () => this.author.ShowTelopProperty( obj ), f =>
+			{
+				if( !( f is TelopProperty ) )
+				{
+					return false;
+				}
+				warned = Control<Label>( f, "label_Warring" ).Visible;
+				length = Control<Label>( f, "label_TextLength" ).Text;
+				return Click( f, "button_Cancel" );
+			} );
+			Assert.True( warned );
+			Assert.StartsWith( "文字数：5000  表示可数：", length );
+			Assert.NotEqual( "文字数：5000  表示可数：5000", length );
 		}
 	}
 }

@@ -18,18 +18,56 @@ namespace NextScreen.Tests.Editor
 		public const string TrialKey = "NSETR-37U7F-37U7F-37U7F-37U7F";
 
 		/// <summary>
-		/// 試用キーを LicenseKey のキーファイルに保存し、試用開始日がなければ記録する（CheckLicenseKey と同じ）
+		/// LicenseKey のキーファイル（Mono ではマシン全体で共有）
 		/// </summary>
-		public static void StoreTrialKey()
+		public static readonly string KeyFile = Environment.GetFolderPath( Environment.SpecialFolder.CommonApplicationData ) + "\\Ralvanex\\NextScreen\\Editor\\UserKey.x";
+
+		private static bool keyFileSaved;
+		private static byte[] originalKeyFile;
+
+		/// <summary>
+		/// キーと追加の Viewer キーを入力画面と同じ方法で保存する。最初の呼び出しの前のキーファイル（または無いこと）はテストの終わりに戻す。
+		/// </summary>
+		public static void StoreKey( string key, params string[] viewerKeys )
 		{
+			if( !keyFileSaved )
+			{
+				keyFileSaved = true;
+				originalKeyFile = File.Exists( KeyFile ) ? File.ReadAllBytes( KeyFile ) : null;
+				AppDomain.CurrentDomain.DomainUnload += delegate { RestoreKeyFile(); };
+				AppDomain.CurrentDomain.ProcessExit += delegate { RestoreKeyFile(); };
+			}
 			LicenseKey lk = new LicenseKey( LicenseKey.NextScreenApp.Editor );
-			if( !lk.CreateUserKeyFile( TrialKey ) )
+			if( !lk.CheckKey( key, true ) )
+			{
+				throw new InvalidOperationException( lk.ErrorMessage );
+			}
+			foreach( string v in viewerKeys )
+			{
+				if( !lk.CheckAddKey( v, LicenseKey.NextScreenApp.Viewer, true ) )
+				{
+					throw new InvalidOperationException( lk.ErrorMessage );
+				}
+			}
+			if( !lk.CreateUserKeyFile( key ) )
 			{
 				throw new InvalidOperationException( lk.ErrorMessage );
 			}
 			if( string.IsNullOrEmpty( lk.ReadFromRegistry() ) )
 			{
 				lk.WriteToRegistry();
+			}
+		}
+
+		private static void RestoreKeyFile()
+		{
+			if( originalKeyFile != null )
+			{
+				File.WriteAllBytes( KeyFile, originalKeyFile );
+			}
+			else if( File.Exists( KeyFile ) )
+			{
+				File.Delete( KeyFile );
 			}
 		}
 
@@ -47,6 +85,10 @@ namespace NextScreen.Tests.Editor
 				throw new InvalidOperationException( "Application.xml を読めません: " + Config.ConfigFilePath );
 			}
 			c.DataDir = dir;
+			// サムネールの確認はテストが求めたときだけ
+			Config.BasicSpecInfo spec = c.BasicSpec;
+			spec.CheckThumbnail = false;
+			c.BasicSpec = spec;
 			if( !c.SaveConfigFile() || !c.CheckDataDir( true ) )
 			{
 				throw new InvalidOperationException( "データフォルダを設定できません: " + dir );
@@ -56,7 +98,7 @@ namespace NextScreen.Tests.Editor
 
 		/// <summary>
 		/// Main と同じ確認をしてから NsAuthor を表示し、Load が済んだフォームを返す。
-		/// ライセンスキーは先に StoreTrialKey で保存しておくこと。
+		/// ライセンスキーは先に StoreKey で保存しておくこと。
 		/// </summary>
 		public static NsAuthor StartEditor()
 		{

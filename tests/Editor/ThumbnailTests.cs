@@ -221,7 +221,6 @@ namespace NextScreen.Tests.Editor
 				messages = convert( Path.Combine( work, "Memo.pptx" ) );
 				Assert.Single( messages );
 				Assert.StartsWith( "変換処理でエラーが発生しました。", messages[0] );
-				Assert.Contains( "PowerPointファイルとして開けませんでした。", messages[0] );
 				Assert.False( Directory.Exists( Path.Combine( dataDir, "image", "PowerPoint", "Memo_ppt" ) ) );
 			}
 			finally

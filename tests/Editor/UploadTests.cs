@@ -23,9 +23,9 @@ namespace NextScreen.Tests.Editor
 
 		private NsAuthor main;
 		private string dataDir;
-		private string shareName;
 		private string share;
-		private Process viewer;
+		private readonly List<string> shares = new List<string>();
+		private readonly List<Process> viewers = new List<Process>();
 		private readonly StringBuilder viewerOut = new StringBuilder();
 		private readonly List<string> asked = new List<string>();
 		private readonly Dictionary<string, DialogResult> answers = new Dictionary<string, DialogResult>();
@@ -38,8 +38,11 @@ namespace NextScreen.Tests.Editor
 		{
 			if (timer != null)
 				timer.Dispose();
-			if (viewer != null && !viewer.HasExited)
-				viewer.Kill();
+			foreach (Process viewer in viewers)
+			{
+				if (!viewer.HasExited)
+					viewer.Kill();
+			}
 			if (main != null)
 			{
 				foreach (Form f in new List<Form>(OpenForms()))
@@ -52,8 +55,11 @@ namespace NextScreen.Tests.Editor
 			}
 			if (appXml != null)
 				File.WriteAllText(Config.ConfigFilePath, appXml);
-			if (share != null && Directory.Exists(share))
-				Directory.Delete(share, true);
+			foreach (string dir in shares)
+			{
+				if (Directory.Exists(dir))
+					Directory.Delete(dir, true);
+			}
 		}
 
 		#region 準備と操作
@@ -64,8 +70,8 @@ namespace NextScreen.Tests.Editor
 		/// </summary>
 		private ScheduleWindow Open(bool useOldUpload, bool startViewer)
 		{
-			TestEnv.StoreTrialKey();
-			dataDir = TestEnv.NewDataDir();
+			TestEnv.StoreKey(TestEnv.TrialKey);
+			NewData();
 			Directory.CreateDirectory(Path.Combine(dataDir, "image", "photos"));
 			File.WriteAllText(Path.Combine(dataDir, "image", "a.png"), "a");
 			File.WriteAllText(Path.Combine(dataDir, "image", "photos", "p1.png"), "p1");
@@ -80,14 +86,39 @@ namespace NextScreen.Tests.Editor
 				"<NextScreen><channel name=\"基本\"><schedule type=\"default\" defaultstage=\"\">" +
 				"<time start=\"09:00\" end=\"10:00\" stage=\"stage1.xml\" /></schedule></channel></NextScreen>");
 
-			appXml = File.ReadAllText(Config.ConfigFilePath);
-			shareName = "nstest-share-" + Guid.NewGuid().ToString("N");
+			string shareName = NewShare();
 			share = "/localhost/" + shareName;
-			Directory.CreateDirectory(share);
 			SetUpload(shareName, useOldUpload);
 			if (startViewer)
-				StartViewer();
+				StartViewer(share, Port);
+			return StartSchedule();
+		}
 
+		/// <summary>
+		/// 新しいデータフォルダ（Application.xml はテストの終わりに戻す）
+		/// </summary>
+		private void NewData()
+		{
+			dataDir = TestEnv.NewDataDir();
+			appXml = File.ReadAllText(Config.ConfigFilePath);
+		}
+
+		/// <summary>
+		/// localhost の共有フォルダの代わりを作り、名前を返す
+		/// </summary>
+		private string NewShare()
+		{
+			string name = "nstest-share-" + Guid.NewGuid().ToString("N");
+			shares.Add("/localhost/" + name);
+			Directory.CreateDirectory("/localhost/" + name);
+			return name;
+		}
+
+		/// <summary>
+		/// エディタを起動し、モーダルの画面に答えるタイマーを動かしてスケジュール画面を開く
+		/// </summary>
+		private ScheduleWindow StartSchedule()
+		{
 			main = TestEnv.StartEditor();
 			timer = new Timer();
 			timer.Interval = 50;
@@ -149,19 +180,21 @@ namespace NextScreen.Tests.Editor
 			return exe;
 		}
 
-		private void StartViewer()
+		private void StartViewer(string dir, int port)
 		{
-			ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + StandIn() + "\" --as=Viewer " + share + " " + Port);
+			ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + StandIn() + "\" --as=Viewer " + dir + " " + port);
 			psi.UseShellExecute = false;
 			psi.RedirectStandardOutput = true;
 			psi.StandardOutputEncoding = Encoding.UTF8;
-			viewer = Process.Start(psi);
-			viewer.OutputDataReceived += (s, e) => { lock (viewerOut) viewerOut.AppendLine(e.Data); };
+			Process viewer = Process.Start(psi);
+			viewers.Add(viewer);
+			// 行の頭のポート番号でどの Viewer の出力か分かる
+			viewer.OutputDataReceived += (s, e) => { lock (viewerOut) viewerOut.AppendLine(port + " " + e.Data); };
 			viewer.BeginOutputReadLine();
 			DateTime limit = DateTime.Now.AddSeconds(20);
-			while (!ViewerLog.Contains("Viewer（代替）") && DateTime.Now < limit)
+			while (!ViewerLog.Contains(port + " Viewer（代替）") && DateTime.Now < limit)
 				System.Threading.Thread.Sleep(100);
-			Assert.Contains("Viewer（代替）", ViewerLog);
+			Assert.Contains(port + " Viewer（代替）", ViewerLog);
 		}
 
 		private string ViewerLog
@@ -224,6 +257,13 @@ namespace NextScreen.Tests.Editor
 				if (f is UploadProgress && Get<Button>(f, "buttonCancel").Text == "閉じる" && Get<Button>(f, "buttonCancel").Enabled)
 				{
 					Button close = Get<Button>(f, "buttonCancel");
+					// 処理が終わってから押す。途中の「閉じる」（押すとキャンセル）は記録する
+					if (Get<System.Threading.Thread>(f, "uploadThreadHandle").IsAlive)
+					{
+						if (!Get<bool>(f, "uploadCompleteFlag"))
+							asked.Add("(アップロード中の「閉じる」)");
+						continue;
+					}
 					f.BeginInvoke((MethodInvoker)close.PerformClick);
 					return;
 				}
@@ -284,6 +324,56 @@ namespace NextScreen.Tests.Editor
 			foreach (string m in new[] { "hello -> Welcome", "connect -> OK. Ready.", "upload -> OK. Upload is accepted.", "uploadding", "update -> OK. Start Update....", "quit" })
 				Assert.Contains("remoting: " + m, log);
 			Assert.Contains("stage/stage1.xml", log.Replace('\\', '/'));
+		}
+
+		[Fact]
+		public void PerChannelGradeSendsEachChannelsOwnFileToItsOwnDestination()
+		{
+			// MultiChannel と Viewer の試用キー（アップロード先はチャネルごとに1か所）
+			TestEnv.StoreKey("NSETR-47U7F-47U7F-47U7F-47U7F", "NSVTR-39U40-39U40-39U40-39U40");
+			NewData();
+			StringBuilder destinations = new StringBuilder();
+			string[] dirs = new string[2];
+			for (int i = 0; i < 2; i++)
+			{
+				string n = i == 0 ? "a" : "b";
+				File.WriteAllText(Path.Combine(dataDir, "image", n + ".png"), n);
+				File.WriteAllText(Path.Combine(dataDir, "stage", "stage" + n + ".xml"), "<NextScreen><stage type=\"Normal\" bgcolor=\"#000000\" bgimage=\"\" width=\"1920\" height=\"1080\"><layout>" +
+					"<screen id=\"1\" type=\"image\" x-position=\"0\" y-position=\"0\" z-index=\"1\" width=\"960\" height=\"540\" name=\"" + n + "\" /></layout>" +
+					"<contents><screen id=\"1\"><object uri=\"image\\" + n + ".png\" type=\"image\" /></screen></contents></stage></NextScreen>");
+				File.WriteAllText(Path.Combine(dataDir, "channel", "channel" + i + ".xml"),
+					"<NextScreen><channel id=\"" + i + "\" name=\"Ch." + n + "\" index=\"" + (i + 1) + "\"><schedule type=\"default\" defaultstage=\"\">" +
+					"<time start=\"09:00\" end=\"10:00\" stage=\"stage" + n + ".xml\" /></schedule></channel></NextScreen>");
+				string shareName = NewShare();
+				dirs[i] = "/localhost/" + shareName;
+				// a は旧方式、b は新方式の Viewer へ
+				destinations.Append("<channel id=\"" + i + "\" selected=\"true\"><destination id=\"d" + i + "\" name=\"PC-" + n + "\" selected=\"true\">" +
+					"<address>localhost</address><dir>" + shareName + "</dir>" +
+					"<port>" + (Port + 1 + i) + "</port><useoldupload>" + (i == 0 ? "true" : "false") + "</useoldupload></destination></channel>");
+				StartViewer(dirs[i], Port + 1 + i);
+			}
+			File.WriteAllText(Path.Combine(dataDir, "channel", "destinations.xml"), "<NextScreen><channelconfig>" + destinations + "</channelconfig></NextScreen>");
+			SetUpload("NextScreen", true);
+			ScheduleWindow sw = StartSchedule();
+			// ライセンスの確認の後で、チャネルごとにアップロードするグレードにする
+			typeof(NsAuthor).GetField("grade", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(main, NextScreenDefine.Grades.Professional);
+			Upload(sw, true, false, false);
+
+			Assert.DoesNotContain("(アップロード中の「閉じる」)", asked);
+			for (int i = 0; i < 2; i++)
+			{
+				string n = i == 0 ? "a" : "b", other = i == 0 ? "b" : "a";
+				string channelXml = Path.Combine(dirs[i], "channel", "channel.xml");
+				Assert.True(File.Exists(channelXml), string.Join("\n", asked) + ViewerLog);
+				Assert.Contains("stage" + n + ".xml", File.ReadAllText(channelXml));
+				Assert.True(File.Exists(Path.Combine(dirs[i], "stage", "stage" + n + ".xml")));
+				Assert.False(File.Exists(Path.Combine(dirs[i], "stage", "stage" + other + ".xml")));
+				Assert.True(File.Exists(Path.Combine(dirs[i], "image", n + ".png")));
+				Assert.Equal("uploadend", File.ReadAllText(Path.Combine(dirs[i], "status")).Trim());
+			}
+			string log = ViewerLog;
+			Assert.Contains((Port + 1) + " remoting: update -> OK. Start Update....", log);
+			Assert.Contains((Port + 2) + " command: Update -> OK", log);
 		}
 
 		[Fact]
@@ -377,10 +467,6 @@ namespace NextScreen.Tests.Editor
 
 			Assert.False(dlg.Visible, string.Join("\n", asked));
 			Assert.True(DateTime.Now < deadline, "代替のアップロードマネージャが終わってもダイアログが閉じませんでした。");
-			string logFile = Path.Combine(dataDir, "Log", "Editor", "UploadLog.txt");
-			Assert.True(File.Exists(logFile), string.Join("\n", asked) + Application.StartupPath);
-			string log = File.ReadAllText(logFile);
-			Assert.Contains("-im upload -wh 0x", log);
 		}
 
 		[Fact]

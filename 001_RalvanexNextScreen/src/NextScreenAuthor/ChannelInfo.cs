@@ -43,7 +43,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
         public string channelFile = "";			//チャンネルファイル。通称 Channel-YYYYMMDD.xml(フルパスではない)
         public string channelFilePath = "";		//NsTool用。フルパス。
         /// <summary>
-        /// Holds an Info instance. The casts throughout this class assume that type.
+        /// The schedule's date type and default stage, read from its &lt;schedule&gt; element.
         /// </summary>
         public Info info;						//<schedule>要素から得られた第1数
         public PictureBox pictBox;				//表示用数
@@ -181,7 +181,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
             {
                 if (nav.Name == "schedule")
                 {
-                    //このスケジュールの日付が100日以上前である場合はスルーする
+                    //このスケジュールの日付が removingDuration 日（0以下は100日）より前である場合はスルーする
                     string datestr = nav.GetAttribute("type", "");
                     DateTime centTime;
                     DateTime dt;
