@@ -68,6 +68,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
     private bool progressFlag;
     private long progressStartTicks;
     private string channelFile;
+    private string uploadingChannelName;
     private ProgressFile currentProgress;
     private bool first = true;
     private bool uploadCompleteFlag;
@@ -379,7 +380,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
 
     /// <summary>
     /// Adds one row for each selected destination of each selected channel, in the same order and
-    /// with the same filters the upload loop uses. Rows are later matched by destination name.
+    /// with the same filters the upload loop uses. Rows are later matched by destination and channel name.
     /// </summary>
     private void SetUploadList()
     {
@@ -400,14 +401,14 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
       }
     }
 
-    // アップロードリストの中からアップロード先名に該当するindexを返す
+    // アップロードリストの中から、アップロード中のチャネルのアップロード先名に該当するindexを返す（名前はチャネルの中でだけ重ならない）
     private int GetIndexOfUploadListByName(string name)
     {
       if (listView_UploadList.Items.Count < 1) return -1;
 
       for (int i = 0; i < listView_UploadList.Items.Count; i++)
       {
-        if (listView_UploadList.Items[i].SubItems[1].Text == name)
+        if (listView_UploadList.Items[i].SubItems[1].Text == name && listView_UploadList.Items[i].SubItems[2].Text == uploadingChannelName)
           return i;
       }
       return -1;
@@ -450,6 +451,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
 
       foreach (ChannelInfo chn in this.channel)
       {
+        uploadingChannelName = chn.channelName;
 
         ChannelConfig.ChannelDestinaion dest = chConfig.GetDestinationsByChannelId(chn.channelId);
 

@@ -456,7 +456,7 @@ namespace NextScreen.Tests.Editor
 			for (int i = 0; i < 12; i++)
 			{
 				File.WriteAllText(Path.Combine(dataDir, "channel", "channel" + i + ".xml"),
-					"<NextScreen><channel id=\"" + i + "\" name=\"Ch." + i + "\"><schedule type=\"default\" defaultstage=\"\" /></channel></NextScreen>");
+					"<NextScreen><channel id=\"" + i + "\" name=\"Ch." + i + "\"><schedule type=\"default\" /></channel></NextScreen>");
 			}
 			sw = Reopen();
 			TabControl tab = Get<TabControl>(sw, "tabControl1");

@@ -23,7 +23,6 @@ namespace NextScreen.Tests.Editor
 		public static readonly string KeyFile = Environment.GetFolderPath( Environment.SpecialFolder.CommonApplicationData ) + "\\Ralvanex\\NextScreen\\Editor\\UserKey.x";
 
 		private static bool keyFileSaved;
-		private static byte[] originalKeyFile;
 
 		/// <summary>
 		/// キーと追加の Viewer キーを入力画面と同じ方法で保存する。最初の呼び出しの前のキーファイル（または無いこと）はテストの終わりに戻す。
@@ -33,9 +32,12 @@ namespace NextScreen.Tests.Editor
 			if( !keyFileSaved )
 			{
 				keyFileSaved = true;
-				originalKeyFile = File.Exists( KeyFile ) ? File.ReadAllBytes( KeyFile ) : null;
-				AppDomain.CurrentDomain.DomainUnload += delegate { RestoreKeyFile(); };
-				AppDomain.CurrentDomain.ProcessExit += delegate { RestoreKeyFile(); };
+				byte[] original = File.Exists( KeyFile ) ? File.ReadAllBytes( KeyFile ) : null;
+				AppDomain.CurrentDomain.DomainUnload += delegate
+				{
+					if( original != null ) File.WriteAllBytes( KeyFile, original );
+					else File.Delete( KeyFile );
+				};
 			}
 			LicenseKey lk = new LicenseKey( LicenseKey.NextScreenApp.Editor );
 			if( !lk.CheckKey( key, true ) )
@@ -56,18 +58,6 @@ namespace NextScreen.Tests.Editor
 			if( string.IsNullOrEmpty( lk.ReadFromRegistry() ) )
 			{
 				lk.WriteToRegistry();
-			}
-		}
-
-		private static void RestoreKeyFile()
-		{
-			if( originalKeyFile != null )
-			{
-				File.WriteAllBytes( KeyFile, originalKeyFile );
-			}
-			else if( File.Exists( KeyFile ) )
-			{
-				File.Delete( KeyFile );
 			}
 		}
 

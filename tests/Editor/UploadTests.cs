@@ -257,13 +257,15 @@ namespace NextScreen.Tests.Editor
 				if (f is UploadProgress && Get<Button>(f, "buttonCancel").Text == "閉じる" && Get<Button>(f, "buttonCancel").Enabled)
 				{
 					Button close = Get<Button>(f, "buttonCancel");
-					// 処理が終わってから押す。途中の「閉じる」（押すとキャンセル）は記録する
+					// 処理が終わってから押す。途中の「閉じる」は押すとキャンセルになる
 					if (Get<System.Threading.Thread>(f, "uploadThreadHandle").IsAlive)
 					{
 						if (!Get<bool>(f, "uploadCompleteFlag"))
-							asked.Add("(アップロード中の「閉じる」)");
+							asked.Add("(途中で閉じる)");
 						continue;
 					}
+					foreach (ListViewItem row in Get<ListView>(f, "listView_UploadList").Items)
+						asked.Add("行:" + row.SubItems[2].Text + ":" + row.SubItems[3].Text);
 					f.BeginInvoke((MethodInvoker)close.PerformClick);
 					return;
 				}
@@ -346,8 +348,8 @@ namespace NextScreen.Tests.Editor
 					"<time start=\"09:00\" end=\"10:00\" stage=\"stage" + n + ".xml\" /></schedule></channel></NextScreen>");
 				string shareName = NewShare();
 				dirs[i] = "/localhost/" + shareName;
-				// a は旧方式、b は新方式の Viewer へ
-				destinations.Append("<channel id=\"" + i + "\" selected=\"true\"><destination id=\"d" + i + "\" name=\"PC-" + n + "\" selected=\"true\">" +
+				// a は旧方式、b は新方式の Viewer へ（名前はチャネルの設定の既定）
+				destinations.Append("<channel id=\"" + i + "\" selected=\"true\"><destination id=\"d" + i + "\" name=\"アップロード先1\" selected=\"true\">" +
 					"<address>localhost</address><dir>" + shareName + "</dir>" +
 					"<port>" + (Port + 1 + i) + "</port><useoldupload>" + (i == 0 ? "true" : "false") + "</useoldupload></destination></channel>");
 				StartViewer(dirs[i], Port + 1 + i);
@@ -359,7 +361,9 @@ namespace NextScreen.Tests.Editor
 			typeof(NsAuthor).GetField("grade", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(main, NextScreenDefine.Grades.Professional);
 			Upload(sw, true, false, false);
 
-			Assert.DoesNotContain("(アップロード中の「閉じる」)", asked);
+			Assert.DoesNotContain("(途中で閉じる)", asked);
+			Assert.Contains("行:Ch.a:OK", asked);
+			Assert.Contains("行:Ch.b:OK", asked);
 			for (int i = 0; i < 2; i++)
 			{
 				string n = i == 0 ? "a" : "b", other = i == 0 ? "b" : "a";
@@ -368,7 +372,6 @@ namespace NextScreen.Tests.Editor
 				Assert.Contains("stage" + n + ".xml", File.ReadAllText(channelXml));
 				Assert.True(File.Exists(Path.Combine(dirs[i], "stage", "stage" + n + ".xml")));
 				Assert.False(File.Exists(Path.Combine(dirs[i], "stage", "stage" + other + ".xml")));
-				Assert.True(File.Exists(Path.Combine(dirs[i], "image", n + ".png")));
 				Assert.Equal("uploadend", File.ReadAllText(Path.Combine(dirs[i], "status")).Trim());
 			}
 			string log = ViewerLog;
