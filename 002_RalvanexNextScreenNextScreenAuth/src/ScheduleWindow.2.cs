@@ -714,6 +714,10 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
 				allChannels[dIMinus] = moveToAllCh;
 			}
 			tab.SelectedIndex = destIndex;
+			// Mono は選択の変更で前の番号のページを隠すので、並べ替えの後は移したページだけを出す（TabPage.Visible の設定は Mono では何もしない）
+			foreach (Control page in tab.TabPages) {
+				page.Visible = page == moveTabPage;
+			}
 			// Index values are renumbered after any reorder so each channel matches its new tab
 			// position.
 			for (int i = 0; i < channel.Count; i++) {

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
@@ -419,6 +420,7 @@ namespace NextScreen.Tests.Editor
 			answers.Enqueue(f => { ((ListBox)f.Controls.Find("listBox_Channels", true)[0]).SelectedIndex = 1; f.DialogResult = DialogResult.OK; return true; });
 			ClickMenu("チャネルの移動");
 			Assert.Equal(new[] { "基本", "Ch.2", "ロビー", "Ch.1" }, TabNames(tab));
+			Assert.Equal(new[] { tab.TabPages[1] }, tab.TabPages.Cast<TabPage>().Where(p => p.Visible));
 			Assert.Equal(new[] { "07:00-08:00 a.xml" }, Slots(Current(sw)));
 
 			// 削除：確認して、ファイルも消える

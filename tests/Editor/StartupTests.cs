@@ -15,8 +15,6 @@ namespace NextScreen.Tests.Editor
 	/// </summary>
 	public class StartupTests
 	{
-		private const string InitKey = "SOFTWARE\\Ralvanex\\NextScreen\\Editor\\Init";
-
 		private static T Find<T>( Control parent, string name ) where T : Control
 		{
 			return (T)parent.Controls.Find( name, true )[0];
@@ -47,7 +45,7 @@ namespace NextScreen.Tests.Editor
 		private static CheckLicenseKey CheckWithoutStoredKey( string startDate, bool storeTrialKey, Action<InputLicenseKeyForm> onDialog, out bool dialogShown, out string dateAfter )
 		{
 			byte[] savedKey = File.Exists( TestEnv.KeyFile ) ? File.ReadAllBytes( TestEnv.KeyFile ) : null;
-			RegistryKey reg = Registry.CurrentUser.CreateSubKey( InitKey );
+			RegistryKey reg = Registry.CurrentUser.CreateSubKey( TestEnv.InitKey );
 			object savedDate = reg.GetValue( "iKey" );
 			bool shown = false;
 			Timer timer = new Timer();
@@ -93,14 +91,7 @@ namespace NextScreen.Tests.Editor
 				{
 					File.WriteAllBytes( TestEnv.KeyFile, savedKey );
 				}
-				if( savedDate != null )
-				{
-					reg.SetValue( "iKey", savedDate );
-				}
-				else
-				{
-					reg.DeleteValue( "iKey", false );
-				}
+				TestEnv.PutBackDate( reg, savedDate );
 			}
 		}
 

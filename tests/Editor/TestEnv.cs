@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Windows.Forms;
+using Microsoft.Win32;
 using Ralvanex.NextScreen;
 using Ralvanex.NextScreen.NextScreenAuthor;
 
@@ -22,10 +23,25 @@ namespace NextScreen.Tests.Editor
 		/// </summary>
 		public static readonly string KeyFile = Environment.GetFolderPath( Environment.SpecialFolder.CommonApplicationData ) + "\\Ralvanex\\NextScreen\\Editor\\UserKey.x";
 
+		/// <summary>
+		/// 試用の開始日（値 iKey）を置くユーザーの登録キー
+		/// </summary>
+		public const string InitKey = "SOFTWARE\\Ralvanex\\NextScreen\\Editor\\Init";
+
 		private static bool keyFileSaved;
 
 		/// <summary>
-		/// キーと追加の Viewer キーを入力画面と同じ方法で保存する。最初の呼び出しの前のキーファイル（または無いこと）はテストの終わりに戻す。
+		/// 試用の開始日を前の値（または無いこと）に戻し、すぐファイルに書く（Mono は変更を後からタイマーで書く）
+		/// </summary>
+		public static void PutBackDate( RegistryKey reg, object date )
+		{
+			if( date != null ) reg.SetValue( "iKey", date );
+			else reg.DeleteValue( "iKey", false );
+			reg.Flush();
+		}
+
+		/// <summary>
+		/// キーと追加の Viewer キーを入力画面と同じ方法で保存する。最初の呼び出しの前のキーファイルと試用の開始日（または無いこと）はテストの終わりに戻す。
 		/// </summary>
 		public static void StoreKey( string key, params string[] viewerKeys )
 		{
@@ -33,10 +49,13 @@ namespace NextScreen.Tests.Editor
 			{
 				keyFileSaved = true;
 				byte[] original = File.Exists( KeyFile ) ? File.ReadAllBytes( KeyFile ) : null;
+				RegistryKey reg = Registry.CurrentUser.CreateSubKey( InitKey );
+				object date = reg.GetValue( "iKey" );
 				AppDomain.CurrentDomain.DomainUnload += delegate
 				{
 					if( original != null ) File.WriteAllBytes( KeyFile, original );
 					else File.Delete( KeyFile );
+					PutBackDate( reg, date );
 				};
 			}
 			LicenseKey lk = new LicenseKey( LicenseKey.NextScreenApp.Editor );
