@@ -9,6 +9,7 @@ using System.Xml;
 using Ralvanex.NextScreen;
 using Ralvanex.NextScreen.NextScreenAuthor;
 using Xunit;
+using static NextScreen.Tests.Editor.LibraryKit;
 
 namespace NextScreen.Tests.Editor
 {
@@ -121,11 +122,6 @@ namespace NextScreen.Tests.Editor
 				throw new Exception( typeof( T ).Name, error );
 			}
 			Assert.True( shown, typeof( T ).Name + " が開かない" );
-		}
-
-		private static T Find<T>( Control parent, string name ) where T : Control
-		{
-			return (T)parent.Controls.Find( name, true )[0];
 		}
 
 		/// <summary>

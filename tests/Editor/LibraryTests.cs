@@ -193,9 +193,14 @@ namespace NextScreen.Tests.Editor
 			throw new MissingMethodException( target.GetType().Name, method );
 		}
 
-		public static object Get( object target, string field )
+		public static T Get<T>( object target, string field )
 		{
-			return target.GetType().GetField( field, ANY ).GetValue( target );
+			return (T)target.GetType().GetField( field, ANY ).GetValue( target );
+		}
+
+		public static T Find<T>( Control parent, string name ) where T : Control
+		{
+			return (T)parent.Controls.Find( name, true )[0];
 		}
 
 		/// <summary>
@@ -434,10 +439,10 @@ namespace NextScreen.Tests.Editor
 				Assert.InRange( items[3].CalculatedDuration, 1.9, 2.1 );
 
 				// 先読みの切り替え（項目のメニューから。開いた項目をメニューの SourceControl にする）
-				ContextMenu menu = (ContextMenu)LibraryKit.Get( tl, "contextMenu_tlo" );
+				ContextMenu menu = LibraryKit.Get<ContextMenu>( tl, "contextMenu_tlo" );
 				FieldInfo source = typeof( ContextMenu ).GetField( "src_control", BindingFlags.NonPublic | BindingFlags.Instance ) ?? typeof( ContextMenu ).GetField( "sourceControl", BindingFlags.NonPublic | BindingFlags.Instance );
 				source.SetValue( menu, items[0] );
-				LibraryKit.Call( tl, "menuItem_Preload_Click", LibraryKit.Get( tl, "menuItem_Preload" ), EventArgs.Empty );
+				LibraryKit.Call( tl, "menuItem_Preload_Click", LibraryKit.Get<object>( tl, "menuItem_Preload" ), EventArgs.Empty );
 				Assert.True( items[0].preload );
 			}
 			finally

@@ -10,6 +10,7 @@ using System.Xml;
 using Ralvanex.NextScreen;
 using Ralvanex.NextScreen.NextScreenAuthor;
 using Xunit;
+using static NextScreen.Tests.Editor.LibraryKit;
 
 namespace NextScreen.Tests.Editor
 {
@@ -124,23 +125,6 @@ namespace NextScreen.Tests.Editor
 					return;
 				}
 			}
-		}
-
-		private static object Call(object o, string name, params object[] args)
-		{
-			foreach (MethodInfo m in o.GetType().GetMethods(BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance))
-			{
-				if (m.Name == name && m.GetParameters().Length == args.Length)
-				{
-					return m.Invoke(o, args);
-				}
-			}
-			throw new MissingMethodException(name);
-		}
-
-		private static T Get<T>(object o, string name)
-		{
-			return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(o);
 		}
 
 		private static MenuItem FindMenu(Menu menu, string text)

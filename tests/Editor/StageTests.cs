@@ -8,6 +8,7 @@ using System.Xml;
 using Ralvanex.NextScreen;
 using Ralvanex.NextScreen.NextScreenAuthor;
 using Xunit;
+using static NextScreen.Tests.Editor.LibraryKit;
 
 namespace NextScreen.Tests.Editor
 {
@@ -49,18 +50,6 @@ namespace NextScreen.Tests.Editor
 
 		#region 手順
 
-		private static object Call( object target, string name, params object[] args )
-		{
-			Type[] types = Array.ConvertAll( args, a => a.GetType() );
-			MethodInfo mi = target.GetType().GetMethod( name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, types, null );
-			return mi.Invoke( target, args );
-		}
-
-		private static T Control<T>( Control parent, string name ) where T : Control
-		{
-			return (T)parent.Controls.Find( name, true )[0];
-		}
-
 		/// <summary>
 		/// メッセージボックスが出たら answer で閉じ、その本文を返す（出なければ null）
 		/// </summary>
@@ -82,11 +71,11 @@ namespace NextScreen.Tests.Editor
 			this.ns.ShowSelectStage();
 			Application.DoEvents();
 			SelectStage select = TestEnv.FindForm<SelectStage>();
-			Control<Button>( select, "button_new" ).PerformClick();
+			Find<Button>( select, "button_new" ).PerformClick();
 			Application.DoEvents();
 			DialogInputStageName dlg = this.ns.disnHandle;
-			Control<TextBox>( dlg, "textBox_name" ).Text = name;
-			Control<Button>( dlg, "button_OK" ).PerformClick();
+			Find<TextBox>( dlg, "textBox_name" ).Text = name;
+			Find<Button>( dlg, "button_OK" ).PerformClick();
 			Application.DoEvents();
 		}
 
@@ -119,10 +108,10 @@ namespace NextScreen.Tests.Editor
 			this.ns.ShowSelectStage();
 			Application.DoEvents();
 			SelectStage select = TestEnv.FindForm<SelectStage>();
-			ListBox list = Control<ListBox>( select, "listBox_stage" );
+			ListBox list = Find<ListBox>( select, "listBox_stage" );
 			list.SelectedItem = file;
 			Assert.Equal( file, list.SelectedItem );
-			Control<Button>( select, "button_open" ).PerformClick();
+			Find<Button>( select, "button_open" ).PerformClick();
 			Application.DoEvents();
 		}
 
@@ -217,9 +206,9 @@ namespace NextScreen.Tests.Editor
 			form.changePosition();
 			form.Show();
 			Application.DoEvents();
-			Assert.Equal( "orig.xml", Control<TextBox>( form, "textBox_name" ).Text );
-			Control<TextBox>( form, "textBox_name" ).Text = "copy";
-			Control<Button>( form, "button_OK" ).PerformClick();
+			Assert.Equal( "orig.xml", Find<TextBox>( form, "textBox_name" ).Text );
+			Find<TextBox>( form, "textBox_name" ).Text = "copy";
+			Find<Button>( form, "button_OK" ).PerformClick();
 			Application.DoEvents();
 
 			Assert.True( form.IsDisposed );
@@ -276,7 +265,7 @@ namespace NextScreen.Tests.Editor
 		public void StagePropertyChangesStageWithUndo()
 		{
 			this.NewStage( "prop" );
-			NumericUpDown width = Control<NumericUpDown>( this.ns.stgPropHnd, "numericUpDown_width" );
+			NumericUpDown width = Find<NumericUpDown>( this.ns.stgPropHnd, "numericUpDown_width" );
 			Assert.Equal( 800, width.Value );
 
 			width.Value = 1024;

@@ -7,6 +7,7 @@ using Microsoft.Win32;
 using Ralvanex.NextScreen;
 using Ralvanex.NextScreen.NextScreenAuthor;
 using Xunit;
+using static NextScreen.Tests.Editor.LibraryKit;
 
 namespace NextScreen.Tests.Editor
 {
@@ -15,11 +16,6 @@ namespace NextScreen.Tests.Editor
 	/// </summary>
 	public class StartupTests
 	{
-		private static T Find<T>( Control parent, string name ) where T : Control
-		{
-			return (T)parent.Controls.Find( name, true )[0];
-		}
-
 		private static void ClickLink( LinkLabel link )
 		{
 			MethodInfo m = typeof( LinkLabel ).GetMethod( "OnLinkClicked", BindingFlags.NonPublic | BindingFlags.Instance );

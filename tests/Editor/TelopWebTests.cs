@@ -7,6 +7,7 @@ using System.Xml;
 using Ralvanex.NextScreen;
 using Ralvanex.NextScreen.NextScreenAuthor;
 using Xunit;
+using static NextScreen.Tests.Editor.LibraryKit;
 
 namespace NextScreen.Tests.Editor
 {
@@ -30,11 +31,6 @@ namespace NextScreen.Tests.Editor
 		public void Dispose()
 		{
 			LibraryKit.Close( this.author );
-		}
-
-		private static T Control<T>( Control parent, string name ) where T : Control
-		{
-			return (T)parent.Controls.Find( name, true )[0];
 		}
 
 		/// <summary>
@@ -75,7 +71,7 @@ namespace NextScreen.Tests.Editor
 
 		private static bool Click( Form f, string button )
 		{
-			Button b = Control<Button>( f, button );
+			Button b = Find<Button>( f, button );
 			clicking = true;
 			f.BeginInvoke( (MethodInvoker)delegate
 			{
@@ -87,7 +83,7 @@ namespace NextScreen.Tests.Editor
 
 		private static bool Fill( Form f, string box, string text, string button )
 		{
-			Control<TextBoxBase>( f, box ).Text = text;
+			Find<TextBoxBase>( f, box ).Text = text;
 			return Click( f, button );
 		}
 
@@ -187,7 +183,7 @@ namespace NextScreen.Tests.Editor
 				{
 					return false;
 				}
-				RichTextBox box = Control<RichTextBox>( f, "richTextBox1" );
+				RichTextBox box = Find<RichTextBox>( f, "richTextBox1" );
 				seen = box.Text;
 				box.Text = "一行目\n三行目\n四行目";
 				return Click( f, "button_OK" );
@@ -214,7 +210,7 @@ namespace NextScreen.Tests.Editor
 				{
 					return false;
 				}
-				seen = Control<TextBox>( f, "textBox_Text" ).Text;
+				seen = Find<TextBox>( f, "textBox_Text" ).Text;
 				return Click( f, "button_Cancel" );
 			} );
 			Assert.Equal( "こんにちは", seen );
@@ -227,7 +223,7 @@ namespace NextScreen.Tests.Editor
 				{
 					return false;
 				}
-				seen = Control<TextBox>( f, "textBox_URL" ).Text;
+				seen = Find<TextBox>( f, "textBox_URL" ).Text;
 				return Fill( f, "textBox_URL", "http://example.com/changed", "button_OK" );
 			} );
 			Assert.Equal( "http://example.com/top", seen );
@@ -273,8 +269,8 @@ namespace NextScreen.Tests.Editor
 				{
 					return false;
 				}
-				Control<NumericUpDown>( f, "numericUpDown_Step" ).Value = 7;
-				ComboBox directions = Control<ComboBox>( f, "comboBox_Directions" );
+				Find<NumericUpDown>( f, "numericUpDown_Step" ).Value = 7;
+				ComboBox directions = Find<ComboBox>( f, "comboBox_Directions" );
 				foreach( Direction d in directions.Items )
 				{
 					if( d.DirectionType == Direction.Directions.StaticScreen )
@@ -282,8 +278,8 @@ namespace NextScreen.Tests.Editor
 						directions.SelectedItem = d;
 					}
 				}
-				Control<CheckBox>( f, "checkBox_Infinity" ).Checked = false;
-				Control<NumericUpDown>( f, "numericUpDown_Duration" ).Value = 12;
+				Find<CheckBox>( f, "checkBox_Infinity" ).Checked = false;
+				Find<NumericUpDown>( f, "numericUpDown_Duration" ).Value = 12;
 				return Click( f, "button_OK" );
 			} );
 			Assert.False( this.author.telopPropertyFlag );
@@ -307,11 +303,11 @@ namespace NextScreen.Tests.Editor
 				{
 					return false;
 				}
-				url = Control<Label>( f, "label_URL_Display" ).Text;
-				Control<NumericUpDown>( f, "numericUpDown_ShowTime" ).Value = 25;
-				Control<NumericUpDown>( f, "numericUpDown_OffsetX" ).Value = 20;
-				Control<NumericUpDown>( f, "numericUpDown_ZoomFactor" ).Value = 150;
-				Control<CheckBox>( f, "checkBox_Preload" ).Checked = true;
+				url = Find<Label>( f, "label_URL_Display" ).Text;
+				Find<NumericUpDown>( f, "numericUpDown_ShowTime" ).Value = 25;
+				Find<NumericUpDown>( f, "numericUpDown_OffsetX" ).Value = 20;
+				Find<NumericUpDown>( f, "numericUpDown_ZoomFactor" ).Value = 150;
+				Find<CheckBox>( f, "checkBox_Preload" ).Checked = true;
 				return Click( f, "button_OK" );
 			} );
 			Assert.Equal( "http://example.com/top", url );
@@ -340,8 +336,8 @@ namespace NextScreen.Tests.Editor
 				{
 					return false;
 				}
-				warned = Control<Label>( f, "label_Warring" ).Visible;
-				length = Control<Label>( f, "label_TextLength" ).Text;
+				warned = Find<Label>( f, "label_Warring" ).Visible;
+				length = Find<Label>( f, "label_TextLength" ).Text;
 				return Click( f, "button_Cancel" );
 			} );
 			Assert.True( warned );

@@ -141,18 +141,18 @@ namespace NextScreen.Tests.Editor
 				Assert.True( LibraryKit.WaitFor( () => !Thumbnail.IsProcessAlive(), 60 ) );
 				LibraryKit.Drop( author, "1", LibraryKit.Node( author.lwh, "image\\a.png" ) );
 				TimeLineObject item = LibraryKit.Items( author, "1" )[0];
-				CheckBox check = (CheckBox)LibraryKit.Get( author.tlh, "checkBox_showThumbnail" );
+				CheckBox check = LibraryKit.Get<CheckBox>( author.tlh, "checkBox_showThumbnail" );
 				MouseEventArgs move = new MouseEventArgs( MouseButtons.None, 0, 3, 3, 0 );
 
 				check.Checked = false;
 				LibraryKit.Call( author.tlh, "TimeLineObj_MouseMove", item, move );
-				ThumbnailForm popup = (ThumbnailForm)LibraryKit.Get( author, "thumbsForm" );
+				ThumbnailForm popup = LibraryKit.Get<ThumbnailForm>( author, "thumbsForm" );
 				Assert.True( popup == null || !popup.Visible );
 
 				check.Checked = true;
 				LibraryKit.Call( author.tlh, "TimeLineObj_MouseMove", item, move );
 				Application.DoEvents();
-				popup = (ThumbnailForm)LibraryKit.Get( author, "thumbsForm" );
+				popup = LibraryKit.Get<ThumbnailForm>( author, "thumbsForm" );
 				Assert.True( popup.Visible );
 				PictureBox picture = (PictureBox)popup.Controls[0];
 				Assert.Equal( new Size( 256, 192 ), picture.Image.Size );

@@ -9,6 +9,7 @@ using System.Xml;
 using Ralvanex.NextScreen;
 using Ralvanex.NextScreen.NextScreenAuthor;
 using Xunit;
+using static NextScreen.Tests.Editor.LibraryKit;
 
 namespace NextScreen.Tests.Editor
 {
@@ -208,16 +209,6 @@ namespace NextScreen.Tests.Editor
 			foreach (Form f in Application.OpenForms)
 				list.Add(f);
 			return list;
-		}
-
-		private static T Get<T>(object o, string name)
-		{
-			return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(o);
-		}
-
-		private static void Call(object o, string name, params object[] args)
-		{
-			o.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).Invoke(o, args);
 		}
 
 		/// <summary>
