@@ -83,10 +83,7 @@ namespace NextScreen.Tests.Editor
 			finally
 			{
 				timer.Stop();
-				if( savedKey != null )
-				{
-					File.WriteAllBytes( TestEnv.KeyFile, savedKey );
-				}
+				TestEnv.PutBackKeyFile( savedKey );
 				TestEnv.PutBackDate( reg, savedDate );
 			}
 		}

@@ -31,6 +31,15 @@ namespace NextScreen.Tests.Editor
 		private static bool keyFileSaved;
 
 		/// <summary>
+		/// キーファイルを前の内容（または無いこと）に戻す
+		/// </summary>
+		public static void PutBackKeyFile( byte[] original )
+		{
+			if( original != null ) File.WriteAllBytes( KeyFile, original );
+			else File.Delete( KeyFile );
+		}
+
+		/// <summary>
 		/// 試用の開始日を前の値（または無いこと）に戻し、すぐファイルに書く（Mono は変更を後からタイマーで書く）
 		/// </summary>
 		public static void PutBackDate( RegistryKey reg, object date )
@@ -53,8 +62,7 @@ namespace NextScreen.Tests.Editor
 				object date = reg.GetValue( "iKey" );
 				AppDomain.CurrentDomain.DomainUnload += delegate
 				{
-					if( original != null ) File.WriteAllBytes( KeyFile, original );
-					else File.Delete( KeyFile );
+					PutBackKeyFile( original );
 					PutBackDate( reg, date );
 				};
 			}
