@@ -2,6 +2,8 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Text;
+using System.Threading;
+using System.Windows.Forms;
 using Ralvanex.NextScreen;
 using Ralvanex.NextScreen.NextScreenAuthor;
 using Xunit;
@@ -20,6 +22,17 @@ namespace NextScreen.Tests
 			string path = Path.Combine(dir, name);
 			File.WriteAllText(path, text, Encoding.UTF8);
 			return path;
+		}
+
+		/// <summary>
+		/// 起動フォルダ\Melnotix\x86 に、外部プログラムの代わりのシェルスクリプトを置く
+		/// </summary>
+		private static void PlaceScreenTool(string name, string script)
+		{
+			string path = Path.Combine(Application.StartupPath, MelnotixBridge.GetExecDirectory(), name);
+			Directory.CreateDirectory(Path.GetDirectoryName(path));
+			File.WriteAllText(path, "#!/bin/sh\n" + script + "\n");
+			Editor.LibraryKit.Run("chmod", "+x \"" + path + "\"");
 		}
 
 		[Fact]
@@ -122,6 +135,46 @@ namespace NextScreen.Tests
 			again.Read();
 			Assert.Single(again.Items);
 			Assert.Equal("本社", again.Items[0].Name);
+		}
+
+		[Fact]
+		public void StageBridgeStartsTheStageScreen()
+		{
+			MelnotixBridge bridge = new MelnotixBridge("a.stg", MelnotixBridge.ScreenTypes.Stage);
+			Assert.Equal(MelnotixBridge.GetMelnotixExecPath(Application.StartupPath, MelnotixBridge.ScreenTypes.Stage), Editor.LibraryKit.Get<string>(bridge, "_melnotixScreenPath"));
+		}
+
+		[Fact]
+		public void HiddenScreenStartReturnsWithoutWaitingForAWindow()
+		{
+			// 窓を出さずに動き続けるスクリーン
+			PlaceScreenTool(MelnotixBridge.MelnotixMultiScreenName, "sleep 5");
+			MelnotixBridge bridge = new MelnotixBridge("a.stg", MelnotixBridge.ScreenTypes.Multi, 0, false, false, true);
+			IntPtr handle = new IntPtr(-1);
+			Thread start = new Thread(() => handle = bridge.ExecuteScreen());
+			start.IsBackground = true;
+			start.Start();
+			Assert.True(start.Join(3000));
+			Assert.Equal(IntPtr.Zero, handle);
+		}
+
+		[Fact]
+		public void QuickAsyncCommandsAreEachSentOnce()
+		{
+			// コマンドツールの代わり: 送られたコマンド名を、ステージファイルとして渡されたファイルに書き足す
+			PlaceScreenTool(MelnotixBridge.MelnotixScreenCommandName, "echo \"$8\" >> \"$2\"\necho 102:Running");
+			string log = TempFile("sent.txt", "");
+			MelnotixBridge bridge = new MelnotixBridge(log, MelnotixBridge.ScreenTypes.Telop, 0);
+			// 一つ目のスレッドが Command を読めないうちに二つ目を呼ぶ
+			lock (Editor.LibraryKit.Get<object>(bridge, "_lockCommand"))
+			{
+				bridge.SendCommandToScreenAsync(MelnotixBridge.Commands.Start);
+				bridge.SendCommandToScreenAsync(MelnotixBridge.Commands.Stop);
+			}
+			Assert.True(Editor.LibraryKit.WaitFor(() => File.ReadAllLines(log).Length == 2, 10));
+			string[] sent = File.ReadAllLines(log);
+			Array.Sort(sent);
+			Assert.Equal(new string[] { "Start", "Stop" }, sent);
 		}
 
 		[Fact]

@@ -47,6 +47,7 @@ namespace Ralvanex.NextScreen
         private Commands _command = Commands.Status;
 
         // Result
+        private object _lockResult = new object();
         private ResultCodes _resultCode = ResultCodes.Unknown;
         private States _state = States.Unknown;
 
@@ -210,7 +211,11 @@ namespace Ralvanex.NextScreen
                     melnotixScreenPath = Path.Combine(melnotixScreenPath, MelnotixMultiScreenName);
                     break;
 
-                // Any type without its own case, Stage included, launches the telop executable.
+                case ScreenTypes.Stage:
+                    melnotixScreenPath = Path.Combine(melnotixScreenPath, MelnotixStageScreenName);
+                    break;
+
+                // Any type without its own case launches the telop executable.
                 default:
                     melnotixScreenPath = Path.Combine(melnotixScreenPath, MelnotixTelopScreenName);
                     break;
@@ -267,22 +272,25 @@ namespace Ralvanex.NextScreen
             try
             {
                 ProcessStartInfo info = new ProcessStartInfo(_melnotixScreenPath, _arguments);
-                Process process = Process.Start(info);
-                // This throws for a process with no message loop, and the catch then returns Zero
-                // even though the process may still be running.
-                process.WaitForInputIdle();
-                process.Refresh();
-                IntPtr handle = process.MainWindowHandle;
-                // The handle can stay Zero after input idle until the window is created. There is
-                // no timeout, so a screen that never shows a window blocks this call forever.
-                while (handle == IntPtr.Zero)
+                using (Process process = Process.Start(info))
                 {
-                    // Messages are pumped while waiting so the calling UI thread keeps responding.
-                    Application.DoEvents();
+                    // This throws for a process with no message loop, and the catch then returns Zero
+                    // even though the process may still be running.
+                    process.WaitForInputIdle();
                     process.Refresh();
-                    handle = process.MainWindowHandle;
+                    IntPtr handle = process.MainWindowHandle;
+                    // The handle can stay Zero after input idle until the window is created. A screen
+                    // created hidden has no main window handle and one that has ended never gets one,
+                    // so for those Zero is returned.
+                    while (handle == IntPtr.Zero && !_hideOnCrateWindow && !process.HasExited)
+                    {
+                        // Messages are pumped while waiting so the calling UI thread keeps responding.
+                        Application.DoEvents();
+                        process.Refresh();
+                        handle = process.MainWindowHandle;
+                    }
+                    return handle;
                 }
-                return handle;
             }
             catch
             {
@@ -364,18 +372,23 @@ namespace Ralvanex.NextScreen
                 info.CreateNoWindow = true;
                 info.RedirectStandardOutput = true;
 
-                Process process = Process.Start(info);
-                StreamReader reader = process.StandardOutput;
-                // Reading to the end blocks until the tool closes its output, which usually means
-                // until it exits.
-                string result = reader.ReadToEnd();
-                // The raw output is returned in message. Its first line is parsed into the result
-                // code and state.
-                message = result;
+                using (Process process = Process.Start(info))
+                {
+                    StreamReader reader = process.StandardOutput;
+                    // Reading to the end blocks until the tool closes its output, which usually means
+                    // until it exits.
+                    string result = reader.ReadToEnd();
+                    // The raw output is returned in message. Its first line is parsed into the result
+                    // code and state.
+                    message = result;
 
-                SetResultCode(result);
+                    lock (_lockResult)
+                    {
+                        SetResultCode(result);
+                    }
 
-                return true;
+                    return true;
+                }
             }
             catch
             {
@@ -384,8 +397,7 @@ namespace Ralvanex.NextScreen
         }
 
         /// <summary>
-        /// Thread entry point for the async path. It sends whatever Command holds when the thread
-        /// runs.
+        /// Sends whatever Command holds when it is called.
         /// </summary>
         public void SendCommandToScreen()
         {
@@ -412,8 +424,8 @@ namespace Ralvanex.NextScreen
         }
 
         /// <summary>
-        /// The command is stored in a shared property before the thread starts, because ThreadStart
-        /// cannot carry an argument.
+        /// The thread is given the command itself, so a later call cannot change it before the
+        /// thread sends it. Command keeps the last command passed here.
         /// </summary>
         public void SendCommandToScreenAsync(Commands command)
         {
@@ -421,7 +433,7 @@ namespace Ralvanex.NextScreen
             {
                 Command = command;
 
-                ThreadStart commandThreadPoc = new ThreadStart(SendCommandToScreen);
+                ThreadStart commandThreadPoc = new ThreadStart(delegate { string statusLine; SendCommandToScreen(command, out statusLine); });
                 Thread commandThread = new Thread(commandThreadPoc);
                 // A background thread, so a command still in flight does not keep the application
                 // alive at exit.
@@ -431,14 +443,17 @@ namespace Ralvanex.NextScreen
         }
 
         /// <summary>
-        /// Written by command threads without locking. It holds the result of whichever command
+        /// Written by command threads under _lockResult. It holds the result of whichever command
         /// finished last.
         /// </summary>
         public ResultCodes ResultCode
         {
             get
             {
-                return _resultCode;
+                lock (_lockResult)
+                {
+                    return _resultCode;
+                }
             }
         }
 
@@ -446,7 +461,10 @@ namespace Ralvanex.NextScreen
         {
             get
             {
-                return _state;
+                lock (_lockResult)
+                {
+                    return _state;
+                }
             }
         }
 
@@ -535,6 +553,7 @@ namespace Ralvanex.NextScreen
         {
             QuitMelnotixScreen(startUpDirectory, ScreenTypes.Telop);
             QuitMelnotixScreen(startUpDirectory, ScreenTypes.Multi);
+            QuitMelnotixScreen(startUpDirectory, ScreenTypes.Stage);
         }
 
         //

@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 
 namespace Ralvanex.NextScreen
 {
@@ -28,11 +29,9 @@ namespace Ralvanex.NextScreen
 		/// <returns></returns>
 		public string GetClientMessage()
 		{
-			// Reading consumes the message: the slot is reset to "!EMPTY!", so each message is
-			// seen by only one Get call and a second call returns the marker.
-			string message = this.clientMessage;
-			this.clientMessage = "!EMPTY!";
-			return message;
+			// Reading consumes the message: the slot is reset to "!EMPTY!" in the same step, so each
+			// message is seen by only one Get call and a second call returns the marker.
+			return Interlocked.Exchange(ref this.clientMessage, "!EMPTY!");
 		}
 
 		/// <summary>
@@ -55,9 +54,7 @@ namespace Ralvanex.NextScreen
 		public string GetServerMessage()
 		{
 			// Same read-and-reset rule as the client slot: one Get per message, then "!EMPTY!".
-			string message = this.serverMessage;
-			this.serverMessage = "!EMPTY!";
-			return message;
+			return Interlocked.Exchange(ref this.serverMessage, "!EMPTY!");
 		}
 
 		/// <summary>

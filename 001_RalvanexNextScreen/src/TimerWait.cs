@@ -15,9 +15,9 @@ namespace Ralvanex.NextScreen
 
 		public bool IsWaitting()
 		{
-			// TickCount wraps after about 24.9 days, so near a wrap endTick can overflow negative
-			// and the wait ends early.
-			if(this.endTick > Environment.TickCount)
+			// TickCount wraps after about 24.9 days, and endTick with it; the difference of the two
+			// stays right across the wrap, where comparing them would not.
+			if(unchecked(this.endTick - Environment.TickCount) > 0)
 			{
 				return true;
 			}

@@ -206,12 +206,12 @@ namespace Ralvanex.NextScreen
         /// <returns>is success</returns>
         public bool CreateFile()
         {
-            // The StreamWriter is opened outside the try, so a failure to open throws to the
-            // caller instead of returning false. It also throws when the constructor returned
-            // early and transFilePath is null.
-            StreamWriter sw = new StreamWriter(this.transFilePath, false, Encoding.UTF8);
+            // The StreamWriter is opened inside the try, so a failure to open, or a null
+            // transFilePath after the constructor returned early, returns false.
+            StreamWriter sw = null;
             try
             {
+                sw = new StreamWriter(this.transFilePath, false, Encoding.UTF8);
                 // Write file
                 sw.Write(this.transHtml);
                 sw.Flush();
@@ -223,7 +223,10 @@ namespace Ralvanex.NextScreen
             }
             finally
             {
-                sw.Close();
+                if (sw != null)
+                {
+                    sw.Close();
+                }
             }
             return true;
         }

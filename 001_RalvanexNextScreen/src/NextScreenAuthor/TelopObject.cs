@@ -183,7 +183,15 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
             // 指定されたファイルを読み込む
 			bool found = false;
 			XmlDocument xmldoc = new XmlDocument();
-			xmldoc.Load(fileName);
+			try
+			{
+				xmldoc.Load(fileName);
+			}
+			catch
+			{
+				// XMLとして読めないなら失敗
+				return false;
+			}
 
             // Navigatorインスタンスを作成
 			nav = xmldoc.CreateNavigator();
