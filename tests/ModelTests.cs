@@ -178,6 +178,53 @@ namespace NextScreen.Tests
 		}
 
 		[Fact]
+		public void ImageFileOpenForReadingElsewhereIsStillLoaded()
+		{
+			string file = TempFile("bg.png", "");
+			using(Bitmap bmp = new Bitmap(40, 30))
+			{
+				using(Graphics g = Graphics.FromImage(bmp))
+				{
+					g.Clear(Color.Red);
+				}
+				bmp.Save(file, System.Drawing.Imaging.ImageFormat.Png);
+			}
+
+			// 他のプログラムが読み込み用に開いていても、画像は読める
+			using(FileStream other = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.Read))
+			{
+				using(Image image = new NsDrawImage((NsLog)null).GetImageFromFile(file, new Rectangle(0, 0, 40, 30)))
+				{
+					Assert.NotNull(image);
+					Assert.Equal(Color.Red.ToArgb(), ((Bitmap)image).GetPixel(20, 15).ToArgb());
+				}
+
+				StageInfo stage = new StageInfo();
+				stage.DataDir = Path.GetDirectoryName(file);
+				stage.BgImage = "bg.png";
+				Assert.Equal(new Size(40, 30), stage.Image.Size);
+				Assert.Equal(Color.Red.ToArgb(), ((Bitmap)stage.Image).GetPixel(20, 15).ToArgb());
+			}
+		}
+
+		[Fact]
+		public void ResizedImageFillsARectangleAwayFromTheOrigin()
+		{
+			using(Bitmap red = new Bitmap(40, 30))
+			{
+				using(Graphics g = Graphics.FromImage(red))
+				{
+					g.Clear(Color.Red);
+				}
+				using(Bitmap resized = (Bitmap)NsDrawImage.ResizeImage(red, new Rectangle(100, 50, 20, 10)))
+				{
+					Assert.Equal(new Size(20, 10), resized.Size);
+					Assert.Equal(Color.Red.ToArgb(), resized.GetPixel(10, 5).ToArgb());
+				}
+			}
+		}
+
+		[Fact]
 		public void WebTransitionWritesTheTransitionPage()
 		{
 			string html = TempFile("page.html", "<html><head><!--  web transition area --></head><body><iframe src=\"http://localhost/\" height=\"100%\"></iframe></body></html>");

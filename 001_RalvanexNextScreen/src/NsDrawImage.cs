@@ -228,7 +228,7 @@ namespace Ralvanex.NextScreen
 			initTick = Environment.TickCount;
 			processStatusFlag = false;
 			// This image is resized here and again in Constractor1, so it is drawn into the target
-			// size twice.
+			// size twice; the copies loaded here are disposed once Constractor1 has made its own.
 			this.mainImage = GetImageFromFile(mainImagePath, destRect);
 			if(this.mainImage == null)
 			{
@@ -259,7 +259,15 @@ namespace Ralvanex.NextScreen
 			{
 				this.outImage = GetImageFromFile(outImagePath, destRect);
 			}
+			Image[] loadedImages = new Image[] {inImage, mainImage, outImage};
 			Constractor1(inImage, mainImage, outImage, transInType, transOutType, inDuration, mainDuration, outDuration, destGraphics, destRect);
+			foreach(Image loadedImage in loadedImages)
+			{
+				if(loadedImage != null && loadedImage != this.inImage && loadedImage != this.mainImage && loadedImage != this.outImage)
+				{
+					loadedImage.Dispose();
+				}
+			}
 		}
 
 		///<summary>
@@ -513,6 +521,10 @@ namespace Ralvanex.NextScreen
 				return;
 			}
 			Constractor2(mainImage, mainDuration, destGraphics, destRect);
+			if(this.mainImage != mainImage)
+			{
+				mainImage.Dispose();
+			}
 		}
 
 		///<summary>
@@ -618,10 +630,12 @@ namespace Ralvanex.NextScreen
 			// GetHbitmap makes a new GDI bitmap on every draw, so it must be deleted each time to
 			// avoid running out of GDI handles.
 			IntPtr hBmp = this.offScreenBmp.GetHbitmap();
-			WinGDI.SelectObject(destDC,hBmp);
-			WinGDI.BitBlt(sourceDC, 0, 0, this.destRect.Width, this.destRect.Height, destDC, 0, 0, WinGDI.SRCCOPY);
+			IntPtr oldBmp = WinGDI.SelectObject(destDC,hBmp);
+			WinGDI.BitBlt(sourceDC, this.destRect.X, this.destRect.Y, this.destRect.Width, this.destRect.Height, destDC, 0, 0, WinGDI.SRCCOPY);
 			this.destGraphics.ReleaseHdc(sourceDC);
 
+			// 選択中のビットマップは削除できないので、元のオブジェクトに戻してから削除する
+			WinGDI.SelectObject(destDC, oldBmp);
 			WinGDI.DeleteObject(hBmp);
 			WinGDI.DeleteDC(destDC);
 		}
@@ -744,9 +758,9 @@ namespace Ralvanex.NextScreen
 				try
 				{
 					destGraphics = Graphics.FromImage(this.offScreenBmp);
-					destGraphics.DrawImage(image, this.destRect);
-					// The off-screen bitmap is drawn only from (0,0) with the rectangle's size, so
-					// it covers the top-left of the target.
+					destGraphics.DrawImage(image, 0, 0, this.destRect.Width, this.destRect.Height);
+					// The off-screen bitmap has the rectangle's size and is copied to the
+					// rectangle's position in the target.
 					this.DrawByBitBlt();
 					destGraphics.Dispose();
 				}
@@ -778,16 +792,21 @@ namespace Ralvanex.NextScreen
 				{
 					try
 					{
-						// FileMode.Open with the default share mode fails while another process
-						// writes the file, which is what the retries wait out.
-						fs = new FileStream(imagePath, FileMode.Open);
+						// Opening for reading with the default share mode fails while another
+						// process writes the file, which is what the retries wait out.
+						fs = new FileStream(imagePath, FileMode.Open, FileAccess.Read);
 						Image tmpImage = System.Drawing.Image.FromStream(fs);
+
+						// サイズ変更。描画対象の矩形に合わせる
+						// 読み込んだ画像はストリームを閉じる前に描き写し、描き写した後に解放する
+						result = ResizeImage(tmpImage, rect);
+						if(result != tmpImage)
+						{
+							tmpImage.Dispose();
+						}
 						fs.Close();
 						// fs is cleared so the finally block does not close it a second time.
 						fs = null;
-
-						// サイズ変更。描画対象の矩形に合わせる
-						result = ResizeImage(tmpImage, rect);
 
 						errorOccurred = false;
 						break;
@@ -856,8 +875,12 @@ namespace Ralvanex.NextScreen
 				FileStream fs = null;
 				try
 				{
-					fs = new FileStream(imagePath, FileMode.Open);
-					result = System.Drawing.Image.FromStream(fs);
+					fs = new FileStream(imagePath, FileMode.Open, FileAccess.Read);
+					// ストリームを閉じた後も使えるように、読み込んだ画像の複製を返す
+					using(Image tmpImage = System.Drawing.Image.FromStream(fs))
+					{
+						result = new Bitmap(tmpImage);
+					}
 					fs.Close();
 				}
 				catch
@@ -897,11 +920,11 @@ namespace Ralvanex.NextScreen
 		{
 			try
 			{
-				// The image is stretched to the rectangle's size but drawn at its offset, so a
-				// rectangle not at (0,0) is shifted or cropped inside the new bitmap.
+				// The image is stretched to the rectangle's size from (0,0); the rectangle's
+				// position is used only when the result is drawn.
 				Image resizedImg = new Bitmap(rect.Width, rect.Height);
 				Graphics graphics = Graphics.FromImage(resizedImg);
-				graphics.DrawImage(img, rect);
+				graphics.DrawImage(img, 0, 0, rect.Width, rect.Height);
 				graphics.Dispose();
 			
 				return resizedImg;

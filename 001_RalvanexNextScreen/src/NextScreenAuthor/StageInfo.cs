@@ -179,9 +179,11 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 					{
 						try
 						{
-							using (FileStream fs = new FileStream(path, FileMode.Open))
+							// 読み取り専用で開き、ストリームを閉じた後も使えるように複製を持つ
+							using (FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read))
+							using (Image fileImage = Image.FromStream(fs))
 							{
-								this.image = Image.FromStream(fs);
+								this.image = new Bitmap(fileImage);
 								fs.Close();
 							}
 						}
@@ -378,6 +380,8 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			g.DrawLine(p, 0, bitmap.Height, bitmap.Width, 0);
 			this.image = bitmap;
 
+			p.Dispose();
+			b.Dispose();
 			g.Dispose();
 		}
 
