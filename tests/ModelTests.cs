@@ -1,5 +1,7 @@
 using System;
+using System.Collections;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using System.Threading;
@@ -59,6 +61,34 @@ namespace NextScreen.Tests
 		}
 
 		[Fact]
+		public void UploadDestinationWithoutPortGetsNoPortOfTheOneBefore()
+		{
+			string app = Path.Combine(System.Windows.Forms.Application.StartupPath, "Application.xml");
+			string original = File.Exists(app) ? File.ReadAllText(app, Encoding.UTF8) : null;
+			try
+			{
+				File.WriteAllText(app, "<NextScreen><upload>" +
+					"<destination name=\"a\"><address>h1</address><dir>d1</dir><user>u</user><password>p</password><port>11929</port><useoldupload>true</useoldupload></destination>" +
+					"<destination name=\"b\"><address>h2</address><dir>d2</dir><user>u</user><password>p</password></destination>" +
+					"</upload></NextScreen>", Encoding.UTF8);
+				UploadInfo up = new UploadInfo();
+				Assert.True(up.GetFromXml());
+				Assert.True(up.MoveToNext());
+				Assert.Equal("11929", up.Port);
+				Assert.True(up.MoveToNext());
+				Assert.Equal("b", up.Name);
+				Assert.Equal("h2", up.Address);
+				Assert.Equal("", up.Port);
+				Assert.False(up.UseOldUpload);
+			}
+			finally
+			{
+				if (original != null) File.WriteAllText(app, original, Encoding.UTF8);
+				else File.Delete(app);
+			}
+		}
+
+		[Fact]
 		public void ChannelFileIsReadAndOldDatesAreSkipped()
 		{
 			string today = DateTime.Now.ToString("yyyy/MM/dd");
@@ -91,6 +121,19 @@ namespace NextScreen.Tests
 		}
 
 		[Fact]
+		public void UndoKeepsTheChannelItIsGiven()
+		{
+			ArrayList schedule = new ArrayList();
+			schedule.Add(new ScheduleInfo());
+			ChannelInfo channel = new ChannelInfo();
+			UndoInfo undo = new UndoInfo();
+			Assert.True(undo.SetObject(UndoInfo.ObjectTypes.ScheduleInfo, schedule));
+			Assert.True(undo.SetObject(UndoInfo.ObjectTypes.ChannelInfo, channel));
+			Assert.Equal(UndoInfo.ObjectTypes.ChannelInfo, undo.Type);
+			Assert.Same(channel, undo.PreservedObject);
+		}
+
+		[Fact]
 		public void ScheduleTimeFromCursorIsClampedToTheDay()
 		{
 			ScheduleTime time = new ScheduleTime();
@@ -102,6 +145,24 @@ namespace NextScreen.Tests
 			Assert.Equal(23 * 60 + 59, time.LongMin);
 			time.SetFromCursorPos(new Point(0, -30), new Point(0, 0));
 			Assert.Equal(0, time.LongMin);
+		}
+
+		[Fact]
+		public void MinutesNowDoNotDependOnTheCulture()
+		{
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			try
+			{
+				Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
+				DateTime before = DateTime.Now;
+				int min = NvDateTime.GetTimeLongMinNow();
+				DateTime after = DateTime.Now;
+				Assert.Contains(min, new[] { before.Hour * 60 + before.Minute, after.Hour * 60 + after.Minute });
+			}
+			finally
+			{
+				Thread.CurrentThread.CurrentCulture = culture;
+			}
 		}
 
 		[Fact]
@@ -221,6 +282,24 @@ namespace NextScreen.Tests
 					Assert.Equal(new Size(20, 10), resized.Size);
 					Assert.Equal(Color.Red.ToArgb(), resized.GetPixel(10, 5).ToArgb());
 				}
+			}
+		}
+
+		[Fact]
+		public void LogWithABareFileNameIsWrittenInTheWorkingFolder()
+		{
+			string dir = Path.GetDirectoryName(TempFile("x.txt", ""));
+			string cwd = Environment.CurrentDirectory;
+			try
+			{
+				Environment.CurrentDirectory = dir;
+				NsLog log = new NsLog(NsLog.DefaultLogFileName, 30);
+				log.Write(NsLog.Types.Information, "開始");
+				Assert.Contains("開始", File.ReadAllText(Path.Combine(dir, NsLog.DefaultLogFileName), Encoding.UTF8));
+			}
+			finally
+			{
+				Environment.CurrentDirectory = cwd;
 			}
 		}
 

@@ -62,6 +62,7 @@ namespace Ralvanex.NextScreen
 			}
 
 			// ルートの子ノード
+			result = false;
 			if(nav.MoveToFirstChild() == false)
 			{
 				return false;

@@ -100,8 +100,8 @@ namespace Ralvanex.NextScreen
         {
             // 存在しないフォルダの確認
             string logdir = Path.GetDirectoryName(logFile);
-            // フォルダのチェック
-            if (!Directory.Exists(logdir))
+            // フォルダのチェック（ファイル名だけのときは作業フォルダに置く）
+            if (logdir != "" && !Directory.Exists(logdir))
             {
                 // A file with the folder's name would make CreateDirectory fail, so it is deleted
                 // first.
@@ -232,13 +232,16 @@ namespace Ralvanex.NextScreen
             FileInfo[] fis = di.GetFiles(nameNoExt + "_*" + extension);
 
             // 番号順に揃えるソート
-            for (int j = 0; j < fis.Length - 1; j++)
+            for (int i = 0; i < fis.Length - 1; i++)
             {
-                if (fis[j].Name.CompareTo(fis[j + 1].Name) > 0)
+                for (int j = 0; j < fis.Length - 1 - i; j++)
                 {
-                    FileInfo temp = fis[j];
-                    fis[j] = fis[j + 1];
-                    fis[j + 1] = temp;
+                    if (fis[j].Name.CompareTo(fis[j + 1].Name) > 0)
+                    {
+                        FileInfo temp = fis[j];
+                        fis[j] = fis[j + 1];
+                        fis[j + 1] = temp;
+                    }
                 }
             }
 
@@ -318,73 +321,77 @@ namespace Ralvanex.NextScreen
             DateTime dtNow = DateTime.Now;
             DateTime dtToday = new DateTime(dtNow.Year, dtNow.Month, dtNow.Day, 0, 0, 0);
 
-            // ログファイル読み込み
-            StreamReader ssr = null;
-            string tempLogMessage = "";
-            string strLine = "";
-            try
+            // 多重防止（Write と同じロックで、読み込みから書き戻しまでの間の追記を失わない）
+            lock (this.lockObject)
             {
-                ssr = new StreamReader(this.logFile, System.Text.Encoding.UTF8);
-
-                while ((strLine = ssr.ReadLine()) != null)
+                // ログファイル読み込み
+                StreamReader ssr = null;
+                string tempLogMessage = "";
+                string strLine = "";
+                try
                 {
+                    ssr = new StreamReader(this.logFile, System.Text.Encoding.UTF8);
 
-                    string[] parts = strLine.Split(new char[] { ' ' });
-                    DateTime dtTemp;
-                    if (DateTime.TryParse(parts[0], out dtTemp))
+                    while ((strLine = ssr.ReadLine()) != null)
                     {
-                        // Keeps lines dated within logTerm days, including the boundary day. For
-                        // example, with logTerm 7 on the 10th, a line from the 3rd is kept and one
-                        // from the 2nd is dropped. Lines whose first token is not a date are
-                        // dropped as well.
-                        if (dtToday.CompareTo(dtTemp.AddDays(this.logTerm)) <= 0)
+
+                        string[] parts = strLine.Split(new char[] { ' ' });
+                        DateTime dtTemp;
+                        if (DateTime.TryParse(parts[0], out dtTemp))
                         {
-                            // The whole kept log is built in memory before the file is rewritten,
-                            // so memory use grows with the size of the log.
-                            tempLogMessage += strLine + "\r\n";
+                            // Keeps lines dated within logTerm days, including the boundary day. For
+                            // example, with logTerm 7 on the 10th, a line from the 3rd is kept and one
+                            // from the 2nd is dropped. Lines whose first token is not a date are
+                            // dropped as well.
+                            if (dtToday.CompareTo(dtTemp.AddDays(this.logTerm)) <= 0)
+                            {
+                                // The whole kept log is built in memory before the file is rewritten,
+                                // so memory use grows with the size of the log.
+                                tempLogMessage += strLine + "\r\n";
+                            }
                         }
                     }
                 }
-            }
-            catch (Exception ex)
-            {
-                this.errorMessage = ex.Message;
-                return false;
-            }
-            finally
-            {
-                if (ssr != null)
+                catch (Exception ex)
                 {
-                    ssr.Close();
+                    this.errorMessage = ex.Message;
+                    return false;
                 }
-            }
-
-            // ログファイル書き込み
-            StreamWriter sw = null;
-            try
-            {
-                sw = new StreamWriter(this.logFile, false, System.Text.Encoding.UTF8);
-
-                sw.Write(tempLogMessage);
-                sw.Flush();
-            }
-            catch (Exception e)
-            {
-                this.errorMessage = e.Message;
-                return false;
-            }
-            finally
-            {
-                if (sw != null)
+                finally
                 {
-                    sw.Close();
+                    if (ssr != null)
+                    {
+                        ssr.Close();
+                    }
                 }
+
+                // ログファイル書き込み
+                StreamWriter sw = null;
+                try
+                {
+                    sw = new StreamWriter(this.logFile, false, System.Text.Encoding.UTF8);
+
+                    sw.Write(tempLogMessage);
+                    sw.Flush();
+                }
+                catch (Exception e)
+                {
+                    this.errorMessage = e.Message;
+                    return false;
+                }
+                finally
+                {
+                    if (sw != null)
+                    {
+                        sw.Close();
+                    }
+                }
+
+                // 正常終了時の処理
+                this.lastDailyProcDateTime = dtNow;
+
+                return true;
             }
-
-            // 正常終了時の処理
-            this.lastDailyProcDateTime = dtNow;
-
-            return true;
         }
 
         private string GetStringFromTypes(NsLog.Types type)

@@ -11,9 +11,9 @@ namespace Ralvanex.NextScreen
 
 		public static int GetTimeLongMinNow()
 		{
-			// The short time pattern follows the current culture; with "h:mm tt" the hour is 1 to
-			// 12 and 13:05 gives 65, not 785.
-			string time = string.Format("{0:t}", DateTime.Now);
+			// The invariant short time pattern is "HH:mm", whatever the current culture, so the hour
+			// is 0 to 23 and the minutes have no AM/PM designator.
+			string time = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:t}", DateTime.Now);
 			char[] regChar;
 			string[] token;
 			int h;
@@ -47,8 +47,8 @@ namespace Ralvanex.NextScreen
 		public static DateTime ConvertDateTypeToDateTime(string dateType)
 		{
 			DateTime retDateTime = new DateTime();
-			// The pattern is not anchored, so text with a date inside still matches, but Split
-			// then works on the whole string.
+			// The pattern is not anchored, so text with a date inside still matches; only the
+			// matched date is split, so a following time or zone is ignored.
 			Regex regexDateTime = new Regex(@"\d\d\d\d-\d\d-\d\d",RegexOptions.IgnoreCase);
 			Match mat = regexDateTime.Match(dateType);
 			if(mat.Success)
@@ -60,7 +60,7 @@ namespace Ralvanex.NextScreen
 				int day;
 
 				regChar = new char[]{'-'};
-				token = dateType.Split(regChar);
+				token = mat.Value.Split(regChar);
 
 				try
 				{

@@ -298,14 +298,13 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
             }
 
 
-            // Walks each screen under contents and then its object children; a screen whose first
-            // child is not an object is skipped entirely.
+            // Walks each screen under contents and then its object children; other children are
+            // skipped.
             do
             {
                 if (nav.LocalName == "screen")
                 {
-                    nav.MoveToFirstChild();
-                    if (nav.LocalName == "object")
+                    if (nav.MoveToFirstChild())
                     {
                         do
                         {

@@ -31,12 +31,12 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
             switch (type)
             {
                 case ObjectTypes.ScheduleInfo:
-                    // Only schedule lists are copied. The ChannelInfo case stores nothing, so
-                    // preservedObject keeps its earlier value.
+                    // Only schedule lists are copied; a channel is kept as it is given.
                     this.preservedObject = this.ProcScheduleInfo(obj);
                     this.type = ObjectTypes.ScheduleInfo;
                     break;
                 case ObjectTypes.ChannelInfo:
+                    this.preservedObject = obj;
                     this.type = ObjectTypes.ChannelInfo;
                     break;
                 default:

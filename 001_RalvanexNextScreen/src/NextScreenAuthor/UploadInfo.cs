@@ -143,6 +143,9 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
                 if (nav.Name == "destination")
                 {
                     name = nav.GetAttribute("name", "");
+                    // 省略できる要素は、前のdestinationの値を残さず既定値に戻す
+                    port = "";
+                    useOldUpload = false;
                     // An empty destination has no first child; the inner loop then reads the
                     // destination itself and its siblings, and MoveToParent goes up to upload.
                     nav.MoveToFirstChild();
@@ -153,9 +156,9 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
                     int flag = 0;
                     do
                     {
-                        // Fields are not cleared between destinations, so a missing child keeps
-                        // the previous destination's value. That destination reports false only
-                        // because its flag is incomplete.
+                        // Required fields are not cleared between destinations, so a missing child
+                        // keeps the previous destination's value. That destination reports false
+                        // only because its flag is incomplete.
                         if (nav.Name == "address")
                         {
                             address = nav.Value; flag |= 0x8;
