@@ -490,8 +490,10 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			else
 			{
 				// Setting SelectedIndex fires SelectedIndexChanged, which enables or disables the
-				// duration box. An unknown type maps to 0 and disables it.
-				this.comboBox_TransIn_Type.SelectedIndex = this.GetTransTypeToIndex( _timeLineObject.transInType );
+				// duration box. An unknown type maps to 0 and disables it. A type the list does not
+				// hold leaves the combo unselected (-1) and the box enabled.
+				int index = this.GetTransTypeToIndex( _timeLineObject.transInType );
+				this.comboBox_TransIn_Type.SelectedIndex = index < this.comboBox_TransIn_Type.Items.Count ? index : -1;
 			}
 
 			if (String.IsNullOrEmpty(_timeLineObject.transOutType))
@@ -500,7 +502,8 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			}
 			else
 			{
-				this.comboBox_TransOut_Type.SelectedIndex = this.GetTransTypeToIndex( _timeLineObject.transOutType );
+				int index = this.GetTransTypeToIndex( _timeLineObject.transOutType );
+				this.comboBox_TransOut_Type.SelectedIndex = index < this.comboBox_TransOut_Type.Items.Count ? index : -1;
 			}
 		}
 		/// <summary>
@@ -517,10 +520,16 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 				_timeLineObject.transInTime = (double)this.numericUpDown_TransIn_Sec.Value;
 				_timeLineObject.transOutTime = (double)this.numericUpDown_TransOut_Sec.Value;
 
-				// An unselected combo (index -1) falls to the default case and saves "", the same
-				// as なし.
-				_timeLineObject.transInType = this.GetTransIndexToType(comboBox_TransIn_Type.SelectedIndex);
-				_timeLineObject.transOutType = this.GetTransIndexToType(comboBox_TransOut_Type.SelectedIndex);
+				// An unselected combo (index -1, a type the list does not hold) keeps the stored
+				// type.
+				if (comboBox_TransIn_Type.SelectedIndex != -1)
+				{
+					_timeLineObject.transInType = this.GetTransIndexToType(comboBox_TransIn_Type.SelectedIndex);
+				}
+				if (comboBox_TransOut_Type.SelectedIndex != -1)
+				{
+					_timeLineObject.transOutType = this.GetTransIndexToType(comboBox_TransOut_Type.SelectedIndex);
+				}
 			}
 			catch { }
 		}
@@ -581,8 +590,8 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 		private int GetTransTypeToIndex(string type)
 		{
 			// Indexes follow the combo item order. The entry list has five items (0–4) and the
-			// exit list has four (0–3), so a returned index must exist in the combo it is assigned
-			// to.
+			// exit list has four (0–3), so the caller leaves the combo unselected for an index it
+			// does not hold.
 			int index = 0;
 			switch (type) 
 			{

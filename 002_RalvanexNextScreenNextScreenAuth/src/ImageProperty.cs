@@ -540,24 +540,31 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
             this.textBox_FileName.Text = this.timeLineObj.fileName;
             this.imageFilePath = this.dataDirectory + @"\" + this.timeLineObj.fileName;
 
-            // Close() here does not return, so loading continues. The FileStream open below then
-            // throws and Close() is called again from the catch.
+            // Close() does not return by itself, so loading stops here with return; without an
+            // image the Paint handler has nothing to draw.
             if (!System.IO.File.Exists(this.imageFilePath))
             {
                 msg = "画像ファイル\"" + this.timeLineObj.fileName + "\"が見つかりません。";
                 MessageBox.Show(this, msg, appName, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 this.Close();
+                return;
             }
             System.IO.FileStream fs = null;
+            // Each image reads from its own MemoryStream for as long as it lives, so the file can
+            // be closed here.
+            System.IO.MemoryStream ms;
             try
             {
                 fs = new System.IO.FileStream(this.imageFilePath, System.IO.FileMode.Open);
-                this.currentImage = System.Drawing.Image.FromStream(fs);
+                ms = new System.IO.MemoryStream();
+                fs.CopyTo(ms);
+                this.currentImage = System.Drawing.Image.FromStream(ms);
                 
             }
             catch
             {
                 this.Close();
+                return;
             }
             finally
             { 
@@ -584,15 +591,17 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
                 if (this.prevTimeLineObj.mediaType == "image")
                 {
                     String dir = this.dataDirectory + @"\" + this.prevTimeLineObj.fileName;
-                    // If a neighbour image fails to load, prevImage or nextImage stays null rather
-                    // than falling back to the black bitmap b.
+                    // If a neighbour image fails to load, it falls back to the black bitmap b.
                     try
                     {
                         fs = new System.IO.FileStream(dir, System.IO.FileMode.Open);
-                        this.prevImage = System.Drawing.Image.FromStream(fs);
+                        ms = new System.IO.MemoryStream();
+                        fs.CopyTo(ms);
+                        this.prevImage = System.Drawing.Image.FromStream(ms);
                     }
                     catch
                     {
+                        this.prevImage = b;
                     }
                     finally
                     {
@@ -617,10 +626,13 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
                     try
                     {
                         fs = new System.IO.FileStream(dir, System.IO.FileMode.Open);
-                        this.nextImage = System.Drawing.Image.FromStream(fs);
+                        ms = new System.IO.MemoryStream();
+                        fs.CopyTo(ms);
+                        this.nextImage = System.Drawing.Image.FromStream(ms);
                     }
                     catch
                     {
+                        this.nextImage = b;
                     }
                     finally
                     {
@@ -657,16 +669,17 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
             this.numericUpDown_TransOut_Sec.Value = transOutSec;
 
 
-            // An empty type leaves the combo at its designer text "なし" with SelectedIndex still
-            // -1. SetControlValueToTempObject then treats the entry as having a transition, since
-            // -1 is not 0.
+            // An empty type leaves the combo at its designer text "なし", which selects index 0. A
+            // type the list does not hold leaves the combo unselected (-1), and
+            // SetControlValueToTempObject then keeps that type.
             if (this.timeLineObj.transInType == "")
             {
                 this.numericUpDown_TransIn_Sec.Enabled = false;
             }
             else
             {
-                this.comboBox_TransIn_Type.SelectedIndex = GetTransTypeToIndex(this.timeLineObj.transInType);
+                int index = GetTransTypeToIndex(this.timeLineObj.transInType);
+                this.comboBox_TransIn_Type.SelectedIndex = index < this.comboBox_TransIn_Type.Items.Count ? index : -1;
             }
 
             if (this.timeLineObj.transOutType == "")
@@ -675,7 +688,8 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
             }
             else
             {
-                this.comboBox_TransOut_Type.SelectedIndex = GetTransTypeToIndex(this.timeLineObj.transOutType);
+                int index = GetTransTypeToIndex(this.timeLineObj.transOutType);
+                this.comboBox_TransOut_Type.SelectedIndex = index < this.comboBox_TransOut_Type.Items.Count ? index : -1;
             }
 
             // Only the five timing and type fields are copied. SaveToObject writes back just
@@ -771,7 +785,8 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 
         /// <summary>
         /// This maps the stored type string to a combo index and must stay the inverse of
-        /// GetTransIndexToType. Index 5 has no item in either combo, and unknown strings map to 0.
+        /// GetTransIndexToType. Index 5 has no item in either combo, nor 4 in the exit combo, so
+        /// Load leaves a combo unselected for an index it does not hold; unknown strings map to 0.
         /// </summary>
         private int GetTransTypeToIndex(String type)
         {
@@ -990,8 +1005,15 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
                 this.tmpTLO.showTime = (double)imgSec;
                 this.tmpTLO.transInTime = (double)tiSec;
                 this.tmpTLO.transOutTime = (double)toSec;
-                this.tmpTLO.transInType = GetTransIndexToType(tiIndex);
-                this.tmpTLO.transOutType = GetTransIndexToType(toIndex);
+                // An unselected combo (-1) keeps the type read in Load.
+                if (tiIndex != -1)
+                {
+                    this.tmpTLO.transInType = GetTransIndexToType(tiIndex);
+                }
+                if (toIndex != -1)
+                {
+                    this.tmpTLO.transOutType = GetTransIndexToType(toIndex);
+                }
                 return true;
             }
         }

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Diagnostics;
+using System.Threading.Tasks;
 
 namespace Ralvanex.NextScreen.NextScreenAuthor
 {
@@ -21,12 +22,13 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			// This starts as StreamReader.Null so the finally block can always call Close, even if
 			// Start throws.
 			StreamReader reader = StreamReader.Null;
+			Process pc = null;
 			string outputText = "";
 			bool exited = false;
 			try
 			{
 				// 起動する Process の情報を Process.StartInfo プロパティで設定
-				Process pc = new Process();
+				pc = new Process();
 				pc.StartInfo.FileName = exeName;
 				pc.StartInfo.Arguments = argsLine;
 				pc.StartInfo.UseShellExecute = false;
@@ -46,11 +48,13 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 				else
 				{
 					// 指定秒数待ち
+					// The output is read while waiting, so a full stdout pipe cannot block the child.
+					reader = pc.StandardOutput;
+					Task<string> reading = reader.ReadToEndAsync();
 					exited = pc.WaitForExit(timeoutSeconds * 1000);
 					if (exited)
 					{
-						reader = pc.StandardOutput;
-						outputText = reader.ReadToEnd();
+						outputText = reading.Result;
 					}
 					else
 					{
@@ -68,6 +72,10 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			{
 				// リソースを解放する
 				reader.Close();
+				if (pc != null)
+				{
+					pc.Dispose();
+				}
 			}
 			return outputText;
 		}

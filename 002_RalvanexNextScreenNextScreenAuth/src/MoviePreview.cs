@@ -214,16 +214,19 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
                                                  _offsetX, _offsetY, _usePlatformPlayer.ToString().ToLower(), _zoomFactor);
 
                     var psi = new ProcessStartInfo(prg, args);
-                    var p = Process.Start(psi);
-                    // Waits until the player can take input before the preview closes.
-                    p.WaitForInputIdle();
+                    using (var p = Process.Start(psi))
+                    {
+                        // Waits until the player can take input before the preview closes.
+                        p.WaitForInputIdle();
+                    }
 
                     // The external player keeps running on its own after this form closes.
                     this.Close();
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                MessageBox.Show(this, string.Format("プレビューを表示できませんでした。{0}{1}", Environment.NewLine, ex.Message), Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 this.Close();
             }
         }

@@ -480,14 +480,14 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 
 			// パスファイル名から拡張子除去
 			string folderName = Path.GetFileNameWithoutExtension(_sourceFilePath);
-			// The suffix is appended before the empty check. For example, "C:\docs\Sales.pptx"
-			// gives "Sales_ppt", and the box becomes "image\PowerPoint\Sales_ppt".
-			folderName += "_ppt";
 			// ファイル名が取得できない・空
 			if (string.IsNullOrEmpty(folderName))
 			{
 				return;
 			}
+			// The suffix is appended after the empty check. For example, "C:\docs\Sales.pptx"
+			// gives "Sales_ppt", and the box becomes "image\PowerPoint\Sales_ppt".
+			folderName += "_ppt";
 
 			// Imageフォルダ＋ファイル名で出力先フォルダ
 			textBox_OutputFolder.Text = @"image\PowerPoint\" + folderName;
@@ -681,12 +681,15 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 		private void ConvertPptToImage()
 		{
 			// Runs on the worker thread. A second click while a run is active returns here without
-			// touching any control, and FormClosing reads the same flag to keep the form open.
-			if (IsProcessing) return;
+			// touching any control, and FormClosing reads the same flag to keep the form open. The
+			// flag is tested and set under one lock, so two workers cannot both pass.
+			lock (_lockObject)
+			{
+				if (_isProcessing) return;
+				_isProcessing = true;
+			}
 			try
 			{
-				IsProcessing = true;
-				
 				// ボタンのEnableプロパティ切替
 				// panel_Progressの表示を変更
 				ChangeProgressPanelVisiblity(true);
@@ -694,14 +697,28 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 				// 先に、プログレスパネル以外を無効にする
 				ChangeAllControlEnabledExceptProgress(false);
 
+				// 出力フォルダ・解像度の指定は、コントロールを作ったスレッドで読む
+				string outputFolder = string.Empty;
+				int firstWidth = 0;
+				int firstHeight = 0;
+				bool resAuto = false;
+				MethodInvoker readControls = delegate()
+				{
+					outputFolder = textBox_OutputFolder.Text;
+					firstWidth = (int)numericUpDown_ResWidth.Value;
+					firstHeight = (int)numericUpDown_ResHeight.Value;
+					resAuto = radioButton_ResAuto.Checked;
+				};
+				this.Invoke(readControls);
+
 				// 出力フォルダフルパスの作成
-				string destDirFullPath = Path.Combine(_dataFolderPath, textBox_OutputFolder.Text);
+				string destDirFullPath = Path.Combine(_dataFolderPath, outputFolder);
 
 				// 出力フォルダと同名のファイルが存在した場合の確認
 				string message;
 				if (File.Exists(destDirFullPath))
 				{
-					message = string.Format("同名のファイルがライブラリ内に存在します。別のフォルダ名を指定してください。{0}{0}{1}", System.Environment.NewLine, textBox_OutputFolder.Text);
+					message = string.Format("同名のファイルがライブラリ内に存在します。別のフォルダ名を指定してください。{0}{0}{1}", System.Environment.NewLine, outputFolder);
 					ShowDialogBox(message, Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Error);
 					// Returning inside the try still runs the finally block, so the panel is
 					// hidden, the controls are re-enabled and the flag is cleared.
@@ -710,7 +727,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 				// 出力フォルダが存在した場合の確認
 				if (Directory.Exists(destDirFullPath))
 				{
-					message = string.Format("フォルダがライブラリ内に存在します。処理を続けると中のファイルが上書きされます。{0}{0}{1}{0}{0}処理を続けますか？", System.Environment.NewLine, textBox_OutputFolder.Text);
+					message = string.Format("フォルダがライブラリ内に存在します。処理を続けると中のファイルが上書きされます。{0}{0}{1}{0}{0}処理を続けますか？", System.Environment.NewLine, outputFolder);
 					DialogResult result = ShowDialogBox(message, Application.ProductName, MessageBoxButtons.YesNo, MessageBoxIcon.Question);
 					if (result == DialogResult.No)
 					{
@@ -718,11 +735,9 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 					}
 				}
 
-				int firstWidth = (int)numericUpDown_ResWidth.Value;
-				int firstHeight = (int)numericUpDown_ResHeight.Value;
 				// Auto mode passes 0×0 to WriteToFile. The numeric boxes are bounded 1 to 19200,
 				// so a zero size can only mean auto, and the cast to int always fits.
-				if (radioButton_ResAuto.Checked)
+				if (resAuto)
 				{
 					// 自動解像度の場合、Fnppt変換メソッドに与える解像度を0にする
 					firstWidth = 0;
@@ -746,7 +761,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 				{
 					ShowDialogBox("変換処理が完了しました。", Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Information);
 					// ライブラリに変換したフォルダを表示する
-					SelectLibraryNode(textBox_OutputFolder.Text);
+					SelectLibraryNode(outputFolder);
 				}
 				else
 				{

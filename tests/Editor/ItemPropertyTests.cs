@@ -337,6 +337,30 @@ namespace NextScreen.Tests.Editor
 		}
 
 		[Fact]
+		public void FolderAndImagePropertiesOpenWithCoverTransitionsAndKeepThem()
+		{
+			this.OpenItemsStage();
+			// 一覧にないカバーのトランジション（ステージのファイルから読んだ値）
+			foreach( int i in new[] { 0, 4 } )
+			{
+				this.Item( i ).transInType = "coverUpToDown";
+				this.Item( i ).transOutType = "coverLeftToRight";
+			}
+			WhenShown<FolderPropertyForm>( () => DoubleClick( this.Item( 4 ) ), f =>
+			{
+				Find<NumericUpDown>( f, "numericUpDown_Image_Sec" ).Value = 6;
+				Click( f, "button_OK" );
+			} );
+			Assert.Equal( new object[] { 6.0, "coverUpToDown", "coverLeftToRight" }, new object[] { this.Item( 4 ).showTime, this.Item( 4 ).transInType, this.Item( 4 ).transOutType } );
+			WhenShown<ImageProperty>( () => DoubleClick( this.Item( 0 ) ), f =>
+			{
+				Find<NumericUpDown>( f, "numericUpDown_Image_Sec" ).Value = 9;
+				Click( f, "button_OK" );
+			} );
+			Assert.Equal( new object[] { 9.0, "coverUpToDown", "coverLeftToRight" }, new object[] { this.Item( 0 ).showTime, this.Item( 0 ).transInType, this.Item( 0 ).transOutType } );
+		}
+
+		[Fact]
 		public void TvItemNeedsTheGradeAndItsChannelIsSavedInTheScreen()
 		{
 			// TV を使えるライセンスで作られたステージ

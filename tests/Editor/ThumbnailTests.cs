@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Reflection;
 using System.Windows.Forms;
 using Ralvanex.NextScreen;
 using Ralvanex.NextScreen.NextScreenAuthor;
@@ -127,6 +128,17 @@ namespace NextScreen.Tests.Editor
 			{
 				LibraryKit.Close( author );
 			}
+		}
+
+		[Fact]
+		public void LaunchedProgramsLongOutputIsReadWithinTheTimeout()
+		{
+			MethodInfo run = typeof( LaunchEXE ).GetMethod( "Run", BindingFlags.Static | BindingFlags.NonPublic );
+			// パイプに入りきらない出力（約 590 KB）
+			string output = (string)run.Invoke( null, new object[] { "seq", "1 100000", 20 } );
+			string[] lines = output.Split( new char[] { '\n' }, StringSplitOptions.RemoveEmptyEntries );
+			Assert.Equal( 100000, lines.Length );
+			Assert.Equal( "100000", lines[lines.Length - 1] );
 		}
 
 		[Fact]
