@@ -537,6 +537,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
             if (Grade == NextScreenDefine.Grades.Professional || Grade == NextScreenDefine.Grades.Basic || Grade == NextScreenDefine.Grades.Personal)
             {
               errorCount++;
+              SetUploadStatus(upl.DestinationName, UploadStatus.NG);
               log.Write(NsLog.Types.Error, "アップロード先ディレクトリのチェックでエラーが発生しました。" + lastErrorMessage);
               log.Write(NsLog.Types.Normal, string.Format("\"{0}\"へのアップロードは実行されません。(3)", upl.DestinationName));
               continue;
@@ -555,6 +556,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
             if (Grade == NextScreenDefine.Grades.Professional || Grade == NextScreenDefine.Grades.Basic || Grade == NextScreenDefine.Grades.Personal)
             {
               errorCount++;
+              SetUploadStatus(upl.DestinationName, UploadStatus.NG);
               log.Write(NsLog.Types.Error, "ステータスファイルの更新でエラーが発生しました。" + lastErrorMessage);
               log.Write(NsLog.Types.Normal,
                         string.Format("\"{0}\"へのアップロードは実行されません。(4)", upl.DestinationName));
@@ -1002,11 +1004,16 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
     }
 
     /// <summary>
-    /// The file-command control folder is fixed at \\Address\Dir\Control.
+    /// The file-command control folder is Control under the upload folder: \\Address\Dir\Control, or
+    /// Dir\Control when Dir is already a full UNC path (as in DoUpload).
     /// </summary>
     private string GetCurrentUploadControlDirectory()
     {
-      string ret = string.Format(@"\\{0}\{1}\{2}", upload.Address, upload.Dir, "Control");
+      string ret;
+      if (upload.Dir.StartsWith(@"\\"))
+        ret = upload.Dir + @"\Control";
+      else
+        ret = string.Format(@"\\{0}\{1}\{2}", upload.Address, upload.Dir, "Control");
       return ret;
     }
 
@@ -1551,14 +1558,14 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
       }
 
       // アップロード先のステータスファイルをアップロードに変更する
-      using (StreamWriter sw = new StreamWriter(dir + "\\status"))
+      try
       {
-        SetTextOfLabelInfo1("ステータスファイルの更新中....");
-        SetTextOfLabelInfo2("");
-        DoRefreshOfLabelInfo1();
-        DoRefreshOfLabelInfo2();
-        try
+        using (StreamWriter sw = new StreamWriter(dir + "\\status"))
         {
+          SetTextOfLabelInfo1("ステータスファイルの更新中....");
+          SetTextOfLabelInfo2("");
+          DoRefreshOfLabelInfo1();
+          DoRefreshOfLabelInfo2();
           // The force checkbox decides which end marker the viewer reads: "uploadendF" when
           // forced, "uploadend" otherwise.
           if (((UploadProcess)this.Owner).checkBoxUploadForce.Checked)
@@ -1574,11 +1581,11 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
             sw.Close();
           }
         }
-        catch
-        {
-          UploadError();
-          return false;
-        }
+      }
+      catch
+      {
+        UploadError();
+        return false;
       }
 
 
@@ -1982,21 +1989,20 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
       else
         uploadDir = @"\\" + upload.Address + @"\" + upload.Dir;
 
-      // The StreamWriter is created outside the try, so an unreachable share throws from here
-      // instead of returning false.
-      using (StreamWriter sw = new StreamWriter(uploadDir + "\\status"))
+      // An unreachable share also returns false, like a failed write.
+      try
       {
-        try
+        using (StreamWriter sw = new StreamWriter(uploadDir + "\\status"))
         {
           sw.WriteLine("abort");
           sw.Flush();
           sw.Close();
         }
-        catch (Exception ex)
-        {
-          lastErrorMessage = ex.Message;
-          return false;
-        }
+      }
+      catch (Exception ex)
+      {
+        lastErrorMessage = ex.Message;
+        return false;
       }
 
       return true;

@@ -390,6 +390,36 @@ namespace NextScreen.Tests.Editor
 		}
 
 		[Fact]
+		public void UploadByCommandFilesToAFullSharePathTellsViewer()
+		{
+			ScheduleWindow sw = Open(false, true);
+			// 共有フォルダ名の代わりに \\localhost\<共有名> と書いた宛先
+			SetUpload(@"\\localhost\" + Path.GetFileName(share), false);
+			Upload(sw, false, false, false);
+
+			Assert.DoesNotContain(asked, a => a.StartsWith("接続失敗:"));
+			Assert.Equal("uploadend", File.ReadAllText(Share("status")).Trim());
+			Assert.Contains("command: Status", ViewerLog);
+			Assert.Contains("command: UploadEnd -> OK", ViewerLog);
+		}
+
+		[Fact]
+		public void AbortStatusToAShareThatIsGoneFailsWithoutThrowing()
+		{
+			// 接続が切れた共有フォルダ（コピーの失敗の後でステータスを abort にするとき）
+			UploadInfo info = new UploadInfo();
+			info.Address = "localhost";
+			info.Dir = "nstest-share-" + Guid.NewGuid().ToString("N");
+			using (UploadProgress progress = new UploadProgress())
+			{
+				typeof(UploadProgress).GetField("upload", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(progress, info);
+
+				Assert.False((bool)Call(progress, "SetStatusFileToAbort"));
+				Assert.NotEmpty(Get<string>(progress, "lastErrorMessage"));
+			}
+		}
+
+		[Fact]
 		public void SecondUploadCopiesOnlyNewerFilesUnlessFileTimesAreNotChecked()
 		{
 			ScheduleWindow sw = Open(true, true);
@@ -461,6 +491,27 @@ namespace NextScreen.Tests.Editor
 
 			Assert.False(dlg.Visible, string.Join("\n", asked));
 			Assert.True(DateTime.Now < deadline, "代替のアップロードマネージャが終わってもダイアログが閉じませんでした。");
+		}
+
+		[Fact]
+		public void SchedulerModeUploaderWithoutItsProgramClosesAfterTheError()
+		{
+			string exe = StandIn();
+			ScheduleWindow sw = Open(false, false);
+			File.Move(exe, exe + ".away");
+			try
+			{
+				MelnotixUploaderDialog dlg = new MelnotixUploaderDialog();
+				deadline = DateTime.Now.AddSeconds(60);
+				dlg.ShowDialog(sw);
+
+				Assert.Contains(asked, a => a.StartsWith("エラー:この機能を利用するためのモジュール"));
+				Assert.True(DateTime.Now < deadline, "見えないダイアログが閉じずに残りました。" + string.Join("\n", asked));
+			}
+			finally
+			{
+				File.Move(exe + ".away", exe);
+			}
 		}
 
 		[Fact]
