@@ -302,7 +302,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			}
 
 			// Only an all-lower or all-upper extension is kept, so "a.Xml" becomes "a.Xml.xml".
-			if(!System.Text.RegularExpressions.Regex.IsMatch(stageName, ".xml$|.XML$"))
+			if(!System.Text.RegularExpressions.Regex.IsMatch(stageName, "\\.xml$|\\.XML$"))
 			{
 				// ".xml"を付加
 				if(stageName.Length > 252)

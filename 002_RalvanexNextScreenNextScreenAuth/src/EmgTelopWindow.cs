@@ -348,7 +348,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			// sets telop.transparent and the button text. The next line sets the text again so it
 			// is right even when no event fires.
 			checkBox_bgImage.Checked = telop.transparent;
-			button_image.Text = telop.image;
+			button_image.Text = (telop.transparent) ? telop.image : "....";
 			// The image path always points into the local data folder, because button_image_Click
 			// copies images there first.
 			outputImageFile = appConfig.dataDir + "\\" + dirName + "\\" + telop.image;
@@ -430,7 +430,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 				telop.bold     = fontDialog1.Font.Bold;
 				telop.italic   = fontDialog1.Font.Italic;
 			}
-
+			font.Dispose();
 		}
 
 		/// <summary>
@@ -469,8 +469,8 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 
 			//上書き保存できなかったときの処理
 			FileAttributes attribute;
-			// The read-only flag is cleared first, because the XmlTextWriter constructor below is
-			// outside the try and cannot open a read-only file.
+			// The read-only flag is cleared first, because the XmlTextWriter constructor below
+			// cannot open a read-only file.
 			if(File.Exists(outputFile)){
 				attribute = (FileAttributes)File.GetAttributes(outputFile);
 				if( (attribute & FileAttributes.ReadOnly) > 0 ){
@@ -478,11 +478,12 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 				}
 			}
 
-			XmlTextWriter writer = new XmlTextWriter(outputFile, System.Text.Encoding.UTF8);
+			XmlTextWriter writer = null;
 			try{
+				writer = new XmlTextWriter(outputFile, System.Text.Encoding.UTF8);
 				WriteTelopInfo(writer, telop, image, new string[] { Text });
 			}catch{
-				writer.Close();	//これがないとファイルが消える
+				if(writer != null) writer.Close();	//これがないとファイルが消える
 				MessageBox.Show("保存できませんでした。（002）","エラー",MessageBoxButtons.OK,MessageBoxIcon.Error);
 				return false;
 			}

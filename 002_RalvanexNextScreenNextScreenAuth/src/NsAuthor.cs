@@ -1360,6 +1360,9 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 					MessageBox.Show( this, message, this.dialogCommonTitle, MessageBoxButtons.OK, MessageBoxIcon.Hand );
 					Application.Exit();
 				}
+				// 上と同じく、閉じたウィンドウにメニューを設定しないよう外しておく
+				this.Menu = null;
+				return;
 			}
 
 			// This builds a new Config instead of the one checked in Main, so values are read
@@ -1395,7 +1398,9 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			}
 			else
 			{
+				this.Menu = null;
 				Application.Exit();
+				return;
 			}
 			thumbnail = new Thumbnail( this.Config );
 			if( (config.BasicSpec.CheckThumbnail) && (!IsSchedulerOnlyMode()) )
@@ -3396,9 +3401,12 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 				FileStream fs = null;
 				try
 				{
-					// The stream is closed once the image has been created from it.
+					// The image is copied so that the stream can be closed once it has been read.
 					fs = new FileStream( path, FileMode.Open );
-					ExBkImage = Image.FromStream( fs );
+					using( Image img = Image.FromStream( fs ) )
+					{
+						ExBkImage = new Bitmap( img );
+					}
 				}
 				catch
 				{
@@ -3917,20 +3925,20 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			// without keeping them pinned. DoEvents lets the change take effect between the two
 			// steps.
 			this.TopMost = true;
-			this.swh.TopMost = true;
-			this.tph.TopMost = true;
-			this.scrPropHnd.TopMost = true;
-			this.stgPropHnd.TopMost = true;
-			this.lwh.TopMost = true;
-			this.tlh.TopMost = true;
+			if( this.swh != null ) this.swh.TopMost = true;
+			if( this.tph != null ) this.tph.TopMost = true;
+			if( this.scrPropHnd != null ) this.scrPropHnd.TopMost = true;
+			if( this.stgPropHnd != null ) this.stgPropHnd.TopMost = true;
+			if( this.lwh != null ) this.lwh.TopMost = true;
+			if( this.tlh != null ) this.tlh.TopMost = true;
 			Application.DoEvents();
 			this.TopMost = false;
-			this.swh.TopMost = false;
-			this.tph.TopMost = false;
-			this.scrPropHnd.TopMost = false;
-			this.stgPropHnd.TopMost = false;
-			this.lwh.TopMost = false;
-			this.tlh.TopMost = false;
+			if( this.swh != null ) this.swh.TopMost = false;
+			if( this.tph != null ) this.tph.TopMost = false;
+			if( this.scrPropHnd != null ) this.scrPropHnd.TopMost = false;
+			if( this.stgPropHnd != null ) this.stgPropHnd.TopMost = false;
+			if( this.lwh != null ) this.lwh.TopMost = false;
+			if( this.tlh != null ) this.tlh.TopMost = false;
 		}
 
 		/// <summary>
@@ -3972,8 +3980,6 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 				this.thumbsForm = new ThumbnailForm();
 			}
 
-			this.MoveThumbnailWindow( point );
-
 			if( this.thumbnail == null )
 			{
 				this.thumbnail = new Thumbnail( this.config );
@@ -3990,6 +3996,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			{
 				this.thumbsForm.Show();
 			}
+			this.MoveThumbnailWindow( point );
 		}
 
 		/// <summary>

@@ -299,6 +299,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 					g.DrawLine(p, c.Left + 5, c.Top + c.Height, c.Left + c.Width - 20, c.Top + c.Height);
 				}
 			}
+			p.Dispose();
 			//タイトル下のライン
 			{
 				int sx = 40;
@@ -308,6 +309,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 				Point pt2 = new Point(this.ClientSize.Width, sy);
 				Pen p2 = new Pen(Color.Silver, 0.5f);
 				g.DrawLine(p2, pt1, pt2);
+				p2.Dispose();
 			}
 			}
 			catch { }

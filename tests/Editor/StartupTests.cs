@@ -111,6 +111,25 @@ namespace NextScreen.Tests.Editor
 		}
 
 		[Fact]
+		public void WindowsAreBroughtToTheFrontBeforeAnyStageIsOpened()
+		{
+			TestEnv.StoreKey( TestEnv.TrialKey );
+			TestEnv.NewDataDir();
+			NsAuthor editor = TestEnv.StartEditor();
+			try
+			{
+				// ステージのツールウィンドウがまだ無いスタートアップメニューから
+				Call( editor, "SetTopMostTemporary" );
+				Assert.False( editor.TopMost );
+			}
+			finally
+			{
+				editor.Close();
+				editor.Dispose();
+			}
+		}
+
+		[Fact]
 		public void NoStoredKeyShowsTheKeyDialogAndCancelLeavesAuthFalse()
 		{
 			bool shown;
