@@ -345,10 +345,9 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
 					int scheduleIndex = 0;
 					foreach (ScheduleInfo sci in finded.schedule) {
 						arryChannelInfoSerializable[dataIndex].schedule[scheduleIndex] = new ScheduleInfo();
-						// The array holds the same ScheduleInfo objects as the channel; the paste
-						// side clones them, so edits between copy and paste show up in what is
-						// pasted.
-						arryChannelInfoSerializable[dataIndex].schedule[scheduleIndex] = sci;
+						// Clones are stored, so edits between copy and paste do not change what
+						// is pasted.
+						arryChannelInfoSerializable[dataIndex].schedule[scheduleIndex] = sci.Clone();
 						scheduleIndex++;
 					}
 				}
@@ -834,6 +833,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
 			var p = Process.Start(pInfo);
 			// Blocks the UI thread until the export process exits.
 			p.WaitForExit();
+			p.Dispose();
 		}
 		private void button_Export_Click(object sender, EventArgs e) {
 			Export();

@@ -204,6 +204,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			{
 				DirectoryInfo di = new DirectoryInfo(channelDir);
 				string channel0 = Path.Combine(channelDir, "channel0.xml");
+				bool channel0Created = !File.Exists(channel0);
 
 				// スケジュールファイルがなければ作成する
 				if (!File.Exists(channel0))
@@ -230,10 +231,11 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 					}
 				}
 
-				// If an old single channel.xml exists, its schedules are copied into channel0.xml.
-				// channel.xml itself is skipped when tabs are added below.
+				// If an old single channel.xml exists when channel0.xml is first created, its
+				// schedules are copied into channel0.xml once; later opens keep channel0.xml's own
+				// edits. channel.xml itself is skipped when tabs are added below.
 				string channel = Path.Combine(channelDir, "channel.xml");
-				if (File.Exists(channel))
+				if (channel0Created && File.Exists(channel))
 				{
 					ChannelInfo chInfo = new ChannelInfo();
 					chInfo.removingDuration = this.config.BasicSpec.RemovingDuration;
@@ -504,11 +506,13 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			color = panel_defaultStage.BackColor;
 			Brush brush = new SolidBrush(color);
 			g.FillRectangle(brush, r);
+			brush.Dispose();
 
 			if(panelDefaultStageDndFlag)
 			{
 				Pen pen = new Pen(ldrb);
 				g.DrawRectangle(pen, r);
+				pen.Dispose();
 			}
 
 			// スケジュールタブ切り替え時にスケジュールのタブ毎の
@@ -522,6 +526,8 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 				Font font = new Font("MS UI Gothic", (float)(9.0));
 				brush = new SolidBrush(Color.Black);
 				g.DrawString(defaultStage, font, brush , 0.0f, 4.0f);
+				font.Dispose();
+				brush.Dispose();
 			}
 		}
 

@@ -615,10 +615,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 				this.ToolStripMenuItem_FlashAx.Checked = (this.screenObject.flashPlayer == ScreenObject.PlayerTypes.SFAX);
 				this.ToolStripMenuItem_Trident.Checked = (this.screenObject.webBrowser == ScreenObject.PlayerTypes.TIE);
 			}
-			if (string.Compare(this.screenObject.screenType, "TV", true) != 0)
-			{
-				this.button_Option.Enabled = true;
-			}
+			this.button_Option.Enabled = (string.Compare(this.screenObject.screenType, "TV", true) != 0);
 
 
 			this.button_apply.Enabled = true;

@@ -731,7 +731,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
             this.telop.top = (int)this.numericUpDown_Top.Value;
 
             // Duration rule: a static screen stores -1 for unlimited or else the seconds, and
-            // streaming directions store 0. The int cast drops the tenth, so 12.5 s becomes 12.
+            // streaming directions store 0. The tenth is kept, so 12.5 s stays 12.5.
             Direction direction = this.comboBox_Directions.SelectedItem as Direction;
             if (direction != null) {
                 this.telop.playingDirections = direction.DirectionType;
@@ -740,7 +740,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
                         this.telop.playingDuration = -1;
                     }
                     else {
-                        this.telop.playingDuration = (int)this.numericUpDown_Duration.Value;
+                        this.telop.playingDuration = (double)this.numericUpDown_Duration.Value;
                     }
                 }
                 else {
@@ -975,8 +975,9 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
 		fs |= FontStyle.Bold;
 	    }
 
-	    Font font = new Font(this.telop.fontname, this.telop.fontsize, fs);
-	    return Utilities.CheckTextMaxLength(telop.text, font, out maxLength);
+	    using (Font font = new Font(this.telop.fontname, this.telop.fontsize, fs)) {
+		return Utilities.CheckTextMaxLength(telop.text, font, out maxLength);
+	    }
 	}
 
 
@@ -1144,10 +1145,15 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
             string div = Path.Combine("Melnotix", "x86");
             string exe = Path.Combine(div, "FdTelopScreen.exe");
             exe = Path.Combine(Application.StartupPath, exe);
-            // Without the player executable no preview can start. The caller then leaves the
-            // status at Stopped and re-enables the button.
+            // Without the player executable no preview can start, so the stage file just written
+            // is deleted again. The caller then leaves the status at Stopped and re-enables the
+            // button.
             if (!File.Exists(exe)) {
                 // 実行ファイルが存在しない場合 → fdseを使えない
+                try {
+                    File.Delete(temporaryStageFilePath);
+                }
+                catch { }
                 return false;
             }
 

@@ -498,6 +498,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
                                     bUsePlatformPlayer, webZoomFactor);
 
           moviePreview.ShowDialog(this);
+          moviePreview.Dispose();
           // Brings this dialog back to the front after the modal preview closes.
           Activate();
         }

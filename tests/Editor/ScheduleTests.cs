@@ -451,6 +451,26 @@ namespace NextScreen.Tests.Editor
 		}
 
 		[Fact]
+		public void OldSingleChannelFileIsTakenIntoChannel0OnceAndLaterEditsStay()
+		{
+			ScheduleWindow sw = Open(MultiChannelKey, false);
+			ClickMenu("スケジュールを閉じる");
+			// チャネルごとのファイルを使うグレードで、古い channel.xml だけがある
+			typeof(NsAuthor).GetField("grade", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(main, NextScreenDefine.Grades.HIGH_SCHOOL_PRIVILEGED);
+			File.WriteAllText(Path.Combine(dataDir, "channel", "channel.xml"),
+				"<NextScreen><channel name=\"基本\"><schedule type=\"default\" defaultstage=\"\">" +
+				"<time start=\"09:00\" end=\"10:00\" stage=\"a.xml\" /></schedule></channel></NextScreen>");
+			sw = Reopen();
+			Assert.Equal(new[] { "09:00-10:00 a.xml" }, Slots(Stored(sw, 0, "default")));
+
+			Drop(sw, "b.xml", Y(12, 0));
+			Get<Button>(sw, "button_Save").PerformClick();
+			ClickMenu("スケジュールを閉じる");
+			sw = Reopen();
+			Assert.Equal(new[] { "09:00-10:00 a.xml", "12:00-13:00 b.xml" }, Slots(Stored(sw, 0, "default")));
+		}
+
+		[Fact]
 		public void DeletingAndClosingAskFirstAndEnableShowsHowToSetDefaultStage()
 		{
 			ScheduleWindow sw = Open(TestEnv.TrialKey, false);
