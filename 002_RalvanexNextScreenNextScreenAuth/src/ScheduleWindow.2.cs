@@ -781,12 +781,16 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
 		}
 
 		private void menuItem_Tab_Add_Click(object sender, EventArgs e) {
-			// The new tab is added at the end and then moved to just after the current tab.
+			// The new tab is added at the end and then moved to just after the current tab. When no
+			// tab was added (the maximum is reached), nothing is moved.
 			var oldIndex = tabControl1.SelectedIndex + 1;
+			var oldCount = tabControl1.TabPages.Count;
 			this.AddChannel();
 			var max = tabControl1.TabPages.Count;
 			var newIndex = max - 1;
-			MoveTabPage(newIndex, oldIndex);
+			if (max > oldCount) {
+				MoveTabPage(newIndex, oldIndex);
+			}
 		}
 
 		private void menuItem_Tab_Move_Click(object sender, EventArgs e) {

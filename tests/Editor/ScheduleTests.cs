@@ -451,6 +451,24 @@ namespace NextScreen.Tests.Editor
 		}
 
 		[Fact]
+		public void TabMenuAddAtTheMaximumIsRefusedAndLeavesTheOrder()
+		{
+			ScheduleWindow sw = Open(MultiChannelKey, false);
+			TabControl tab = Get<TabControl>(sw, "tabControl1");
+			Button add = Get<Button>(sw, "button_AddChannel");
+			while (tab.TabCount < Get<int>(main, "maxChannel"))
+			{
+				add.PerformClick();
+			}
+			string[] names = TabNames(tab);
+			tab.SelectedIndex = 1;
+			Answer(DialogResult.OK);
+			Call(sw, "menuItem_Tab_Add_Click", null, EventArgs.Empty);
+			Assert.Contains(asked, a => a.Contains("これ以上チャネルを追加できません"));
+			Assert.Equal(names, TabNames(tab));
+		}
+
+		[Fact]
 		public void OldSingleChannelFileIsTakenIntoChannel0OnceAndLaterEditsStay()
 		{
 			ScheduleWindow sw = Open(MultiChannelKey, false);
