@@ -131,19 +131,25 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
 		public static bool IsProcessAlive() {
 			try {
 				lock (_startedProcesses) {
-					_startedProcesses.RemoveAll(p => p == null || p.HasExited);
+					// Finished ones are dropped from the list and released.
+					_startedProcesses.RemoveAll(p => { bool done = p == null || p.HasExited; if (done) { p?.Dispose(); } return done; });
 					if (_startedProcesses.Count > 0) { return true; }
 				}
 				Process[] pss = Process.GetProcessesByName(Path.GetFileNameWithoutExtension(CREATE_THUMBS_NAME));
 				if (pss.Length < 1) { return false; }
 				string rightPath = Path.Combine(Application.StartupPath, CREATE_THUMBS_NAME);
-				foreach (Process p in pss) {
-					// Match the full path case-insensitively so a same-named program started from
-					// another folder does not count. Reading MainModule can throw, and that also
-					// gives false.
-					if (string.Compare(p.MainModule.FileName, rightPath, true) == 0) {
-						return true;
+				try {
+					foreach (Process p in pss) {
+						// Match the full path case-insensitively so a same-named program started from
+						// another folder does not count. Reading MainModule can throw, and that also
+						// gives false.
+						if (string.Compare(p.MainModule.FileName, rightPath, true) == 0) {
+							return true;
+						}
 					}
+				}
+				finally {
+					foreach (Process p in pss) { p.Dispose(); }
 				}
 			}
 			catch { }
@@ -189,6 +195,9 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
 				System.Drawing.Font fnt = new System.Drawing.Font("MS Gothic", 24);
 				g.DrawString("サムネールなし", fnt, br2, 5.0F, 64.0F);
 				g.Dispose();
+				br1.Dispose();
+				br2.Dispose();
+				fnt.Dispose();
 				return tmpImg;
 			} finally { }
 		}

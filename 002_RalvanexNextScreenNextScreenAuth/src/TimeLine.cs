@@ -1769,9 +1769,11 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
             if (src.selected) {
                 Pen p = new Pen(Color.Tomato, 3);
                 g.DrawRectangle(p, 0, 0, src.Size.Width - 3, src.Size.Height - 3);
+                p.Dispose();
             } else {
                 SolidBrush b = new SolidBrush(Color.Transparent);
                 g.FillRectangle(b, 0, 0, src.Size.Width, src.Size.Height);
+                b.Dispose();
             }
 
             if (src.IsMouseEnter) {
@@ -1802,11 +1804,14 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
             top = (int)(src.Size.Height - tsize.Height) / 2;
 
             g.DrawString(itemName, font, textBrush, left, top);
+            textBrush.Dispose();
+            font.Dispose();
 
             if (this.checkBox_showDuration.Checked) {
                 string durationStr = GetScreenDurationString(src);
                 Image durationImage = GetDurationDisplayImage(durationStr);
                 g.DrawImageUnscaled(durationImage, 2, 2);
+                durationImage.Dispose();
             }
         }
 
@@ -1831,9 +1836,11 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
             if (src.selected) {
                 Pen p = new Pen(Color.Tomato, 3);
                 g.DrawRectangle(p, 0, 0, src.Size.Width - 3, src.Size.Height - 3);
+                p.Dispose();
             } else {
                 SolidBrush b = new SolidBrush(Color.Transparent);
                 g.FillRectangle(b, 0, 0, src.Size.Width, src.Size.Height);
+                b.Dispose();
             }
 
             if (src.isMouseEnter) {
@@ -1857,10 +1864,13 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
             }
 
             g.DrawString(itemName, font, textBrush, left, top);
+            textBrush.Dispose();
+            font.Dispose();
 
             if (this.checkBox_showDuration.Checked) {
                 Image durationImage = GetDurationDisplayImage(NsAuthor.GetDurationString(src.CalculatedDuration));
                 g.DrawImageUnscaled(durationImage, 2, 2);
+                durationImage.Dispose();
             }
 
             string fileName = Path.Combine(((NsAuthor)Owner).Config.DataDir, src.fileName);
@@ -1921,6 +1931,9 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
             g.DrawString(durationStr, font, textBrush, new PointF(1f, 1f));
 
             g.Dispose();
+            rectBrush.Dispose();
+            textBrush.Dispose();
+            font.Dispose();
             
             return bitmap;
         }
@@ -1941,6 +1954,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
             Graphics g = control.CreateGraphics();
             g.FillRectangle(lgb, rect);
             g.Dispose();
+            lgb.Dispose();
         }
 
         private void main_bg_panel_DragEnter(object sender, DragEventArgs e) {
@@ -2216,6 +2230,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
                 bool usePlatformPlayer = ((NsAuthor)Owner).Config.BasicSpec.UsePlatformPlayer;
                 MoviePreview mp = new MoviePreview(target, useNewMultiScreen, usePlatformPlayer);
                 mp.ShowDialog(Owner);
+                mp.Dispose();
             }
 
             if (mediaType == "flash") {
@@ -2231,11 +2246,13 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
                 fp.DataDirectoryPath = ((NsAuthor)Owner).Config.DataDir;
                 fp.TimeLineObj = obj;
                 fp.ShowDialog(Owner);
+                fp.Dispose();
             }
 
             if (string.Compare(mediaType, "folder", true) == 0) {
                 FolderPropertyForm propFolder = new FolderPropertyForm(obj, this.dataDirectory);
                 propFolder.ShowDialog(Owner);
+                propFolder.Dispose();
             }
 
             if (string.Compare(mediaType, "tv", true) == 0) {
@@ -2244,6 +2261,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
                     var scrObj = ((NsAuthor)Owner).swh.screenObjects[scrIndex];
                     var tvProp = new TvPropertyForm(scrObj);
                     tvProp.ShowDialog(this);
+                    tvProp.Dispose();
                 } else {
                     string gradeStr = Enum.GetName(typeof(Grades), ((NsAuthor)Owner).grade);
                     string msg = string.Format("現在の{0} Editionでは、TVスクリーンの機能を使用することはできません。", gradeStr);
