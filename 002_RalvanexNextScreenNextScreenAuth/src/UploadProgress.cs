@@ -2571,10 +2571,11 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
     private delegate void DoCloseParentFormCallback();
     private void DoCloseParentForm()
     {
-      if (this.InvokeRequired)
+      // 進捗フォームは先に閉じられているので、まだ開いているアップロード画面を通して呼ぶ
+      if (this.Owner.InvokeRequired)
       {
         DoCloseParentFormCallback d = new DoCloseParentFormCallback(DoCloseParentForm);
-        this.Invoke(d);
+        this.Owner.Invoke(d);
       }
       else
         ((UploadProcess)this.Owner).Close();
