@@ -164,7 +164,7 @@ namespace NextScreen.Tests.Editor
 			{
 				string[] editorDirs = {
 					Path.Combine(here, "..", "..", "..", "NextScreenAuth", "Debug", "net48"),
-					Path.Combine(here, "..", "..", "..", "..", "002_RalvanexNextScreenNextScreenAuth", "bin", "Debug", "net48"),
+					Path.Combine(here, "..", "..", "..", "..", "NextScreenAuth", "bin", "Debug", "net48"),
 				};
 				foreach (string d in editorDirs)
 				{
