@@ -308,8 +308,7 @@ namespace Ralvanex.NextScreen
                 FolderItem other = (FolderItem)obj;
                 // Ordering is by name only and is culture-sensitive. Comparing with a
                 // non-FolderItem throws InvalidCastException.
-                int ret = string.Compare(this.name, other.name);
-                return ret;
+                return string.Compare(this.name, other.name);
             }
         }
     }

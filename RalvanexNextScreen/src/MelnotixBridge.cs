@@ -433,8 +433,8 @@ namespace Ralvanex.NextScreen
             {
                 Command = command;
 
-                ThreadStart commandThreadPoc = new ThreadStart(delegate { string statusLine; SendCommandToScreen(command, out statusLine); });
-                Thread commandThread = new Thread(commandThreadPoc);
+                ThreadStart commandThreadProc = new ThreadStart(delegate { string statusLine; SendCommandToScreen(command, out statusLine); });
+                Thread commandThread = new Thread(commandThreadProc);
                 // A background thread, so a command still in flight does not keep the application
                 // alive at exit.
                 commandThread.IsBackground = true;

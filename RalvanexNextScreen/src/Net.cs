@@ -36,12 +36,12 @@ namespace Ralvanex.NextScreen
 			res.RemoteName = uri;
 			res.Provider = "";
 
-			int dwFlag = Utilites.Winnetwk.WNetAddConnection2(ref res, password, userId, 0);
+			int errorCode = Utilites.Winnetwk.WNetAddConnection2(ref res, password, userId, 0);
 
-			if(dwFlag != Utilites.Winnetwk.NO_ERROR)
+			if(errorCode != Utilites.Winnetwk.NO_ERROR)
 			{
 				string er = string.Empty;
-				switch(dwFlag)
+				switch(errorCode)
 				{
 					case Utilites.Winnetwk.ERROR_BAD_NET_NAME:
 						er = "コンピュータ名または共有名が間違っています。";
@@ -55,7 +55,7 @@ namespace Ralvanex.NextScreen
 						er = "アクセスが拒否されました。アクセス可能なアカウントを使用してください。";
 						break;
 					default:
-						er = dwFlag.ToString();
+						er = errorCode.ToString();
 						break;
 				}
 				return er;

@@ -625,19 +625,19 @@ namespace Ralvanex.NextScreen
 		{
 			// The target HDC must be released before the GDI objects are deleted or the Graphics
 			// stays locked.
-			IntPtr sourceDC = this.destGraphics.GetHdc();
-			IntPtr destDC = WinGDI.CreateCompatibleDC(sourceDC);
+			IntPtr targetDC = this.destGraphics.GetHdc();
+			IntPtr memoryDC = WinGDI.CreateCompatibleDC(targetDC);
 			// GetHbitmap makes a new GDI bitmap on every draw, so it must be deleted each time to
 			// avoid running out of GDI handles.
 			IntPtr hBmp = this.offScreenBmp.GetHbitmap();
-			IntPtr oldBmp = WinGDI.SelectObject(destDC,hBmp);
-			WinGDI.BitBlt(sourceDC, this.destRect.X, this.destRect.Y, this.destRect.Width, this.destRect.Height, destDC, 0, 0, WinGDI.SRCCOPY);
-			this.destGraphics.ReleaseHdc(sourceDC);
+			IntPtr oldBmp = WinGDI.SelectObject(memoryDC,hBmp);
+			WinGDI.BitBlt(targetDC, this.destRect.X, this.destRect.Y, this.destRect.Width, this.destRect.Height, memoryDC, 0, 0, WinGDI.SRCCOPY);
+			this.destGraphics.ReleaseHdc(targetDC);
 
 			// 選択中のビットマップは削除できないので、元のオブジェクトに戻してから削除する
-			WinGDI.SelectObject(destDC, oldBmp);
+			WinGDI.SelectObject(memoryDC, oldBmp);
 			WinGDI.DeleteObject(hBmp);
-			WinGDI.DeleteDC(destDC);
+			WinGDI.DeleteDC(memoryDC);
 		}
 
 		///<summary>
@@ -754,15 +754,15 @@ namespace Ralvanex.NextScreen
 			}
 			else
 			{
-				Graphics destGraphics = null;
+				Graphics offScreenGraphics = null;
 				try
 				{
-					destGraphics = Graphics.FromImage(this.offScreenBmp);
-					destGraphics.DrawImage(image, 0, 0, this.destRect.Width, this.destRect.Height);
+					offScreenGraphics = Graphics.FromImage(this.offScreenBmp);
+					offScreenGraphics.DrawImage(image, 0, 0, this.destRect.Width, this.destRect.Height);
 					// The off-screen bitmap has the rectangle's size and is copied to the
 					// rectangle's position in the target.
 					this.DrawByBitBlt();
-					destGraphics.Dispose();
+					offScreenGraphics.Dispose();
 				}
 				catch(Exception ex)
 				{
@@ -770,9 +770,9 @@ namespace Ralvanex.NextScreen
 					{
 						this.log.Write(NsLog.Types.Error, string.Format("{0}に失敗しました。{1}", errMsgCaption, ex.Message));
 					}
-					if(destGraphics != null)
+					if(offScreenGraphics != null)
 					{
-						try{destGraphics.Dispose();}catch{}
+						try{offScreenGraphics.Dispose();}catch{}
 					}
 				}
 			}

@@ -268,13 +268,13 @@ namespace Ralvanex.NextScreen
                 string movePath = nameNoExt + "_" + string.Format("{0:000}", j + 1) + extension;
                 try
                 {
-                    string movePath2 = di.FullName + @"\" + movePath;
+                    string moveFullPath = di.FullName + @"\" + movePath;
                     // 移動先のファイルが存在する場合は、上書きできないため、先に削除する。
-                    if (File.Exists(movePath2))
+                    if (File.Exists(moveFullPath))
                     {
-                        File.Delete(movePath2);
+                        File.Delete(moveFullPath);
                     }
-                    fis[j].MoveTo(movePath2);
+                    fis[j].MoveTo(moveFullPath);
                 }
                 catch
                 {

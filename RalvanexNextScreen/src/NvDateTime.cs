@@ -26,8 +26,7 @@ namespace Ralvanex.NextScreen
 			m = Int32.Parse(token[1]);
 
 			// Minutes since midnight, for example 13:05 gives 13*60+5 = 785.
-			int result = h * 60 + m;
-			return result;
+			return h * 60 + m;
 		}
 		/// <summary>
 		/// DateTime型をnv-dateTime型に変換する

@@ -141,55 +141,55 @@ namespace Ralvanex.NextScreen
             // Create transition html
             this.transFileName = this.orgFile.Name.Replace(this.orgFile.Extension, transExtention);
             this.transFilePath = this.webTempDir + @"\" + this.transFileName;
-            int trInType = 9999;
+            int trInType = (int)TransInTypes.none;
             // Matches the enum member name exactly and case-sensitively; an unknown name leaves
             // 9999, so no meta tag is written.
-            foreach (TransInTypes buf in Enum.GetValues(typeof(WebTransition.TransInTypes)))
+            foreach (TransInTypes type in Enum.GetValues(typeof(WebTransition.TransInTypes)))
             {
-                if (buf.ToString() == transInType)
+                if (type.ToString() == transInType)
                 {
-                    trInType = (int)buf;
+                    trInType = (int)type;
                     break;
                 }
                 else
                 {
-                    trInType = 9999;
+                    trInType = (int)TransInTypes.none;
                 }
             }
 
-            string transIn = "";
-            if (trInType != 9999)
+            string transMeta = "";
+            if (trInType != (int)TransInTypes.none)
             {
                 // The value written for Transition is the enum's numeric value, so changing those
                 // numbers changes the transition effect that is produced.
-                transIn = "<meta http-equiv=\"Page-Enter\"" +
+                transMeta = "<meta http-equiv=\"Page-Enter\"" +
                 "content=\"revealTrans(Duration=" + transInTime + ",Transition=" + trInType + ")\">\r\n";
 
             }
 
-            int trOutType = 9999;
-            foreach (TransOutTypes buf in Enum.GetValues(typeof(WebTransition.TransOutTypes)))
+            int trOutType = (int)TransOutTypes.none;
+            foreach (TransOutTypes type in Enum.GetValues(typeof(WebTransition.TransOutTypes)))
             {
-                if (buf.ToString() == transOutType)
+                if (type.ToString() == transOutType)
                 {
-                    trOutType = (int)buf;
+                    trOutType = (int)type;
                     break;
                 }
                 else
                 {
-                    trOutType = 9999;
+                    trOutType = (int)TransOutTypes.none;
                 }
             }
-            if (trOutType != 9999)
+            if (trOutType != (int)TransOutTypes.none)
             {
-                transIn = transIn + "<meta http-equiv=\"Page-Exit\"" +
+                transMeta = transMeta + "<meta http-equiv=\"Page-Exit\"" +
                 "content=\"revealTrans(Duration=" + transOutTime + ",Transition=" + trOutType + ")\">\r\n";
 
             }
 
             // The meta tags are placed only where this exact marker comment appears in the source
             // page; without it the page is unchanged apart from the height.
-            this.transHtml = orgHtml.Replace("<!--  web transition area -->", transIn);
+            this.transHtml = orgHtml.Replace("<!--  web transition area -->", transMeta);
             // Every height="100%" is replaced by a fixed pixel value 100 above the screen height,
             // for example 1080 gives height="1180".
             this.transHtml = this.transHtml.Replace("height=\"100%\"",

@@ -64,7 +64,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
             // dateType.
             if (obj is ChannelInfo) {
                 ChannelInfo t = (ChannelInfo)obj;
-                return ((Info)this.info).dateType.CompareTo(((Info)t.info).dateType);
+                return this.info.dateType.CompareTo(t.info.dateType);
             }
             throw new ArgumentException("object is not a Temperature");
         }
@@ -151,13 +151,13 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
                 {
                     this.channelId = nav.GetAttribute("id", "");
                     this.channelName = nav.GetAttribute("name", "");
-                    string ids = nav.GetAttribute("index", "");
+                    string indexText = nav.GetAttribute("index", "");
                     //Indexの取得
-                    int id;
+                    int index;
 
-                    if(int.TryParse(ids, out id))
+                    if(int.TryParse(indexText, out index))
                     {
-                        this.Index = id;
+                        this.Index = index;
                     }
                     else
                     {
@@ -183,16 +183,16 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
                 {
                     //このスケジュールの日付が removingDuration 日（0以下は100日）より前である場合はスルーする
                     string datestr = nav.GetAttribute("type", "");
-                    DateTime centTime;
+                    DateTime scheduleDate;
                     DateTime dt;
                     TimeSpan ts;
                     try
                     {
-                        centTime = DateTime.Parse(datestr);
+                        scheduleDate = DateTime.Parse(datestr);
                         dt = System.DateTime.Now;
                         ts = new TimeSpan(removingDuration > 0 ? removingDuration : 100, 0, 0, 0,0);
 
-                        if(dt-ts > centTime)
+                        if(dt-ts > scheduleDate)
                         {
                             // continue jumps to the loop's while test, so the scan still advances
                             // to the next sibling.
@@ -204,8 +204,8 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
                     }
 
                     ChannelInfo ci = new ChannelInfo();
-                    ((Info)ci.info).dateType = nav.GetAttribute("type", "");
-                    ((Info)ci.info).defaultStage = nav.GetAttribute("defaultstage", "");
+                    ci.info.dateType = nav.GetAttribute("type", "");
+                    ci.info.defaultStage = nav.GetAttribute("defaultstage", "");
 
                     ScheduleInfo si = new ScheduleInfo();
                     // The navigator is shared with si, so reading times moves this method's own
@@ -260,7 +260,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
             // by element.
             if (this.info != null && target.info != null)
             {
-                if (!((Info)this.info).IsMatch((Info)target.info)) return false;
+                if (!this.info.IsMatch(target.info)) return false;
             }
             else if (this.info != null || target.info != null) return false;
             if (this.schedule != null && target.schedule != null)
