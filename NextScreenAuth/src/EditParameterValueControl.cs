@@ -256,13 +256,13 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
 			_item.ListView.Controls.Add(this);
 
 			//---現在のサイズを記憶する
-			int WIDTH = this.Height;
+			int currentHeight = this.Height;
 
 			//---位置を変更する
 			this.Bounds = rect;
 
 			//---高さは変更されているので、もとの高さに戻す
-			this.Height = WIDTH;
+			this.Height = currentHeight;
 		}
 
 		/// <summary> 

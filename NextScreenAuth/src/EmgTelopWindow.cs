@@ -360,7 +360,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			if(telop.italic){
 				style = style | FontStyle.Italic;
 			}
-			Font font = new Font(telop.fontname, (float)telop.fontsize, style);
+			Font font = new Font(telop.fontname, telop.fontsize, style);
 			richTextBox1.Font = font;
 
 			//自分をMDIコンテナの中央に表示する
@@ -420,7 +420,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			}
 			// This builds the current font from telop so the dialog opens with it already
 			// selected.
-			Font font = new Font(telop.fontname, (float)telop.fontsize, style);
+			Font font = new Font(telop.fontname, telop.fontsize, style);
 			fontDialog1.Font = font;
 			DialogResult result = fontDialog1.ShowDialog();
 			if( DialogResult.OK == result ) {
@@ -472,7 +472,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			// The read-only flag is cleared first, because the XmlTextWriter constructor below
 			// cannot open a read-only file.
 			if(File.Exists(outputFile)){
-				attribute = (FileAttributes)File.GetAttributes(outputFile);
+				attribute = File.GetAttributes(outputFile);
 				if( (attribute & FileAttributes.ReadOnly) > 0 ){
 					File.SetAttributes(outputFile, attribute & (~FileAttributes.ReadOnly));
 				}

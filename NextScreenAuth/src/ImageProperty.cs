@@ -64,7 +64,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 
         private System.Drawing.Image tmpImage;
 
-        private float[][] farr = {
+        private float[][] identityColorMatrix = {
                 new float[]{1, 0, 0, 0, 0},
                 new float[]{0, 1, 0, 0, 0},
                 new float[]{0, 0, 1, 0, 0},
@@ -590,11 +590,11 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
             {
                 if (this.prevTimeLineObj.mediaType == "image")
                 {
-                    String dir = this.dataDirectory + @"\" + this.prevTimeLineObj.fileName;
+                    String filePath = this.dataDirectory + @"\" + this.prevTimeLineObj.fileName;
                     // If a neighbour image fails to load, it falls back to the black bitmap b.
                     try
                     {
-                        fs = new System.IO.FileStream(dir, System.IO.FileMode.Open);
+                        fs = new System.IO.FileStream(filePath, System.IO.FileMode.Open);
                         ms = new System.IO.MemoryStream();
                         fs.CopyTo(ms);
                         this.prevImage = System.Drawing.Image.FromStream(ms);
@@ -622,10 +622,10 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
             {
                 if (this.nextTimeLineObj.mediaType == "image")
                 {
-                    String dir = this.dataDirectory + @"\" + this.nextTimeLineObj.fileName;
+                    String filePath = this.dataDirectory + @"\" + this.nextTimeLineObj.fileName;
                     try
                     {
-                        fs = new System.IO.FileStream(dir, System.IO.FileMode.Open);
+                        fs = new System.IO.FileStream(filePath, System.IO.FileMode.Open);
                         ms = new System.IO.MemoryStream();
                         fs.CopyTo(ms);
                         this.nextImage = System.Drawing.Image.FromStream(ms);
@@ -1025,17 +1025,16 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
         private void StartPreview()
         {
             this.threadStatus = true;
-            // 9999 matches no named TransInTypes or TransOutTypes value. It is passed to
-            // NsDrawImage when the stored type is empty or unmapped.
-            Ralvanex.NextScreen.NsDrawImage.TransInTypes transInType = (Ralvanex.NextScreen.NsDrawImage.TransInTypes)9999;
-            Ralvanex.NextScreen.NsDrawImage.TransOutTypes transOutType = (Ralvanex.NextScreen.NsDrawImage.TransOutTypes)9999;
+            // none is passed to NsDrawImage when the stored type is empty or unmapped.
+            Ralvanex.NextScreen.NsDrawImage.TransInTypes transInType = Ralvanex.NextScreen.NsDrawImage.TransInTypes.none;
+            Ralvanex.NextScreen.NsDrawImage.TransOutTypes transOutType = Ralvanex.NextScreen.NsDrawImage.TransOutTypes.none;
             double transInTime;
             double transOutTime;
             double showTime;
 
-            transInTime = (double)this.tmpTLO.transInTime;
-            transOutTime = (double)this.tmpTLO.transOutTime;
-            showTime = (double)this.tmpTLO.showTime;
+            transInTime = this.tmpTLO.transInTime;
+            transOutTime = this.tmpTLO.transOutTime;
+            showTime = this.tmpTLO.showTime;
 
             switch (this.tmpTLO.transInType)
             {
@@ -1054,7 +1053,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
                 // "coverUpToDown" (combo index 5) also lands here, so it previews as no
                 // transition.
                 default:
-                    transInType = (Ralvanex.NextScreen.NsDrawImage.TransInTypes)9999;
+                    transInType = Ralvanex.NextScreen.NsDrawImage.TransInTypes.none;
                     break;
             }
 
@@ -1073,7 +1072,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
                     transOutType = Ralvanex.NextScreen.NsDrawImage.TransOutTypes.coverLeftToRight;
                     break;
                 default:
-                    transOutType = (Ralvanex.NextScreen.NsDrawImage.TransOutTypes)9999;
+                    transOutType = Ralvanex.NextScreen.NsDrawImage.TransOutTypes.none;
                     break;
             }
 

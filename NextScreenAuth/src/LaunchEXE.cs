@@ -63,10 +63,10 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 					}
 				}
 			}
-			catch (Exception ex2)
+			catch (Exception ex)
 			{
 				// Any failure, including a missing file, is rethrown wrapped with the exe name.
-				throw new Exception(exeName + " の実行中にエラーが発生しました。", ex2);
+				throw new Exception(exeName + " の実行中にエラーが発生しました。", ex);
 			}
 			finally
 			{

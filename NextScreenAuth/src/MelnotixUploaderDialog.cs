@@ -135,9 +135,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
         private string GetWindowHandleHexString(IntPtr hwnd)
         {
             // Uppercase hex without zero padding, for example a handle of 6699 gives "0x1A2B".
-            string hHex = string.Format("0x{0}", hwnd.ToString("X"));
-
-            return hHex;
+            return string.Format("0x{0}", hwnd.ToString("X"));
         }
     }
 }

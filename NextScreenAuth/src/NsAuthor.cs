@@ -1267,7 +1267,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 				{
 					if( c.GetConfigAll() )
 					{
-						if( ( (DataDirectory)c ).CheckDataDir( true ) )
+						if( c.CheckDataDir( true ) )
 						{
 							error = false;
 						}
@@ -1301,9 +1301,9 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			else
 			{
 				//エラーの場合はスプラッシュウィンドウを閉じてしまう。
-				string s1 = NsAuthor.ProductName;
-				string s2 = "初期化に失敗しました。アプリケーションを起動できません。";
-				MessageBox.Show(null, s2, s1, MessageBoxButtons.OK,
+				string caption = NsAuthor.ProductName;
+				string errorMessage = "初期化に失敗しました。アプリケーションを起動できません。";
+				MessageBox.Show(null, errorMessage, caption, MessageBoxButtons.OK,
 					MessageBoxIcon.Hand);
 				// The splash is closed here because the main form never reaches Shown, and Shown
 				// is where it is normally closed.
@@ -2152,7 +2152,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 				imgPropHnd = new ImageProperty();
 				int screenIndex = 0;
 				int objIndex = 0;
-				bool b = false;
+				bool found = false;
 				// Finds the clicked object by reference so its neighbours in the same screen can
 				// be handed to the property dialog. If it is not found, both indexes stay 0.
 				for( int i = 0; i < swh.screenTimeLineObjs.Count; i++ )
@@ -2163,11 +2163,11 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 						{
 							objIndex = j;
 							screenIndex = i;
-							b = true;
+							found = true;
 							break;
 						}
 					}
-					if( b )
+					if( found )
 					{
 						break;
 					}
@@ -2228,7 +2228,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			ArrayList list = new ArrayList();
 			for( int i = 0; i < swh.screenObjects.Count; i++ )
 			{
-				string name = ( (ScreenObjectBase)swh.screenObjects[i] ).name;
+				string name = swh.screenObjects[i].name;
 				if( swh.screenTimeLineObjs[i].tlo.Count < 1 )
 				{
 					list.Add( name );
@@ -2253,8 +2253,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 
 		internal bool SaveStage()
 		{
-			bool isStageSaved = this.SaveStage( "" );
-			return isStageSaved;
+			return this.SaveStage( "" );
 		}
 
 		internal bool SaveStage(string stageName)
@@ -3337,8 +3336,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 		internal string GetWindowHandleHexString( IntPtr hwnd )
 		{
 			// Example: a handle of 0x1A2B gives "0x1A2B", hex in upper case.
-			string returnValue = string.Format( "0x{0}", hwnd.ToString( "X" ) );
-			return returnValue;
+			return string.Format( "0x{0}", hwnd.ToString( "X" ) );
 		}
 
 		internal string GetFdUploadManagerPath()
@@ -3876,7 +3874,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 					if( hWnd != IntPtr.Zero )
 					{
 						HandleRef hr = new HandleRef( parent, hWnd );
-						Ralvanex.Utilites.WinUser.SetWindowLongPtr( hr, -8, parent.Handle );
+						Ralvanex.Utilites.WinUser.SetWindowLongPtr( hr, (int)Ralvanex.Utilites.WinUser.GWL.GWL_HWNDPARENT, parent.Handle );
 					}
 				}
 				proc.WaitForExit();
@@ -4062,8 +4060,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 				return;
 			}
 			// The window sits 12 px right of and 88 px above the given point.
-			int x = 12;
-			thumbsForm.Left = point.X + x;
+			thumbsForm.Left = point.X + 12;
 			thumbsForm.Top = point.Y - 88;
 		}
 

@@ -766,8 +766,8 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 				else
 				{
 					// エラーメッセージ取得・表示
-					string okmsg = string.Format("変換処理でエラーが発生しました。{0}{1}", Environment.NewLine, fppt.LastErrorMessage);
-					ShowDialogBox(okmsg, Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Error);
+					string errorMessage = string.Format("変換処理でエラーが発生しました。{0}{1}", Environment.NewLine, fppt.LastErrorMessage);
+					ShowDialogBox(errorMessage, Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Error);
 				}
 			}
 			catch (Exception ex)

@@ -690,10 +690,9 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
 			if (destIndex < fromIndex) {
 				for (int i = fromIndex - 1; i > destIndex; i--) {
 					var iPlus = i + 1;
-					var iTemp = i;
-					channel[iPlus] = channel[iTemp];
-					scdBackGround[iPlus] = scdBackGround[iTemp];
-					allChannels[iPlus] = allChannels[iTemp];
+					channel[iPlus] = channel[i];
+					scdBackGround[iPlus] = scdBackGround[i];
+					allChannels[iPlus] = allChannels[i];
 				}
 				var dIPlus = destIndex + 1;
 				channel[dIPlus] = moveToChannel;
@@ -702,10 +701,9 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
 			} else if (destIndex > fromIndex) {
 				for (int i = fromIndex + 1; i < destIndex; i++) {
 					var iMinus = i - 1;
-					var iTemp = i;
-					channel[iMinus] = channel[iTemp];
-					scdBackGround[iMinus] = scdBackGround[iTemp];
-					allChannels[iMinus] = allChannels[iTemp];
+					channel[iMinus] = channel[i];
+					scdBackGround[iMinus] = scdBackGround[i];
+					allChannels[iMinus] = allChannels[i];
 				}
 				var dIMinus = destIndex - 1;
 				channel[dIMinus] = moveToChannel;
@@ -819,11 +817,11 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
 			var index = tabControl1.SelectedIndex;
 			var ci = (ChannelInfo)channel[index];
 			var channelFile = Path.Combine(_channelDirectory, ci.channelFile);
-			var fdeV = System.Windows.Forms.Application.StartupPath;
-			fdeV = Path.Combine(fdeV, "Melnotix");
-			fdeV = Path.Combine(fdeV, "x86");
-			fdeV = Path.Combine(fdeV, "FdExport.exe");
-			if (!File.Exists(fdeV)) {
+			var exporterPath = System.Windows.Forms.Application.StartupPath;
+			exporterPath = Path.Combine(exporterPath, "Melnotix");
+			exporterPath = Path.Combine(exporterPath, "x86");
+			exporterPath = Path.Combine(exporterPath, "FdExport.exe");
+			if (!File.Exists(exporterPath)) {
 				var caption = Application.ProductName;
 				var text = "チャネルデータ出力用のモジュールが見つかりません。";
 				MessageBox.Show(this, text, caption, MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -831,7 +829,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
 			}
 			// The path is quoted so spaces in the channel directory stay one argument.
 			var pInfo = new ProcessStartInfo(
-				fdeV,
+				exporterPath,
 				string.Format("\"{0}\"", channelFile)
 			);
 			var p = Process.Start(pInfo);

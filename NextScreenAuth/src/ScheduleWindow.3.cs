@@ -32,7 +32,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			/// Resets every flag to false. This is an ordinary method, not a constructor, so it
 			/// must be called explicitly.
 			/// </summary>
-			public void EditoMenuStatus()
+			public void Reset()
 			{
 				Undo = false;
 				Copy = false;
@@ -103,7 +103,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			object removeObj = null;
 			foreach (ChannelInfo chan in channels)
 			{
-				string dateType = ((ChannelInfo.Info)chan.info).dateType;
+				string dateType = chan.info.dateType;
 				Weekday.Days targetDay = Weekday.GetDay(dateType);
 				if (day == targetDay)
 				{
@@ -199,8 +199,8 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 				// The removal duration comes from the current configuration, not from the copied
 				// data.
 				channel.removingDuration = config.BasicSpec.RemovingDuration;
-				((ChannelInfo.Info)channel.info).dateType = shortName;
-				((ChannelInfo.Info)channel.info).defaultStage = info.defaultStage;
+				channel.info.dateType = shortName;
+				channel.info.defaultStage = info.defaultStage;
 				foreach (ScheduleInfo sInfo in info.schedule)
 				{
 					ScheduleInfo newSInfo = new ScheduleInfo();
@@ -255,8 +255,8 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 
 				ChannelInfo channel = new ChannelInfo();
 				channel.removingDuration = config.BasicSpec.RemovingDuration;
-				((ChannelInfo.Info)channel.info).dateType = shortName;
-				((ChannelInfo.Info)channel.info).defaultStage = info.defaultStage;
+				channel.info.dateType = shortName;
+				channel.info.defaultStage = info.defaultStage;
 				foreach (ScheduleInfo sInfo in info.schedule)
 				{
 					ScheduleInfo newSInfo = new ScheduleInfo();

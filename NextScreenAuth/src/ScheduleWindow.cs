@@ -98,11 +98,11 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 
 				xmlTextWriter.WriteAttributeString(
 					"type", 
-					((ChannelInfo.Info)c.info).dateType);
+					c.info.dateType);
 
 				xmlTextWriter.WriteAttributeString(
 					"defaultstage", 
-					((ChannelInfo.Info)c.info).defaultStage);
+					c.info.defaultStage);
 
 				ArrayList scd = c.schedule;
 				if (scd.Count > 0)
@@ -166,8 +166,8 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 				return;
 			}
 
-			((ChannelInfo.Info)c.info).defaultStage = file.DefaultStage;
-			if(((ChannelInfo.Info)c.info).defaultStage != "")
+			c.info.defaultStage = file.DefaultStage;
+			if(c.info.defaultStage != "")
 			{
 				checkBox_defaultStage.Checked = true;
 			}
@@ -296,8 +296,8 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 
 			ChannelInfo cnInfo = new ChannelInfo();
 			cnInfo.removingDuration = this.config.BasicSpec.RemovingDuration;
-			((ChannelInfo.Info)cnInfo.info).dateType = "default";
-			((ChannelInfo.Info)cnInfo.info).defaultStage = "";
+			cnInfo.info.dateType = "default";
+			cnInfo.info.defaultStage = "";
 
 			cInfo.channel.Add(cnInfo);
 
@@ -315,8 +315,8 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 
 			ChannelInfo cnInfo = new ChannelInfo();
 			cnInfo.removingDuration = this.config.BasicSpec.RemovingDuration;
-			((ChannelInfo.Info)cnInfo.info).dateType = "default";
-			((ChannelInfo.Info)cnInfo.info).defaultStage = "";
+			cnInfo.info.dateType = "default";
+			cnInfo.info.defaultStage = "";
 
 			cInfo.channel.Add(cnInfo);
 
@@ -341,7 +341,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			ChannelInfo c = (ChannelInfo)allChannels[channelIndex];
 			foreach(ChannelInfo ci in c.channel)
 			{
-				if(String.Compare(((ChannelInfo.Info)ci.info).dateType, dateType, true) == 0)
+				if(String.Compare(ci.info.dateType, dateType, true) == 0)
 				{
 					currentChannel.info = ci.info;
 					currentChannel.schedule = ci.schedule;
@@ -356,21 +356,21 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 
 			if(existScd)
 			{
-				bool flag = IsDateTypeWeekDay(((ChannelInfo.Info)currentChannel.info).dateType);
+				bool isWeekDay = IsDateTypeWeekDay(currentChannel.info.dateType);
 				button_NewSchedule.Enabled = false;
 				button_NewSchedule.BackColor = Color.Gray;
 				currentChannel.pictBox.Enabled = true;
 				// The default schedule cannot be removed, so its remove button is turned off.
-				if(((ChannelInfo.Info)currentChannel.info).dateType == "default")
+				if(currentChannel.info.dateType == "default")
 				{
 					currentChannel.label.Text = "デフォルトのスケジュール";
 					selectablePanel_Default.Selected = true;
 					button_RemoveSchedule.Enabled = false;
 
 				}
-				else if(flag)
+				else if(isWeekDay)
 				{
-					Weekday.Days day = Weekday.GetDay(((ChannelInfo.Info)currentChannel.info).dateType);
+					Weekday.Days day = Weekday.GetDay(currentChannel.info.dateType);
 					string japaneseName = Weekday.GetJapaneseNameLong(day);
 					currentChannel.label.Text = japaneseName + "のスケジュール";
 					selectablePanel_WeekDay.Selected = true;
@@ -379,7 +379,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 				else
 				{
 					char[] delimiter = {'-'};
-					string t = ((ChannelInfo.Info)currentChannel.info).dateType;
+					string t = currentChannel.info.dateType;
 					string[] array_dateType = t.Split(delimiter);
 					// Date types are read as year-month-day split on '-'. A value with fewer than
 					// three parts would throw here.
@@ -438,7 +438,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			selectablePanel_WeekDay.Refresh();
 			selectablePanel_Date.Refresh();
 
-			if(((ChannelInfo.Info)currentChannel.info).defaultStage == null || ((ChannelInfo.Info)currentChannel.info).defaultStage == "")
+			if(currentChannel.info.defaultStage == null || currentChannel.info.defaultStage == "")
 			{
 				checkBox_defaultStage.Checked = false;
 			}
@@ -492,7 +492,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 		{
 			Graphics g = e.Graphics;
 			Color color;
-			Color ldrb = Color.Blue;
+			Color dragFrameColor = Color.Blue;
 
 			//位置計算
 			int px = 0,
@@ -510,7 +510,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 
 			if(panelDefaultStageDndFlag)
 			{
-				Pen pen = new Pen(ldrb);
+				Pen pen = new Pen(dragFrameColor);
 				g.DrawRectangle(pen, r);
 				pen.Dispose();
 			}
@@ -518,7 +518,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			// スケジュールタブ切り替え時にスケジュールのタブ毎の
 			// デフォルトステージを表示できるように変更
 			string defaultStage = 
-				((ChannelInfo.Info)((ChannelInfo)channel[this.tabControl1.SelectedIndex]).info).defaultStage;
+				((ChannelInfo)channel[this.tabControl1.SelectedIndex]).info.defaultStage;
 
 			//文字列の描画
 			if(defaultStage != "")
@@ -548,7 +548,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 				str = (string)(data.GetData(DataFormats.UnicodeText));
 
 				//ドラッグドロップ時に保存されるデフォルトステージを各タブに保存
-				((ChannelInfo.Info)((ChannelInfo)channel[this.tabControl1.SelectedIndex]).info).defaultStage = str;
+				((ChannelInfo)channel[this.tabControl1.SelectedIndex]).info.defaultStage = str;
 			}
 
 			panelDefaultStageDndFlag = false;
@@ -561,7 +561,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 		{
 			if(checkBox_defaultStage.Checked == false)
 			{
-				((ChannelInfo.Info)((ChannelInfo)channel[this.tabControl1.SelectedIndex]).info).defaultStage = "";
+				((ChannelInfo)channel[this.tabControl1.SelectedIndex]).info.defaultStage = "";
 				panel_defaultStage.Refresh();
 			}
 			else
@@ -644,7 +644,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 
 			ArrayList scd = ((ChannelInfo)channel[this.tabControl1.SelectedIndex]).schedule;
 
-			bool status = false;
+			bool cursorOnSchedule = false;
 			int selectedScd = 0;
 
 			//Cut/Copy/Deleteの設定
@@ -658,7 +658,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 				}
 				if(s.InRect(this.cursorMouseUpPoint))
 				{
-					status = true;
+					cursorOnSchedule = true;
 				}
 			}
 
@@ -676,7 +676,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			if(data.GetDataPresent(typeof(ScheduleInfo).FullName))
 			{
 				eStatus.Paste = true;
-				if(status)
+				if(cursorOnSchedule)
 				{
 					eStatus.Paste = false;
 				}
@@ -965,7 +965,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 		/// </summary>
 		private void UndoScheduleInfo()
 		{
-			ArrayList scd = (ArrayList)((ChannelInfo)channel[this.tabControl1.SelectedIndex]).schedule;
+			ArrayList scd = ((ChannelInfo)channel[this.tabControl1.SelectedIndex]).schedule;
 
 			//作業中の予定をUNDO情報に一時退避
 			UndoInfo currentUndoInfo = new UndoInfo();

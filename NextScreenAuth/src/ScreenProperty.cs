@@ -582,10 +582,10 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			// The Value setter throws ArgumentOutOfRangeException when the screen value lies
 			// outside the control's Minimum..Maximum. Width and height keep the default Minimum of
 			// 0, so a negative size throws here.
-			this.numericUpDown_x.Value = (decimal)this.screenObject.X;
-			this.numericUpDown_y.Value = (decimal)this.screenObject.Y;
-			this.numericUpDown_width.Value = (decimal)this.screenObject.Width;
-			this.numericUpDown_height.Value = (decimal)this.screenObject.Height;
+			this.numericUpDown_x.Value = this.screenObject.X;
+			this.numericUpDown_y.Value = this.screenObject.Y;
+			this.numericUpDown_width.Value = this.screenObject.Width;
+			this.numericUpDown_height.Value = this.screenObject.Height;
 			this.textBox_screenName.Text = this.screenObject.name;
 			this.label_KindOfScreenText.Text = this.screenObject.screenType;		//スクリーン種別表示
 
@@ -825,7 +825,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			Button btn = sender as Button;
 			if (btn == null){ return; }
 			//ボタンの位置にマウスカーソルがある時にメニューを表示する
-			btn.ContextMenuStrip.Show(btn as Control, btn.PointToClient(Cursor.Position));
+			btn.ContextMenuStrip.Show(btn, btn.PointToClient(Cursor.Position));
 		}
 
 		private void button_Option_MouseHover(object sender, EventArgs e)

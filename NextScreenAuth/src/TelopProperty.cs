@@ -106,8 +106,8 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
         private System.Windows.Forms.Panel panel2;
         private System.Windows.Forms.FontDialog fontDialog1;
         private System.Windows.Forms.Panel panel3;
-        private System.Windows.Forms.Label label_BgColorCaption;
         private System.Windows.Forms.Label label_FgColorCaption;
+        private System.Windows.Forms.Label label_BgColorCaption;
         private System.Windows.Forms.Label label_StepCaption;
         private System.Windows.Forms.Label label_WaitCaption;
         private System.Windows.Forms.Button button_Cancel;
@@ -181,10 +181,10 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
 	    this.button_Preview = new System.Windows.Forms.Button();
 	    this.checkBox_transparent = new System.Windows.Forms.CheckBox();
 	    this.panel3 = new System.Windows.Forms.Panel();
-	    this.label_BgColorCaption = new System.Windows.Forms.Label();
+	    this.label_FgColorCaption = new System.Windows.Forms.Label();
 	    this.button_FontConfig = new System.Windows.Forms.Button();
 	    this.panel2 = new System.Windows.Forms.Panel();
-	    this.label_FgColorCaption = new System.Windows.Forms.Label();
+	    this.label_BgColorCaption = new System.Windows.Forms.Label();
 	    this.label_StepCaption = new System.Windows.Forms.Label();
 	    this.numericUpDown_Step = new System.Windows.Forms.NumericUpDown();
 	    this.label_WaitCaption = new System.Windows.Forms.Label();
@@ -226,10 +226,10 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
 	    this.panel1.Controls.Add(this.button_Preview);
 	    this.panel1.Controls.Add(this.checkBox_transparent);
 	    this.panel1.Controls.Add(this.panel3);
-	    this.panel1.Controls.Add(this.label_BgColorCaption);
+	    this.panel1.Controls.Add(this.label_FgColorCaption);
 	    this.panel1.Controls.Add(this.button_FontConfig);
 	    this.panel1.Controls.Add(this.panel2);
-	    this.panel1.Controls.Add(this.label_FgColorCaption);
+	    this.panel1.Controls.Add(this.label_BgColorCaption);
 	    this.panel1.Controls.Add(this.label_StepCaption);
 	    this.panel1.Controls.Add(this.numericUpDown_Step);
 	    this.panel1.Controls.Add(this.label_WaitCaption);
@@ -413,13 +413,13 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
 	    this.panel3.TabIndex = 4;
 	    this.panel3.Click += new System.EventHandler(this.panel3_Click);
 	    // 
-	    // label_BgColorCaption
+	    // label_FgColorCaption
 	    // 
-	    this.label_BgColorCaption.Location = new System.Drawing.Point(230, 14);
-	    this.label_BgColorCaption.Name = "label_BgColorCaption";
-	    this.label_BgColorCaption.Size = new System.Drawing.Size(48, 16);
-	    this.label_BgColorCaption.TabIndex = 9;
-	    this.label_BgColorCaption.Text = "前景色";
+	    this.label_FgColorCaption.Location = new System.Drawing.Point(230, 14);
+	    this.label_FgColorCaption.Name = "label_FgColorCaption";
+	    this.label_FgColorCaption.Size = new System.Drawing.Size(48, 16);
+	    this.label_FgColorCaption.TabIndex = 9;
+	    this.label_FgColorCaption.Text = "前景色";
 	    // 
 	    // button_FontConfig
 	    // 
@@ -440,13 +440,13 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
 	    this.panel2.TabIndex = 2;
 	    this.panel2.Click += new System.EventHandler(this.panel2_Click);
 	    // 
-	    // label_FgColorCaption
+	    // label_BgColorCaption
 	    // 
-	    this.label_FgColorCaption.Location = new System.Drawing.Point(8, 14);
-	    this.label_FgColorCaption.Name = "label_FgColorCaption";
-	    this.label_FgColorCaption.Size = new System.Drawing.Size(48, 16);
-	    this.label_FgColorCaption.TabIndex = 6;
-	    this.label_FgColorCaption.Text = "背景色";
+	    this.label_BgColorCaption.Location = new System.Drawing.Point(8, 14);
+	    this.label_BgColorCaption.Name = "label_BgColorCaption";
+	    this.label_BgColorCaption.Size = new System.Drawing.Size(48, 16);
+	    this.label_BgColorCaption.TabIndex = 6;
+	    this.label_BgColorCaption.Text = "背景色";
 	    // 
 	    // label_StepCaption
 	    // 
@@ -784,11 +784,11 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
 	    // テロップファイルの読み込みをする
 	    this.telop = new TelopObject();
 	    // The telop text file lives in the data folder under the timeline object's file name.
-	    string temp = appConfig.dataDir+"\\"+timeLineObj.fileName;
+	    string telopFilePath = appConfig.dataDir+"\\"+timeLineObj.fileName;
 	    string text = "";
 	    StreamReader sr = null;
 	    try {
-		sr = new System.IO.StreamReader(temp);
+		sr = new System.IO.StreamReader(telopFilePath);
 		text = sr.ReadToEnd();
 	    }
 	    catch (System.Exception exp) {
@@ -1142,8 +1142,8 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
                 return false;
             }
 
-            string div = Path.Combine("Melnotix", "x86");
-            string exe = Path.Combine(div, "FdTelopScreen.exe");
+            string dir = Path.Combine("Melnotix", "x86");
+            string exe = Path.Combine(dir, "FdTelopScreen.exe");
             exe = Path.Combine(Application.StartupPath, exe);
             // Without the player executable no preview can start, so the stage file just written
             // is deleted again. The caller then leaves the status at Stopped and re-enables the
@@ -1173,7 +1173,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
                     HandleRef wh = new HandleRef(fdTelopScreenProcess, fdTelopScreenProcess.MainWindowHandle);
 
                     // オーナーウィンドウ (GWLP_HWNDPARENT) をこの画面にする
-                    WinUser.SetWindowLongPtr(wh, -8, this.Handle);
+                    WinUser.SetWindowLongPtr(wh, (int)WinUser.GWL.GWL_HWNDPARENT, this.Handle);
                 }
             }
             catch {

@@ -90,18 +90,18 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
 				string recursive = _recursive ? " -r" : string.Empty;
 				string force = _force ? "  -f" : string.Empty;
 
-				string verCmdPath;
+				string targetPath;
 				string arg;
 				ProcessStartInfo startInfo;
 				foreach (string dir in dirs) {
-					verCmdPath = dir;
+					targetPath = dir;
 					if (!IsAbsolutePath(dir)) {
-						verCmdPath = Path.Combine(dataPath, dir);
+						targetPath = Path.Combine(dataPath, dir);
 					}
 
 					// Each directory starts its own tool process. The path is quoted so spaces
 					// survive; "-r" and "-f" are added only when set.
-					arg = string.Format(@"-t ""{0}""{1}{2}", verCmdPath, recursive, force);
+					arg = string.Format(@"-t ""{0}""{1}{2}", targetPath, recursive, force);
 					startInfo = new ProcessStartInfo(cmd, arg);
 					Process started = Process.Start(startInfo);
 					lock (_startedProcesses) { _startedProcesses.Add(started); }
@@ -179,8 +179,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
 					// Copy into a fresh Bitmap before the stream closes, because an Image from
 					// FromStream needs its stream open for its whole life.
 					using (Image src = Image.FromStream(fs)) {
-						Image img = new Bitmap(src);
-						return img;
+						return new Bitmap(src);
 					}
 				}
 			} catch {

@@ -1071,25 +1071,25 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
                 y = main_bg_panelList[main_bg_panelList.Count - 1].Location.Y + 27;
             }
 
-            TimeLineBackGroundObject obj1 = new TimeLineBackGroundObject();
-            obj1.screenID = screenId;
-            obj1.type = screenType;
-            obj1.Location = new Point(x, y);
-            obj1.Size = new Size(this.main_panel.Width, 26);
-            obj1.BorderStyle = BorderStyle.None;
-            obj1.AllowDrop = true;
-            obj1.DragEnter += new DragEventHandler(main_bg_panel_DragEnter);
-            obj1.DragLeave += new EventHandler(main_bg_panel_DragLeave);
-            obj1.Paint += new PaintEventHandler(main_bg_panel_Paint);
-            obj1.DragDrop += new DragEventHandler(main_bg_panel_DragDrop);
-            obj1.DragOver += new DragEventHandler(main_bg_panel_DragOver);
-            obj1.MouseClick += new MouseEventHandler(main_bg_panel_MouseClick);
-            obj1.ContextMenu = this.contextMenu_tlbk;
+            TimeLineBackGroundObject bgPanel = new TimeLineBackGroundObject();
+            bgPanel.screenID = screenId;
+            bgPanel.type = screenType;
+            bgPanel.Location = new Point(x, y);
+            bgPanel.Size = new Size(this.main_panel.Width, 26);
+            bgPanel.BorderStyle = BorderStyle.None;
+            bgPanel.AllowDrop = true;
+            bgPanel.DragEnter += new DragEventHandler(main_bg_panel_DragEnter);
+            bgPanel.DragLeave += new EventHandler(main_bg_panel_DragLeave);
+            bgPanel.Paint += new PaintEventHandler(main_bg_panel_Paint);
+            bgPanel.DragDrop += new DragEventHandler(main_bg_panel_DragDrop);
+            bgPanel.DragOver += new DragEventHandler(main_bg_panel_DragOver);
+            bgPanel.MouseClick += new MouseEventHandler(main_bg_panel_MouseClick);
+            bgPanel.ContextMenu = this.contextMenu_tlbk;
             
-            main_bg_panelList.Add(obj1);
+            main_bg_panelList.Add(bgPanel);
 
-            this.main_pict.Controls.Add(obj1);
-            obj1.BringToFront();
+            this.main_pict.Controls.Add(bgPanel);
+            bgPanel.BringToFront();
         }
         #endregion
         #region スクリーン上のコンテンツパネルを追加する
@@ -1102,7 +1102,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
             // loop leaves i equal to the screen count, and the final indexed Add depends on a
             // match existing.
             int i;
-            int stipTag = 0;
+            int itemCount = 0;
             int x, y;
 
             string screenId = content.screenID;
@@ -1145,7 +1145,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
             for (i = 0; i < ((NsAuthor)Owner).swh.screenTimeLineObjs.Count; i++) {
                 scrObj = ((NsAuthor)Owner).swh.screenTimeLineObjs[i];
                 if (scrObj.screenID == screenId) {
-                    stipTag = scrObj.tlo.Count;
+                    itemCount = scrObj.tlo.Count;
                     y = scrObj.Location.Y;
                     break;
                 }
@@ -1155,10 +1155,10 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
 
             // x is placed 100 px right of the last existing item rather than at its right edge.
             // After removals and moves, correctTimeLineObject re-packs items by their real widths.
-            if (stipTag == 0) {
+            if (itemCount == 0) {
                 x = 1;
             } else {
-                x = ((NsAuthor)Owner).swh.screenTimeLineObjs[i].tlo[stipTag - 1].Location.X + 100;
+                x = ((NsAuthor)Owner).swh.screenTimeLineObjs[i].tlo[itemCount - 1].Location.X + 100;
             }
 
             string fileName = uri;
@@ -1895,11 +1895,11 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
                 int width = 16;
                 int left2 = 0;
                 if (src.Size.Width != width) {
-                    left2 = (int)(src.Size.Width - width) / 2;
+                    left2 = (src.Size.Width - width) / 2;
                 }
                 int top2 = 0;
                 if (src.Size.Height != width) {
-                    top2 = (int)(src.Size.Height - width) / 2;
+                    top2 = (src.Size.Height - width) / 2;
                 }
 
                 Rectangle missingIconRect = new Rectangle(left2, top2, width, width);
@@ -3367,8 +3367,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
                             count++;
                         }
                     }
-                        var folderDuration = obj.showTime * count;
-                    obj.CalculatedDuration = folderDuration;
+                    obj.CalculatedDuration = obj.showTime * count;
                 }
                 return;
             }
@@ -3386,11 +3385,10 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
         /// value comes from whatever newMedia reports for the path.
         /// </summary>
         public double GetMovieDuration(string file) {
-            WMPLib.WindowsMediaPlayer xHowLong = new WMPLib.WindowsMediaPlayerClass();
-            WMPLib.IWMPMedia eigaName = xHowLong.newMedia(file);
+            WMPLib.WindowsMediaPlayer player = new WMPLib.WindowsMediaPlayerClass();
+            WMPLib.IWMPMedia media = player.newMedia(file);
 
-            double result = eigaName.duration;
-            return result;
+            return media.duration;
         }
 
         public double GetTelopDuration(TimeLineObject obj) {
@@ -3411,24 +3409,24 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
                 }
                 if (value.Length < 1) return 0;
 
-                int triplet;
+                int screenIndex;
                 int timeLineIndex;
-                GetScreenTimeLineIndexAndTimeLineIndex(obj, out triplet, out timeLineIndex);
-                if (triplet < 0) return 0;
+                GetScreenTimeLineIndexAndTimeLineIndex(obj, out screenIndex, out timeLineIndex);
+                if (screenIndex < 0) return 0;
 
-                var scrObj = this.GetScreenTimeLineObjectList()[triplet];
+                var scrObj = this.GetScreenTimeLineObjectList()[screenIndex];
                 if (scrObj == null) return 0;
                 bool isFlashGraphics = (scrObj.parentScreenObject.graphicsType == ScreenObject.GraphicsTypes.Flash);
                 Size screenSize = new Size(scrObj.parentScreenObject.Width, scrObj.parentScreenObject.Height);
-                double syukuhou;
+                double frameTime;
                 // Auto wait or Flash graphics uses a frame time of 1/60 s. Otherwise wait is taken
                 // as milliseconds.
                 if (obj.waitAuto || isFlashGraphics) {
                     const int defaultWait = 60;
                     const double defaultWaitSec = 1 / (double)defaultWait;
-                    syukuhou = defaultWaitSec;
+                    frameTime = defaultWaitSec;
                 } else {
-                    syukuhou = (double)obj.wait / 1000;
+                    frameTime = (double)obj.wait / 1000;
                 }
 
                 Bitmap bufBmp = new Bitmap(10, 10);
@@ -3453,7 +3451,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
                     // The scroll distance is the text width plus the screen width, advanced step
                     // pixels per frame. For example, 1000 px of text on a 1920 px screen at step 4
                     // with a 1/60 s frame takes (2920 × 1/60) / 4, about 12.2 s.
-                    result = (s1.Width + screenSize.Width) * syukuhou / obj.step;
+                    result = (s1.Width + screenSize.Width) * frameTime / obj.step;
 
                 } else if (
                     obj.playingDirection == Directions.TopToBottom ||
@@ -3461,7 +3459,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
                     // Vertical scrolling wraps the text at the screen width and uses its height
                     // plus the screen height in the same way.
                     SizeF s1 = g.MeasureString(value, font, screenSize.Width);
-                    result = (s1.Height + screenSize.Height) * syukuhou / obj.step;
+                    result = (s1.Height + screenSize.Height) * frameTime / obj.step;
                 }
 
                 bufBmp.Dispose();

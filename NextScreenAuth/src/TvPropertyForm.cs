@@ -61,16 +61,16 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
             {
                 FdParams param = new FdParams(this._screen.parameters);
                 _channelValue = param.getValue("Channel");
-                string goiChannelValue = _channelValue;
+                string channelValue = _channelValue;
                 // Fewer than 4 characters cannot hold the prefix, the kind letter and a digit, so
                 // this falls back to preset 1.
-                if (goiChannelValue.Length < 4)
+                if (channelValue.Length < 4)
                 {
                     // プリセット番号１
-                    goiChannelValue = "TDP1";
+                    channelValue = "TDP1";
                 }
 
-                string chNo = goiChannelValue.Substring(3);
+                string chNo = channelValue.Substring(3);
                 decimal chN;
                 // Non-numeric text falls back to 11, the spinner's minimum.
                 if (!decimal.TryParse(chNo, out chN))
@@ -79,7 +79,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
                     chN = 11;
                 }
 
-                string chGbn = goiChannelValue.Substring(2, 1);
+                string chGbn = channelValue.Substring(2, 1);
                 // Case-insensitive, so "tdp5" is also a preset.
                 if (string.Compare(chGbn, "P", true) == 0)
                 {

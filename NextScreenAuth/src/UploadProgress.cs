@@ -649,7 +649,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
       {
         // prog is expected to run from 0 to 100. The bar width is Width × prog / 100. For example,
         // 50% on the 384-pixel panel fills 192 pixels.
-        progWidth = (double)panelWidth * (prog / 100.0);
+        progWidth = panelWidth * (prog / 100.0);
       }
       catch
       {
@@ -2224,11 +2224,11 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
     {
       FileInfo fileInfo;
 
-      object[] imageArray = { this.imageFile, this.movieFile, this.flashFile, this.telopFile };
+      object[] fileLists = { this.imageFile, this.movieFile, this.flashFile, this.telopFile };
 
-      foreach (ArrayList array in imageArray)
+      foreach (ArrayList files in fileLists)
       {
-        foreach (string s in array)
+        foreach (string s in files)
         {
           fileInfo = new FileInfo(config.DataDir + "\\" + s);
           if (fileInfo.Exists)
@@ -2271,7 +2271,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
       FileInfo fileInfo = new FileInfo(sourceFile);
       progFileBytes += fileInfo.Length;
 
-      prog = (double)progFileBytes / (double)totalFileBytes * 100.0;
+      prog = (double)progFileBytes / totalFileBytes * 100.0;
 
       DoRefreshPanelProgress();
       DoRefresh();
@@ -2311,7 +2311,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
       }
 
       // プログレスバーを転送済み合計バイト数と処理中のバイト数で計算して、更新する
-      prog = ((double)(progFileBytes + currentProgress.progressBytes) / (double)totalFileBytes) * 100.0;
+      prog = ((double)(progFileBytes + currentProgress.progressBytes) / totalFileBytes) * 100.0;
 
       DoRefreshPanelProgress();
 
@@ -2594,8 +2594,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
       if (this.InvokeRequired)
       {
         ShowMessageBoxCallback d = new ShowMessageBoxCallback(ShowMessageBox);
-        DialogResult result = (DialogResult)this.Invoke(d, new object[] { text, caption, buttons, icon });
-        return result;
+        return (DialogResult)this.Invoke(d, new object[] { text, caption, buttons, icon });
       }
       else
         return MessageBox.Show(this, text, caption, buttons, icon);
