@@ -460,7 +460,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			// The image name is written only while a background image is in use. Otherwise the
 			// attribute is empty.
 			string image       = (telop.transparent) ? telop.image : "";
-			if(telop.transparent && image == ""){
+			if(telop.transparent && string.IsNullOrEmpty(image)){
 				MessageBox.Show("画像が選択されていません。","エラー",MessageBoxButtons.OK,MessageBoxIcon.Error);
 				return false;
 			}

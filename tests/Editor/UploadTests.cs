@@ -549,5 +549,23 @@ namespace NextScreen.Tests.Editor
 			Assert.Equal("bg", File.ReadAllText(Share("emgtelop/bg.png")));
 			Assert.True(File.Exists(Path.Combine(local, "emgTelop.conf")));
 		}
+
+		[Fact]
+		public void EmergencyTelopWithoutConfRefusesBackgroundImageWithNoImageChosen()
+		{
+			Open(false, false);
+			Call(main, "ShowEmgTelop");
+			Application.DoEvents();
+			EmgTelopWindow w = TestEnv.FindForm<EmgTelopWindow>();
+			Assert.NotNull(w);
+
+			Get<CheckBox>(w, "checkBox_bgImage").Checked = true;
+			deadline = DateTime.Now.AddSeconds(60);
+			Get<Button>(w, "button_config").PerformClick();
+			Application.DoEvents();
+
+			Assert.Contains("エラー:画像が選択されていません。", asked);
+			Assert.False(File.Exists(Share("emgtelop/emgTelop.conf")), string.Join("\n", asked));
+		}
 	}
 }
