@@ -143,7 +143,7 @@ namespace Ralvanex.NextScreen
             this.transFilePath = this.webTempDir + @"\" + this.transFileName;
             int trInType = (int)TransInTypes.none;
             // Matches the enum member name exactly and case-sensitively; an unknown name leaves
-            // 9999, so no meta tag is written.
+            // none, so no meta tag is written.
             foreach (TransInTypes type in Enum.GetValues(typeof(WebTransition.TransInTypes)))
             {
                 if (type.ToString() == transInType)
